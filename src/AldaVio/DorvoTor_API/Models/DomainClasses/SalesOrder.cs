@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class SalesOrder
+    {
+        public string SalesOrderNo { get; set; }
+    }
+}

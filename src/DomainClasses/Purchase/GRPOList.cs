@@ -1,0 +1,24 @@
+using System;
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class GRPOList
+    {
+        public string VendorCode { get; set; }
+        public string VendorName { get; set; }
+        public string Code { get; set; }
+        public string GRPONumber { get; set; }
+        public string GRPOStatus { get; set; }
+        public string GRPODate { get; set; }
+        public string NetTotal { get; set; }
+        public Decimal Balance { get; set; }
+        public Decimal TotalDiscount { get; set; }
+        public Decimal PaidAmount { get; set; }
+        public string ContactPersonCode { get; set; }
+        public string CreateDate { get; set; }
+        public string UpdateDate { get; set; }
+        public string Remark { get; set; }
+    }
+
+}

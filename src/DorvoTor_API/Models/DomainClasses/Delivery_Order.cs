@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class DeliveryOrder
+    {
+        public string DeliveryOrderNo { get; set; }
+    }
+}

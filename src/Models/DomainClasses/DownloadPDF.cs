@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class DownloadPDF
+    {
+        public string PdfURL { get; set; }
+    }
+}

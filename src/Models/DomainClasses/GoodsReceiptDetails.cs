@@ -1,0 +1,39 @@
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class GoodsReceiptDetails
+    {
+        public string SlNo { get; set; }
+        public string ProductCode { get; set; }
+        public string ProductName { get; set; }
+        public decimal Qty { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal CartonQty { get; set; }
+        public decimal Price { get; set; }
+        public string Currency { get; set; }
+        public decimal TaxRate { get; set; }
+        public decimal DiscountPercentage { get; set; }
+        public decimal LineTotal { get; set; }
+        public decimal FRowTotal { get; set; }
+        public string WarehouseCode { get; set; }
+        public string SalesEmployeeCode { get; set; }
+        public string AccountCode { get; set; }
+        public string TaxStatus { get; set; }
+        public decimal UnitPrice { get; set; }
+        public string CustomerCategoryNo { get; set; }
+        public string BarCodes { get; set; }
+        public decimal TotalTax { get; set; }
+        public decimal FTaxAmount { get; set; }
+        public string TaxCode { get; set; }
+        public string TaxType { get; set; }
+        public string TaxPerc { get; set; }
+        public string UoMCode { get; set; }
+        public string PODate { get; set; }
+        public string GRPODate { get; set; }
+        public string DueDate { get; set; }
+        public string CreateDate { get; set; }
+        public string UpdateDate { get; set; }
+        public string CreatedUser { get; set; }
+    }
+}

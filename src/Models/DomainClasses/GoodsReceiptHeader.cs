@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class GoodsReceiptHeader
+    {
+        public string GoodsReceiptNo { get; set; }
+        public string DocDate { get; set; }
+
+        private List<GoodsReceiptDetails> GoodsReceiptDetails { get; set; }
+    }
+}

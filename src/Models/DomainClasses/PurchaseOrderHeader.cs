@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Web;
+
+namespace DorvoTor.Models.DomainClasses
+{
+    public class PurchaseOrderHeader
+    {
+        public string DBName { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public string CostCenterCodeAndName { get; set; }
+        public string VendorCode { get; set; }
+        public string VendorName { get; set; }
+        public string Code { get; set; }
+        public string PONo { get; set; }
+        public string POStatus { get; set; }
+        public string PODate { get; set; }
+        public string InvType { get; set; }
+        public string CustomerRefNo { get; set; }
+        public string GRPONo { get; set; }
+        public string GRPOStatus { get; set; }
+        public string GRPODate { get; set; }
+        public string createUser { get; set; }
+        public string NetTotal { get; set; }
+        public decimal BalanceAmount { get; set; }
+        public string TotalDiscount { get; set; }
+        public decimal PaidAmount { get; set; }
+        public string ContactPersonCode { get; set; }
+        public string CreateDate { get; set; }
+        public string UpdateDate { get; set; }
+        public string Remark { get; set; }
+        public string FDocTotal { get; set; }
+        public decimal FTaxAmount { get; set; }
+        public decimal ReceivedAmount { get; set; }
+        public decimal Total { get; set; }
+        public decimal FTotal { get; set; }
+        public decimal ITotalDiscount { get; set; }
+        public decimal TaxTotal { get; set; }
+        public decimal IPaidAmount { get; set; }
+        public string CurrencyCode { get; set; }
+        public string CurrencyName { get; set; }
+        public string CompanyCode { get; set; }
+        public string DocEntry { get; set; }
+        public decimal OutstandingAmount { get; set; }
+        public string TaxPercentage { get; set; }
+        public string DiscountPercentage { get; set; }
+        public decimal SubTotal { get; set; }
+        public string TaxType { get; set; }
+        public string TaxCode { get; set; }
+        public string TaxPerc { get; set; }
+        public string BillDiscount { get; set; }
+        public string SignFlag { get; set; }
+        public string Signature { get; set; }
+        public string NoOfOutstandingInvoice { get; set; }
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string Address3 { get; set; }
+        public string Street { get; set; }
+        public string Block { get; set; }
+        public string City { get; set; }
+        public string Zipcode { get; set; }
+        public string State { get; set; }
+        public string CountryName { get; set; }
+        public string PhoneNo { get; set; }
+        public string GSTNo { get; set; }
+        public string AttachmentEntry { get; set; }
+        public List<PurchaseOrderDetails> PurchaseOrderDetails { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorvoTor.Models.DomainClasses
+{
+    public class SalesReturn
+    {
+        public string SalesReturnNo { get; set; }
+    }
+}
