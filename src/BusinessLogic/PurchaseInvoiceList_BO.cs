@@ -4,11 +4,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public DomainClasses.ResponseModel PurchaseInvoiceList(DomainClasses.CurrentUser model)
         {
             try

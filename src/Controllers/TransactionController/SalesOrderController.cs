@@ -1,8 +1,6 @@
 using DorvoTor.Models.BusinessLayer;
-using DorvoTor.Models.DataLayer;
 using DorvoTor.Models.DomainClasses;
 using DorvoTor.Models.LogTracker;
-using DorvoTor.Models.ViewModels;
 using System;
 using System.Drawing;
 using System.Globalization;

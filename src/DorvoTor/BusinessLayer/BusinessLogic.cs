@@ -8,7 +8,6 @@ using System.Web.Http;
 using System.IO;
 using System.Drawing;
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.DataLayer;
 using DorvoTor.Models.BusinessLayer;
 using DorvoTor.Models.LogTracker;
 using Newtonsoft.Json;
@@ -18,9 +17,6 @@ using SAPbobsCOM;
 using System.Data.OleDb;
 using System.Net.Mail;
 using System.Data.Odbc;
-using static DorvoTor.Models.DomainClasses.InvoiceResult;
-using static DorvoTor.Models.DomainClasses.GetBussinessofCustomerResult;
-using static DorvoTor.Models.DomainClasses.AppPriceListresult;
 using static DorvoTor.Models.BusinessLayer.BusinessLogic;
 namespace DorvoTor.Models.BusinessLayer
 {

@@ -600,11 +600,6 @@ namespace DorvoTor.Models.BusinessLayer
         }
         #endregion
 
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string FileNamePart(string value)
         {
             if (value == null)

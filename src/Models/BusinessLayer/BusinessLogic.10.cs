@@ -559,11 +559,6 @@ namespace DorvoTor.Models.BusinessLayer
 
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string ExportFilePath(string folder, string fileName)
         {
             string expectedDir = Path.GetDirectoryName(Path.GetFullPath(folder + "_"));

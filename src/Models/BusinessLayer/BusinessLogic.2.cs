@@ -12,11 +12,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public ResponseModel ScannedInvoiceList(CurrentUser model)
         {
             try

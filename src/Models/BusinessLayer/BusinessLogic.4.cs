@@ -12,9 +12,7 @@ using DorvoTor;
 using System.IO;
 using System.Web;
 using System.Web.Http;
-using Owin;
 using System.Web.Security;
-using Microsoft.AspNet.Identity;
 using System.Net.Http;
 using System.Data.SqlTypes;
 using CrystalDecisions.CrystalReports.Engine;
@@ -1288,11 +1286,6 @@ namespace DorvoTor.Models.BusinessLayer
                 return _responseModel;
             }
             return _responseModel;
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -1,6 +1,5 @@
 using FirebaseAdmin.Messaging;
 using DorvoTor.Controllers;
-using DorvoTor.Models.DataContext;
 using DorvoTor.Models.DomainClasses;
 using Newtonsoft.Json;
 using SAPbobsCOM;

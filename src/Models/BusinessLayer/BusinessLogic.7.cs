@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using System.Web;
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.ExceptionLayer;
 using DorvoTor.Models.SqlConnections;
-using DorvoTor.Models.GeographyAPI;
 using DorvoTor.Models.LogTracker;
-using DorvoTor.Models.MessagingLayer;
 
 namespace DorvoTor.Models.BusinessLayer
 {

@@ -361,10 +361,5 @@ WHERE INV12.""DocEntry"" = T0.""DocEntry"") AS ItemCount ON 1=1 LEFT JOIN OSLP S
             }
             return sqlDataAccessLayer.responseData("InvoiceList");
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -394,6 +394,15 @@ namespace DorvoTor.Models.BusinessLayer
 
         #endregion
 
+        // The draft exported by SaveXML becomes an invoice: its object type is set to oInvoices.
+        private static void ModifyXML(string filePath)
+        {
+            System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+            xml.Load(filePath);
+            xml.SelectSingleNode("/BOM/BO/AdmInfo/Object").InnerText = ((int)SAPbobsCOM.BoObjectTypes.oInvoices).ToString();
+            xml.Save(filePath);
+        }
+
         /// <summary>
         /// Doubles single quotes so a value can be placed inside a SQL string literal.
         /// </summary>

@@ -10,7 +10,6 @@ using System.Configuration;
 using System.Net.Mail;
 using System.Drawing.Imaging;
 using System.Drawing;
-using DorvoTor.Models.DataLayer;
 using System.IO;
 
 namespace DorvoTor.Models.BusinessLayer

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Timers;
 using System.Web;
 using SAPbobsCOM;
-using static DorvoTor.Models.DomainClasses.SalesorderlineClss;
 using Newtonsoft.Json;
 
 namespace DorvoTor.Models.BusinessLayer

@@ -540,10 +540,5 @@ namespace DorvoTor.Models.BusinessLayer
             }
         }
         #endregion
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -1,7 +1,6 @@
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.Entities;
 using DorvoTor.Models.LogTracker;
 using DorvoTor.Models.SqlConnections;
 using Newtonsoft.Json;
@@ -317,11 +316,6 @@ namespace DorvoTor.Models.BusinessLayer
                 }
             }
             return _responseModel;
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

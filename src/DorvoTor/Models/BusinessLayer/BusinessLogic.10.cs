@@ -1,7 +1,4 @@
 using DorvoTor.Models.DomainClasses;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
 using Newtonsoft.Json;
 using SAPbobsCOM;
 using System;
@@ -16,11 +13,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         internal ResponseModel PostingInventoryTransfer(InventoryTransfer model)
         {
             string ConnectivityInfo = DIAPIConnectCompay();

@@ -550,10 +550,6 @@ namespace DorvoTor.Models.BusinessLayer
         #endregion InventoryTransferRequestDetails
 
         #region EscapeSqlValue
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion EscapeSqlValue
 
     }

@@ -525,14 +525,5 @@ GROUP BY
             }
             return "";
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            if (value == null)
-            {
-                return value;
-            }
-            return value.Replace("'", "''");
-        }
     }
 }

@@ -3,7 +3,6 @@ using System.Web;
 using System.Data;
 using System.Data.Common;
 using System.Data.Odbc;
-using static DorvoTor.Models.Indol;
 using Newtonsoft.Json;
 using SAPbobsCOM;
 using System.Web.UI;

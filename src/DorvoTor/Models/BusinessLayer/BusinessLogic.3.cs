@@ -19,11 +19,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         //-----------------POSTING INVOICE WITH FOC ADDED--------------//
         internal ResponseModel PostingInvoice_focadded(PostingInvoiceHeader model)
         {

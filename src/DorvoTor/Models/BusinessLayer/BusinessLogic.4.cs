@@ -684,10 +684,5 @@ namespace DorvoTor.Models.BusinessLayer
             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
-
-        private static string EscapeSqlLiteral(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
-        }
     }
 }

@@ -12,11 +12,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         internal ResponseModel PostingIncomingPayment_old1(IncomingPayment model)
         {
             var connectJson = DIAPIConnectCompay();

@@ -379,10 +379,5 @@ FROM CRD1 T1 WHERE ""CardCode"" = '{0}' GROUP BY T1.""CardCode"", T1.""Address""
             }
             return sqlDataAccessLayer.responseData("FilterCategory");
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Configuration;
 using SAPbobsCOM;
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.DataHandler;
 using Newtonsoft.Json;
 using DorvoTor.Models.LogTracker;
 using System.IO;
@@ -575,10 +574,5 @@ namespace DorvoTor.Models.BusinessLayer
             return sqlDataAccessLayer.responseData("ReportInvByProduct");
         }
         #endregion
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

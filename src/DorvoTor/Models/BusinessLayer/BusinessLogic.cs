@@ -1,4 +1,3 @@
-using DorvoTor.Models.ConnClasses;
 using DorvoTor.Models.DomainClasses;
 using DorvoTor.Models.SqlConnections;
 using SAPbobsCOM;
@@ -38,11 +37,6 @@ namespace DorvoTor.Models.BusinessLayer
             chatlog = "";
             fs = null;
             objWriter = null;
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         public void write_log(string status)

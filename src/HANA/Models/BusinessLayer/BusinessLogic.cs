@@ -1,5 +1,4 @@
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.ServiceLayer;
 using SAPbobsCOM;
 using System.Drawing.Imaging;
 using System.Net.Http;

@@ -16,11 +16,6 @@ namespace DorvoTor.Models.BusinessLayer
 {
     public partial class BusinessLogic
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         internal ResponseModel PostingInventoryTransferBinToBin(InventoryTransfer model)
         {
 

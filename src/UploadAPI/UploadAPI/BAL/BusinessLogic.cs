@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Configuration;
 using DorvoTor.Infrastructure;
 using DorvoTor.Models.DomainClasses;
-using Model.DomainClasses;
 using System.Globalization;
 using System.IO;
-using ErrorLogger;
 using SAPbobsCOM;
 using System.Web.Http;
-using ErrorLoggerr;
 
 namespace DorvoTor.Models.BusinessLayer
 {

@@ -12,7 +12,6 @@ using SAPbobsCOM;
 using System.Globalization;
 using System.Data.OleDb;
 using System.Data.SqlClient;
-using DorvoTor.Models.DataLogics;
 
 using FirebaseAdmin.Messaging;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using SAPbobsCOM;
-using DorvoTor.Models.Connection;
 using DorvoTor.Models.DomainClasses;
 using DorvoTor.Models.SqlConnections;
 using DorvoTor.Models.LogTracker;
@@ -405,10 +404,5 @@ namespace DorvoTor.Models.BusinessLayer
         }
 
         #endregion
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return (value ?? string.Empty).Replace("'", "''");
-        }
     }
 }

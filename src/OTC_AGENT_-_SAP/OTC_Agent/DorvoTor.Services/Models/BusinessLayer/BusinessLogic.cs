@@ -1,9 +1,7 @@
-using DorvoTor.Models.ConnectionSAP;
 using System;
 using SAPbobsCOM;
 using System.Web;
 using DorvoTor.Models.DomainClasses;
-using DorvoTor.Models.DatabaseLayer;
 using DorvoTor.Models.LogTracker;
 using System.IO;
 using System.Linq;

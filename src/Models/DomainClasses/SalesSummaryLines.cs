@@ -1,0 +1,10 @@
+namespace DorvoTor.Models.DomainClasses
+{
+    public class CashSales
+    {
+    }
+
+    public class OtherSales
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DorvoTor.Models.DomainClasses
+{
+    public class SettlementExpensesDetails : PostingSettlementExpensesDetails
+    {
+    }
+}
