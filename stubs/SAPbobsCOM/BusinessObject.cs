@@ -103,12 +103,12 @@ namespace SAPbobsCOM
 
         public bool GetByKey(int DocEntry) => Co.Run(() =>
         {
-            var h = Co.Query($"SELECT * FROM \"{Tabs[0]}\" WHERE \"{Key}\" = ?", DocEntry).Rows;
+            var h = Co.Rows($"SELECT * FROM \"{Tabs[0]}\" WHERE \"{Key}\" = ?", DocEntry);
             if (h.Count == 0) throw new DiException(-2028, "No matching records found");
             H = new Row(h[0]);
             foreach (var c in children)
             {
-                c.Rows.All = Co.Query($"SELECT * FROM \"{Tabs[c.Tab]}\" WHERE \"{c.Fk}\" = ? ORDER BY \"{c.LineKey}\"", DocEntry).Rows.Select(d => new Row(d)).ToList();
+                c.Rows.All = Co.Rows($"SELECT * FROM \"{Tabs[c.Tab]}\" WHERE \"{c.Fk}\" = ? ORDER BY \"{c.LineKey}\"", DocEntry).Select(d => new Row(d)).ToList();
                 if (c.Rows.All.Count == 0) c.Rows.All.Add(new Row());
                 c.Rows.Cur = 0;
             }

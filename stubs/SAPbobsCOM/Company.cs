@@ -153,24 +153,26 @@ namespace SAPbobsCOM
                  cols.Select(c => r.V[c]).ToArray());
         }
 
-        internal object Scalar(string sql, params object[] args) => Query(sql, args).Rows.Select(r => r.Values.FirstOrDefault()).FirstOrDefault();
+        internal object Scalar(string sql, params object[] args) => Query(sql, args).Rows.Select(r => r[0]).FirstOrDefault();
 
-        internal (List<string> Cols, List<Type> Types, List<Dictionary<string, object>> Rows) Query(string sql, params object[] args)
+        // Rows as column -> value, without the nulls.
+        internal List<Dictionary<string, object>> Rows(string sql, params object[] args)
+        {
+            var q = Query(sql, args);
+            return q.Rows.Select(r => Enumerable.Range(0, r.Length).Where(i => r[i] != null).ToDictionary(i => q.Cols[i], i => r[i])).ToList();
+        }
+
+        internal (List<string> Cols, List<Type> Types, List<object[]> Rows) Query(string sql, params object[] args)
         {
             if (!Connected) throw new DiException(-1, "You are not connected to a company");
-            var rows = new List<Dictionary<string, object>>();
+            var rows = new List<object[]>();
             using (var c = Cmd(sql, args))
             using (var rd = c.ExecuteReader())
             {
                 var names = Enumerable.Range(0, rd.FieldCount).Select(rd.GetName).ToList();
                 // the stand-in database keeps a lower-case twin of each upper-case column (CANCELED, canceled): HANA has one
                 var idx = Enumerable.Range(0, names.Count).Where(i => names[i] != names[i].ToLowerInvariant() || !names.Contains(names[i].ToUpperInvariant())).ToList();
-                while (rd.Read())
-                {
-                    var d = new Dictionary<string, object>();
-                    foreach (var i in idx) if (!rd.IsDBNull(i)) d[names[i]] = Plain(rd.GetValue(i));
-                    rows.Add(d);
-                }
+                while (rd.Read()) rows.Add(idx.Select(i => rd.IsDBNull(i) ? null : Plain(rd.GetValue(i))).ToArray());
                 return (idx.Select(i => names[i]).ToList(), idx.Select(rd.GetFieldType).ToList(), rows);
             }
         }
@@ -180,9 +182,9 @@ namespace SAPbobsCOM
             v is decimal m ? (object)(double)m : v is long l && l >= int.MinValue && l <= int.MaxValue ? (int)l : v is short s ? (int)s : v;
 
         // A query from the code, under a savepoint inside a transaction so that a bad query does not spoil it.
-        internal (List<string> Cols, List<Type> Types, List<Dictionary<string, object>> Rows) Read(string sql)
+        internal (List<string> Cols, List<Type> Types, List<object[]> Rows) Read(string sql)
         {
-            var r = default((List<string>, List<Type>, List<Dictionary<string, object>>));
+            var r = default((List<string>, List<Type>, List<object[]>));
             if (Run(() => r = Query(sql), false) != 0) throw new COMException(errMsg, errCode);
             return r;
         }
@@ -199,7 +201,7 @@ namespace SAPbobsCOM
         readonly Company co;
         List<string> cols = new List<string>();
         List<Type> types = new List<Type>();
-        List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+        List<object[]> rows = new List<object[]>();
         int pos;
 
         internal Recordset(Company c) { co = c; }
@@ -214,12 +216,9 @@ namespace SAPbobsCOM
         {
             int i = key is string n ? cols.FindIndex(c => string.Equals(c, n, StringComparison.OrdinalIgnoreCase)) : Convert.ToInt32(key);
             if (i < 0 || i >= cols.Count) throw new COMException("Invalid field name or index: " + key);
-            var name = cols[i];
-            return new Field(() =>
-            {
-                if (pos < rows.Count && rows[pos].TryGetValue(name, out var v)) return v;
-                return types[i] == typeof(string) ? "" : types[i].IsValueType ? Company.Plain(Activator.CreateInstance(types[i])) : null;
-            }, v => throw new COMException("Field is read-only"));
+            return new Field(() => (pos < rows.Count ? rows[pos][i] : null) ??
+                (types[i] == typeof(string) ? "" : types[i].IsValueType ? Company.Plain(Activator.CreateInstance(types[i])) : null),
+                v => throw new COMException("Field is read-only"));
         });
     }
 

@@ -42,7 +42,7 @@ namespace SAPbobsCOM
                 int bt = l.Get<int>("BaseType");
                 if (bt > 0 && l.Has("BaseEntry") && isNew && CancelOf == null)
                 {
-                    var bl = Co.Query($"SELECT * FROM \"{Tables[bt][1]}\" WHERE \"DocEntry\" = ? AND \"LineNum\" = ?", l.V["BaseEntry"], l.Get<int>("BaseLine")).Rows.FirstOrDefault()
+                    var bl = Co.Rows($"SELECT * FROM \"{Tables[bt][1]}\" WHERE \"DocEntry\" = ? AND \"LineNum\" = ?", l.V["BaseEntry"], l.Get<int>("BaseLine")).FirstOrDefault()
                              ?? throw new DiException(-5002, $"Base document line {l.V["BaseEntry"]}/{l.Get<int>("BaseLine")} of object {bt} not found");
                     foreach (var c in Copied) if (!l.Has(c) && bl.ContainsKey(c)) l.Set(c, bl[c]);
                     if (!l.Has("Quantity")) l.Set("Quantity", bl.TryGetValue("OpenQty", out var q) ? q : bl["Quantity"]);

@@ -222,7 +222,7 @@ namespace SAPbobsCOM
         internal override object NextKey()
         {
             if (H.Has("CardCode")) return H.V["CardCode"];
-            var s = Co.Query("SELECT \"BeginStr\", \"NextNumber\" FROM \"NNM1\" WHERE \"Series\" = ?", G<int>("Series")).Rows.FirstOrDefault()
+            var s = Co.Rows("SELECT \"BeginStr\", \"NextNumber\" FROM \"NNM1\" WHERE \"Series\" = ?", G<int>("Series")).FirstOrDefault()
                     ?? throw new DiException(-5002, "Enter a BP code or a numbering series");
             Co.Exec("UPDATE \"NNM1\" SET \"NextNumber\" = \"NextNumber\" + 1 WHERE \"Series\" = ?", G<int>("Series"));
             return (s.TryGetValue("BeginStr", out var p) ? p : "") + Convert.ToString(s["NextNumber"]);
@@ -281,8 +281,8 @@ namespace SAPbobsCOM
             Check(co.Run(() =>
             {
                 var k = Params.Data.V.First();
-                d.Data = new Row(co.Query($"SELECT * FROM \"{table}\" WHERE \"{k.Key}\" = ?", k.Value).Rows.FirstOrDefault() ?? throw new DiException(-2028, "No matching records found"));
-                d.Load = child => co.Query($"SELECT * FROM \"@{child}\" WHERE \"DocEntry\" = ? ORDER BY \"LineId\"", d.Data.V["DocEntry"]).Rows.Select(r => new GeneralData { Data = new Row(r) }).ToList();
+                d.Data = new Row(co.Rows($"SELECT * FROM \"{table}\" WHERE \"{k.Key}\" = ?", k.Value).FirstOrDefault() ?? throw new DiException(-2028, "No matching records found"));
+                d.Load = child => co.Rows($"SELECT * FROM \"@{child}\" WHERE \"DocEntry\" = ? ORDER BY \"LineId\"", d.Data.V["DocEntry"]).Select(r => new GeneralData { Data = new Row(r) }).ToList();
             }));
             return d;
         }
