@@ -14,6 +14,7 @@ pkill -f "fastcgi-mono-server4.*socket=tcp:127.0.0.1:9000" 2>/dev/null || true
 dotnet build src/HANA_WebAPI -nologo -v q
 bash stubs/hana/start.sh
 cd "$WEB"
+mkdir -p Log
 # The push stand-in (stubs/FirebaseAdmin) still reads a service account file: one made here, for this machine only.
 if [ ! -f App_Data/firebase-service-account.json ]; then
   mkdir -p App_Data

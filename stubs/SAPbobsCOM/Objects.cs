@@ -51,6 +51,7 @@ namespace SAPbobsCOM
             if (!H.Has("DocDate")) S("DocDate", DateTime.Today);
             foreach (var c in new[] { "DocDueDate", "TaxDate" }) if (!H.Has(c)) S(c, H.V["DocDate"]);
             if (H.Has("CardCode")) S("CardName", Co.Scalar("SELECT \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = ?", H.V["CardCode"]));
+            foreach (var i in Filled(Invoices).Where(i => !i.Has("InvType"))) i.Set("InvType", "13");
             foreach (var a in Filled(AccountPayments)) a.Set("SumApplied", a.Get<double>("GrossAmnt"));
             double checks = Filled(Checks).Sum(c => c.Get<double>("CheckSum")), total = G<double>("CashSum") + G<double>("TrsfrSum") + checks;
             double applied = Filled(Invoices).Sum(i => i.Get<double>("SumApplied")) + Filled(AccountPayments).Sum(a => a.Get<double>("SumApplied"));
