@@ -214,6 +214,12 @@ INSERT INTO "RDR1" ("DocEntry", "LineNum", "TargetType", "TrgetEntry", "LineStat
   (1, 0, -1, NULL, 'O', 'I001', 'Mineral Water 500ml', 50, 50, 1.00, 1.00, 50.00, 54.50, 9, 4.50, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 3, 'SGD', 1),
   (1, 1, -1, NULL, 'O', 'I003', 'Potato Chips 150g', 10, 10, 2.00, 2.00, 20.00, 21.80, 9, 1.80, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 3, 'SGD', 1),
   (2, 0, 15, 1, 'C', 'I002', 'Orange Juice 1L', 10, 0, 3.50, 3.50, 35.00, 38.15, 9, 3.15, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 5, 'SGD', 1);
+-- sales order 4901: placed by C0004 on the website (BP portal), closed, no sales employee (header only)
+INSERT INTO "ORDR" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
+  "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments", "UserSign",
+  "CreateDate", "UpdateDate", "U_CreatedBy") VALUES
+  (51, 4901, 17, 'C', CURRENT_DATE - 20, CURRENT_DATE - 18, CURRENT_DATE - 20, 'C0004', 'Delta Cafe', 9, 0.90, 'SGD', 10.90, 0, 1, -1,
+   15, 4, 'Web order', 1, CURRENT_DATE - 20, CURRENT_DATE - 20, 'WebSite');
 INSERT INTO "ODLN" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
   "Address2", "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments",
   "UserSign", "CreateDate", "UpdateDate", "U_CreatedBy") VALUES
