@@ -115,10 +115,6 @@ namespace DorvoTor.Models.BusinessLayer
                         oInvoice.Lines.PriceAfterVAT = Convert.ToDouble(soDetail.price);
 
                         string S1 = SingleQuery("Select \"Rate\" from OVTG Where \"Code\" = '" + EscapeSqlValue(soDetail.taxCode.ToString()) + "'");
-                        if (S1 != "")
-                        {
-                            S1 = dataset.Tables[2].Rows[0]["Rate"].ToString();
-                        }
                         oInvoice.Lines.WarehouseCode = soDetail.locationCode.ToString();
                         oInvoice.Lines.DiscountPercent = Convert.ToDouble(soDetail.itemDiscount);
                         oInvoice.Lines.TaxCode = soDetail.taxCode.ToString();
@@ -126,7 +122,7 @@ namespace DorvoTor.Models.BusinessLayer
 						
 						string UomE1 = SingleQuery("Select \"UomEntry\" from OUOM where \"UomCode\" = '" + EscapeSqlValue(soDetail.uomCode.ToString()) + "'");
 						if(UomE1 != string.Empty) {
-							oInvoice.Lines.UoMEntry = Convert.ToInt32(dataset.Tables[0].Rows[0]["uomEntry"]);
+							oInvoice.Lines.UoMEntry = Convert.ToInt32(UomE1);
 						}
 
                         oInvoice.Lines.Add();

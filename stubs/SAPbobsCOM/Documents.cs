@@ -28,6 +28,10 @@ namespace SAPbobsCOM
         {
             if (isNew)
             {
+                // A new document needs lines and a business partner that exists, as in the DI API.
+                if (!Filled(L).Any()) throw new DiException(-5002, $"Document without lines: add at least one row to {Tabs[1]}");
+                if (H.Has("CardCode") && Co.Scalar("SELECT 1 FROM \"OCRD\" WHERE \"CardCode\" = ?", H.V["CardCode"]) == null)
+                    throw new DiException(-10, $"[{Tabs[0]}.CardCode] Invalid BP code '{H.V["CardCode"]}'");
                 S("DocEntry", key);
                 if (G<int>("Series") != -1 || !H.Has("DocNum") || CancelOf != null) S("DocNum", NextNum("DocNum", Type)); // -1: manual numbering
                 else if (Co.Scalar($"SELECT 1 FROM \"{Tabs[0]}\" WHERE \"DocNum\" = ?", H.V["DocNum"]) != null)
@@ -49,6 +53,8 @@ namespace SAPbobsCOM
                     if (!H.Has("CardCode") && Type != 67 && Type != 1250000001)
                         S("CardCode", Co.Scalar($"SELECT \"CardCode\" FROM \"{Tables[bt][0]}\" WHERE \"DocEntry\" = ?", l.V["BaseEntry"]));
                 }
+                if (isNew && l.Has("ItemCode") && Co.Scalar("SELECT 1 FROM \"OITM\" WHERE \"ItemCode\" = ?", l.V["ItemCode"]) == null)
+                    throw new DiException(-10, $"[{Tabs[1]}.ItemCode] Invalid item code '{l.V["ItemCode"]}'");
                 if (l.Has("ItemCode") && !l.Has("Dscription")) l.Set("Dscription", Co.Scalar("SELECT \"ItemName\" FROM \"OITM\" WHERE \"ItemCode\" = ?", l.V["ItemCode"]));
                 if (isNew || !l.Has("LineNum")) { l.Set("OpenQty", l.Has("Quantity") ? l.V["Quantity"] : 0); l.Set("LineStatus", CancelOf == null ? "O" : "C"); }
             }

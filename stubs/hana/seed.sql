@@ -162,6 +162,9 @@ INSERT INTO "OITM" ("ItemCode", "ItemName", "FrgnName", "ItmsGrpCod", "CodeBars"
    NULL, 'EX', 'TX', 'N', 'N', 'PCS', 1, 1, 1, 1, 'HO', 1, CURRENT_DATE - 400, CURRENT_DATE - 30, 1.50),
   ('I004', 'Chocolate Bar 50g', NULL, 101, '8880000000042', 82, 0, 100, 'V0002', 'SD-CB50', 'PCS', 1, 'PCS', 1, 0.90, 0.90, NULL,
    NULL, 'EX', 'TX', 'Y', 'N', 'PCS', 1, 1, 1, 1, 'HO', 1, CURRENT_DATE - 400, CURRENT_DATE - 30, 1.20);
+-- SALES: the non-stock item that PostingInvoice_App posts each line of an app sale as (no group, prices or stock)
+INSERT INTO "OITM" ("ItemCode", "ItemName", "PrchseItem", "InvntItem", "VatGourpSa", "UserSign", "CreateDate", "UpdateDate") VALUES
+  ('SALES', 'Sales', 'N', 'N', 'EX', 1, CURRENT_DATE - 400, CURRENT_DATE - 400);
 INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency", "BasePLNum", "UomEntry") VALUES
   ('I001', 1, 0.60, 'SGD', 1, 1), ('I001', 2, 1.00, 'SGD', 1, 1), ('I001', 3, 0.60, 'SGD', 1, 1),
   ('I002', 1, 2.20, 'SGD', 1, 1), ('I002', 2, 3.50, 'SGD', 1, 1), ('I002', 3, 2.20, 'SGD', 1, 1),
@@ -214,6 +217,11 @@ INSERT INTO "RDR1" ("DocEntry", "LineNum", "TargetType", "TrgetEntry", "LineStat
   (1, 0, -1, NULL, 'O', 'I001', 'Mineral Water 500ml', 50, 50, 1.00, 1.00, 50.00, 54.50, 9, 4.50, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 3, 'SGD', 1),
   (1, 1, -1, NULL, 'O', 'I003', 'Potato Chips 150g', 10, 10, 2.00, 2.00, 20.00, 21.80, 9, 1.80, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 3, 'SGD', 1),
   (2, 0, 15, 1, 'C', 'I002', 'Orange Juice 1L', 10, 0, 3.50, 3.50, 35.00, 38.15, 9, 3.15, 'EX', 'EX', 'HO', 'PCS', 1, 17, CURRENT_DATE - 5, 'SGD', 1);
+-- pick list 1: both lines of sales order 5001 released, nothing picked yet
+INSERT INTO "OPKL" ("AbsEntry", "Name", "OwnerCode", "PickDate", "Status", "UserSign", "CreateDate", "UpdateDate") VALUES
+  (1, 'manager', 1, CURRENT_DATE - 2, 'R', 1, CURRENT_DATE - 2, CURRENT_DATE - 2);
+INSERT INTO "PKL1" ("AbsEntry", "PickEntry", "OrderEntry", "OrderLine", "PickQtty", "PickStatus", "RelQtty", "BaseObject") VALUES
+  (1, 0, 1, 0, 0, 'R', 50, 17), (1, 1, 1, 1, 0, 'R', 10, 17);
 -- sales order 4901: placed by C0004 on the website (BP portal), closed, no sales employee (header only)
 INSERT INTO "ORDR" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
   "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments", "UserSign",

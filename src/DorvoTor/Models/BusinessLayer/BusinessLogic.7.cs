@@ -58,7 +58,7 @@ namespace DorvoTor.Models.BusinessLayer
                         Series1 = string.Empty;
                         string sSQLUserSeries = string.Empty;
 
-                        sSQLUserSeries = @"Select T0.""Series"" from NNM1 T0 LEFT JOIN OUSR T1 ON T1.""Fax"" = T0.""U_UserCode"" Where T1.""USER_CODE"" = '{0}' and T0.""$IsForCncl"" = 'Y' and T0.""ObjectCode"" = '13'";
+                        sSQLUserSeries = @"Select T0.""Series"" from NNM1 T0 LEFT JOIN OUSR T1 ON T1.""Fax"" = T0.""U_UserCode"" Where T1.""USER_CODE"" = '{0}' and T0.""IsForCncl"" = 'Y' and T0.""ObjectCode"" = '13'";
                         sSQLUserSeries = string.Format(sSQLUserSeries, EscapeSqlLiteral(model.User));
 
                         Series1 = SingleQuery(sSQLUserSeries);
