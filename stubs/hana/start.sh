@@ -3,7 +3,7 @@
 # PostgreSQL 15 (Debian cluster 15/main) with role SYSTEM/manager and a fresh database DORVOTOR
 # loaded from functions.sql, schema.sql, schema_di.sql, views.sql, seed.sql (those that exist);
 # relay.py on 127.0.0.1:30015 (HANA's port, HANA dialect -> PostgreSQL); a mail catcher
-# (aiosmtpd) on 127.0.0.1:2525 writing mail to .run/mail.log. Pids and logs go to .run/ at the repo root.
+# (mail.py) on 127.0.0.1:2525 writing mail to .run/mail.log. Pids and logs go to .run/ at the repo root.
 # Idempotent: run it again to get a fresh database and restarted relay and mail catcher.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
@@ -35,7 +35,7 @@ start_bg() {
     local name=$1 port=$2 pid; shift 2
     if [ -f "$run/$name.pid" ]; then
         pid=$(cat "$run/$name.pid")
-        grep -qa -e relay.py -e aiosmtpd "/proc/$pid/cmdline" 2>/dev/null && kill "$pid" 2>/dev/null || true
+        grep -qa -e relay.py -e mail.py "/proc/$pid/cmdline" 2>/dev/null && kill "$pid" 2>/dev/null || true
         rm -f "$run/$name.pid"
         for _ in $(seq 20); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null || break; sleep 0.25; done
     fi
@@ -50,5 +50,12 @@ start_bg() {
 }
 
 start_bg relay 30015 /usr/bin/python3 -u "$here/relay.py" 30015 5432
-start_bg mail 2525 /usr/bin/python3 -u -m aiosmtpd -n -l 127.0.0.1:2525
+# the mail server's certificate, made for 127.0.0.1 and trusted by Mono (the code sends with EnableSsl = true)
+if [ ! -f "$run/mail-cert.pem" ]; then
+    openssl req -x509 -newkey rsa:2048 -nodes -keyout "$run/mail-key.pem" -out "$run/mail-cert.pem" -days 3650 \
+        -subj "/CN=127.0.0.1" -addext "subjectAltName=IP:127.0.0.1" 2>/dev/null
+fi
+cert-sync --user "$run/mail-cert.pem" >/dev/null
+OPENSSL_CONF="$here/mail-openssl.cnf" start_bg mail 2525 /usr/bin/python3 -u "$here/mail.py" 2525 \
+    "$run/mail-cert.pem" "$run/mail-key.pem" invoices@dorvotor.example mailpass "$run/mail.log"
 echo "HANA stand-in: DORVOTOR on 127.0.0.1:30015 (relay) -> 127.0.0.1:5432; mail catcher on 127.0.0.1:2525"

@@ -95,6 +95,17 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void InvoiceIsMailedToTheCustomerWithItsPdf()
+        {
+            var answer = Invoice(i => i["SendMail"] = "Yes");
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            Assert.AreEqual("Email sent successfully", (string)answer["ResponseData"]["MailStatus"]);
+            var mail = System.IO.File.ReadAllText(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "../../../../../.run/mail.log"));
+            StringAssert.Contains("MailInvoiceNo_" + No(answer) + ".pdf", mail);
+        }
+
+        [Test]
         public void InvoiceFromASalesOrderTakesItsNumberAndClosesIt()
         {
             var so = No(Api.Post("PostingSalesOrder", Order(Stamp())));
