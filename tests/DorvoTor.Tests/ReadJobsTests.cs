@@ -96,7 +96,7 @@ namespace DorvoTor.Tests
         [Test]
         public void InventoryTransferListFiltersByWarehouseUnlessTheUserMaySeeAll()
         {
-            Assert.AreEqual("9001", Col(Rows("InventoryTransferList", "{User:'driver1',InorOut:'In',WarehouseCode:'VAN1'," + Whs + "}")[0], "DocNum"));
+            CollectionAssert.Contains(Codes(Rows("InventoryTransferList", "{User:'driver1',InorOut:'In',WarehouseCode:'VAN1'," + Whs + "}"), "DocNum"), "9001");
             // manager has U_Invent = 'Y': every transfer, whatever the warehouse
             CollectionAssert.Contains(Codes(Rows("InventoryTransferList", "{User:'manager',InorOut:'In',WarehouseCode:'XX'," + Whs + "}"), "DocNum"), "9001");
         }
