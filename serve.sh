@@ -46,7 +46,7 @@ http {
 CONF
 nginx -c "$RUN/nginx.conf"
 for i in $(seq 1 60); do
-  curl -s -o /dev/null http://127.0.0.1:8080/api/CategoryList && break
+  curl -sf -o /dev/null http://127.0.0.1:8080/api/CategoryList && break
   sleep 1
 done
 echo "server: http://127.0.0.1:8080/api/<Controller>"

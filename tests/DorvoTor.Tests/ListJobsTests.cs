@@ -188,6 +188,14 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void PurchaseInvoiceListGivesTheVendorsInvoices()
+        {
+            var rows = Rows(Api.Post("PurchaseInvoiceList", new { User = "All", VendorCode = "V0001", DocStatus = "O", FromDate = "", ToDate = "" }));
+
+            Assert.AreEqual(156.96m, (decimal)rows.Single(r => Col(r, "SONumber") == "APINV-8201")["NetTotal"]);
+        }
+
+        [Test]
         public void PurchaseOrderListFiltersByStatus()
         {
             var rows = Rows(Api.Post("PurchaseOrderList", Period(new { VendorCode = "", DocStatus = "O" })));

@@ -472,6 +472,18 @@ namespace DorvoTor.Controllers
 
     }
 
+    public class PurchaseInvoiceListController : ApiController
+    {
+        private BusinessLogic BL = new BusinessLogic();
+
+        [HttpPost]
+        public ResponseModel purchaseinvoicelist([FromBody] CurrentUser model)
+        {
+            return BL.PurchaseInvoiceList(model);
+        }
+
+    }
+
     public class PurchaseOrderListController : ApiController
     {
         private BusinessLogic BL = new BusinessLogic();
