@@ -36,9 +36,9 @@ namespace DorvoTor.Models.BusinessLayer
         // As DownloadPDFSalesQuotation: the report of one document, found by its number, exported to PDF.
         private ResponseModel DownloadPDFDocument(string documentNum, string reportKey, string table, string objectId, string prefix)
         {
-            string Response = DIAPIConnectCompay();
+            string error = DIAPIConnectCompay();
 
-            if (Response == "Company Connected Successfully")
+            if (error == "Company Connected Successfully")
             {
                 try
                 {
@@ -73,33 +73,24 @@ namespace DorvoTor.Models.BusinessLayer
                     _responseModel.ResponseData = downloadPDF;
                     _responseModel.StatusCode = 1;
                     _responseModel.StatusMessage = StatusCodes.Success.ToString();
+                    return _responseModel;
                 }
                 catch (Exception ex)
                 {
-                    if (oCompany.Connected)
-                    {
-                        oCompany.Disconnect();
-                    }
-                    InvoiceReturn res = new InvoiceReturn();
-                    res.Error = ex.ToString();
-                    _responseModel.ResponseData = res;
-                    _responseModel.StatusCode = Convert.ToInt32(StatusCodes.Failed);
-                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                    error = ex.ToString();
                 }
-            }
-            else
-            {
-                if (oCompany.Connected)
-                {
-                    oCompany.Disconnect();
-                }
-                InvoiceReturn res = new InvoiceReturn();
-                res.Error = Response.ToString();
-                _responseModel.ResponseData = res;
-                _responseModel.StatusCode = Convert.ToInt32(StatusCodes.Failed);
-                _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             }
 
+            // the connection or the export failed
+            if (oCompany.Connected)
+            {
+                oCompany.Disconnect();
+            }
+            InvoiceReturn res = new InvoiceReturn();
+            res.Error = error;
+            _responseModel.ResponseData = res;
+            _responseModel.StatusCode = Convert.ToInt32(StatusCodes.Failed);
+            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
     }
