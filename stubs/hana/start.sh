@@ -50,10 +50,11 @@ start_bg() {
 }
 
 start_bg relay 30015 /usr/bin/python3 -u "$here/relay.py" 30015 5432
-# the mail server's certificate, made for 127.0.0.1 and trusted by Mono (the code sends with EnableSsl = true)
+# the mail server's certificate, made for 127.0.0.1 and trusted by Mono (the code sends with EnableSsl = true);
+# its subject is new each time, as cert-sync drops a trusted certificate whose subject a new one repeats
 if [ ! -f "$run/mail-cert.pem" ]; then
     openssl req -x509 -newkey rsa:2048 -nodes -keyout "$run/mail-key.pem" -out "$run/mail-cert.pem" -days 3650 \
-        -subj "/CN=127.0.0.1" -addext "subjectAltName=IP:127.0.0.1" 2>/dev/null
+        -subj "/CN=127.0.0.1/O=DorvoTor mail stand-in $(date +%s%N)" -addext "subjectAltName=IP:127.0.0.1" 2>/dev/null
 fi
 cert-sync --user "$run/mail-cert.pem" >/dev/null
 OPENSSL_CONF="$here/mail-openssl.cnf" start_bg mail 2525 /usr/bin/python3 -u "$here/mail.py" 2525 \
