@@ -30,6 +30,14 @@ namespace DorvoTor.Models.BusinessLayer
                 oDocument.Comments = model.Remark;
                 oDocument.NumAtCard = model.CustomerRefNo;
                 oDocument.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
+                if (model.createUser != string.Empty)
+                {
+                    string SalesPrson = SingleQuery("SELECT IFNULL(T0.\"salesPrson\", 0) as \"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = '" + EscapeSqlValue(model.createUser) + "' ");
+                    if (SalesPrson != string.Empty && Convert.ToInt32(SalesPrson) != 0)
+                    {
+                        oDocument.SalesPersonCode = Convert.ToInt32(SalesPrson);
+                    }
+                }
 
                 foreach (PurchaseOrderDetails _item in model.PurchaseOrderDetails)
                 {

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using System.Data.Odbc;
 using System.Globalization;
 
 namespace DorvoTor.Models.BusinessLayer
@@ -175,7 +175,7 @@ namespace DorvoTor.Models.BusinessLayer
                             return_Entry = oCompany.GetNewObjectKey().ToString();
                             DocNo1 = DocNo1 + " & Sales Return ";
                             Query = " Select DocNum,DocTotal from ORIN where DocEntry= '" + return_Entry + "'";
-                            sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                            sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                             datatable1 = new DataTable();
                             sqlDataAdapter.Fill(datatable1);
                             return_Amnt = Convert.ToDouble(datatable1.Rows[0]["DocTotal"].ToString());

@@ -28,7 +28,8 @@ namespace SAPbobsCOM
     {
         internal abstract Row R { get; }
         internal T G<T>(string c) => R.Get<T>(c);
-        internal void S(string c, object v) => R.Set(c, v);
+        // SAP keeps a document's dates (DocDate, TaxDate, DocDueDate, ...) without the time of day.
+        internal void S(string c, object v) => R.Set(c, v is DateTime d ? d.Date : v);
         public UserFields UserFields => new UserFields(R);
     }
 

@@ -26,6 +26,9 @@ CREATE OR REPLACE FUNCTION to_date(timestamp) RETURNS date LANGUAGE sql IMMUTABL
 -- number LIKE pattern: HANA compares the number as a string (T0."GroupCode" LIKE '%').
 CREATE OR REPLACE FUNCTION hana_number_like(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::text LIKE $2';
 CREATE OPERATOR ~~ (LEFTARG = numeric, RIGHTARG = text, FUNCTION = hana_number_like);
+-- string + number: HANA converts the string to a number for the arithmetic (IFNULL(MAX("U_InvNo"), 1000) + 1).
+CREATE OR REPLACE FUNCTION hana_text_plus(text, integer) RETURNS numeric LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric + $2';
+CREATE OPERATOR + (LEFTARG = text, RIGHTARG = integer, FUNCTION = hana_text_plus);
 
 -- DUMMY: HANA's one-row table, with a lower-case view so that unquoted "FROM DUMMY" resolves.
 CREATE TABLE "DUMMY" ("DUMMY" varchar(1) NOT NULL DEFAULT 'X');

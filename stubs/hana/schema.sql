@@ -79,7 +79,7 @@ CREATE TABLE "OCRD" ("CardCode" varchar(15) PRIMARY KEY, "CardName" varchar(100)
   "validFor" char(1) DEFAULT 'Y', "frozenFor" char(1) DEFAULT 'N', "BillToDef" varchar(50), "ShipToDef" varchar(50),
   "AtcEntry" integer, "CreateDate" timestamp, "UpdateDate" timestamp, "UserSign" integer, "TaxIdNum2" varchar(32),
   "TaxIdNum3" varchar(32), "U_ExpCode" varchar(15), "U_AllowFOC" varchar(10), "U_CC_Email" varchar(254),
-  "U_To_Email" varchar(254), "U_ShowShippingAddress" varchar(10), "U_Outlet" varchar(50), "U_Bank" varchar(30));
+  "U_To_Email" varchar(254), "U_ShowShippingAddress" varchar(10), "U_Outlet" varchar(50), "U_Bank" varchar(30), "U_NonInv" varchar(10));
 CREATE TABLE "CRD1" ("Address" varchar(50), "CardCode" varchar(15), "Street" varchar(100), "Block" varchar(100),
   "ZipCode" varchar(20), "City" varchar(100), "County" varchar(100), "Country" varchar(3), "State" varchar(3),
   "UserSign" integer, "LineNum" integer, "TaxCode" varchar(8), "Building" varchar(100), "AdresType" char(1) DEFAULT 'B',
@@ -214,8 +214,10 @@ DECLARE
   "U_PaymentType" varchar(30), "U_CardCode" varchar(15), "U_OutletCode" varchar(50), "U_VendorName" varchar(100)';
   d text[];
 BEGIN
-  FOREACH d SLICE 1 IN ARRAY ARRAY[['ORCT','RCT1','RCT2','RCT3','RCT4'],['OVPM','VPM1','VPM2','VPM3','VPM4']] LOOP
-    EXECUTE format('CREATE TABLE %I (%s)', d[1], hdr);
+  -- d[6]: the table's own user fields (the incoming payment's visit stamp and place)
+  FOREACH d SLICE 1 IN ARRAY ARRAY[['ORCT','RCT1','RCT2','RCT3','RCT4', ', "U_DateTime" varchar(50), "U_Latitude" varchar(50),
+      "U_Longitude" varchar(50), "U_CurrentAddress" varchar(254)'],['OVPM','VPM1','VPM2','VPM3','VPM4','']] LOOP
+    EXECUTE format('CREATE TABLE %I (%s%s)', d[1], hdr, d[6]);
     -- cheques
     EXECUTE format('CREATE TABLE %I ("DocNum" integer, "LineID" integer, "DueDate" timestamp, "CheckNum" integer,
       "BankCode" varchar(30), "Branch" varchar(50), "AcctNum" varchar(50), "CheckSum" numeric(19,6) DEFAULT 0, "Currency" varchar(3),
@@ -282,7 +284,7 @@ BEGIN
   EXECUTE format('CREATE TABLE "@SET2" (%s, "U_GroupNo" varchar(50), "U_GroupNme" varchar(100), "U_Amount" numeric(19,6),
     PRIMARY KEY ("DocEntry", "LineId"))', lin);
   EXECUTE format('CREATE TABLE "@OSCU" (%s, "U_VanCode" varchar(50), "U_DocDate" timestamp)', hdr);
-  EXECUTE format('CREATE TABLE "@SCU1" (%s, "U_CardCode" varchar(100), "U_Status" varchar(20), "U_Area" varchar(100),
+  EXECUTE format('CREATE TABLE "@SCU1" (%s, "U_CardCode" varchar(100), "U_CardName" varchar(100), "U_Status" varchar(20), "U_Area" varchar(100),
     "U_Mon" varchar(10), "U_Tue" varchar(10), "U_Wed" varchar(10), "U_Thu" varchar(10), "U_Fri" varchar(10), "U_Sat" varchar(10),
     "U_Sun" varchar(10), PRIMARY KEY ("DocEntry", "LineId"))', lin);
   EXECUTE format('CREATE TABLE "@SCPATY" (%s, "U_SalPer" varchar(100), "U_CDate" timestamp, "U_DevDte" timestamp,

@@ -21,7 +21,7 @@ INSERT INTO "OVTG" ("Code", "Name", "Category", "Rate", "Account") VALUES
 INSERT INTO "OCTG" ("GroupNum", "PymntGroup", "ExtraDays") VALUES (-1, 'Cash Basic', 0), (1, 'Net 30', 30), (2, 'Net 60', 60);
 INSERT INTO "OACT" ("AcctCode", "AcctName", "FormatCode", "Postable", "Levels", "GroupMask", "U_PaymentMode", "U_ShowInList") VALUES
   ('100101', 'Cash in Hand', '100101', 'Y', 5, 1, 'Cash', 'No'),
-  ('100201', 'Bank - DBS Current', '100201', 'Y', 5, 1, 'Bank', 'No'),
+  ('100201', 'Bank - DBS Current', '100201', 'Y', 5, 1, 'BankTransfer', 'No'),
   ('100301', 'Cheques Received', '100301', 'Y', 5, 1, 'Cheque', 'No'),
   ('110101', 'Accounts Receivable', '110101', 'Y', 5, 1, NULL, 'No'),
   ('110501', 'GST Input', '110501', 'Y', 5, 1, NULL, 'No'),
@@ -125,6 +125,8 @@ INSERT INTO "OCRD" ("CardCode", "CardName", "CardType", "GroupCode", "Address", 
   ('V0002', 'Snack Distributors', 'S', 102, '2 Supplier Way', '500002', '+65 6200 0002', '', 'Sue Chan', '', 0, 0, 0,
    2, 0, 0, 3, 'SGD', '+65 9200 0002', 'Singapore', 'SG', 'sales@supplier2.example', NULL, NULL, -1, NULL, 'TX', 'TX',
    '210101', 'Y', 'N', 'BILL', 'SHIP', CURRENT_DATE - 300, CURRENT_DATE - 1, 1, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+-- Gamma Retail is a non-invoice customer: its sales leave stock by goods issue instead of an A/R invoice
+UPDATE "OCRD" SET "U_NonInv" = 'Yes' WHERE "CardCode" = 'C0003';
 INSERT INTO "CRD1" ("Address", "CardCode", "Street", "Block", "ZipCode", "City", "Country", "State", "LineNum", "AdresType",
   "Address2", "Address3", "StreetNo", "Building") VALUES
   ('BILL', 'C0001', '10 Alpha Street', '', '100010', 'Singapore', 'SG', '', 0, 'B', 'Unit 01-01', '', '10', 'Alpha Building'),
@@ -228,6 +230,23 @@ INSERT INTO "ORDR" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "Do
   "CreateDate", "UpdateDate", "U_CreatedBy") VALUES
   (51, 4901, 17, 'C', CURRENT_DATE - 20, CURRENT_DATE - 18, CURRENT_DATE - 20, 'C0004', 'Delta Cafe', 9, 0.90, 'SGD', 10.90, 0, 1, -1,
    15, 4, 'Web order', 1, CURRENT_DATE - 20, CURRENT_DATE - 20, 'WebSite');
+-- sales order 4902: open, C0002, taken by driver1 today and signed; I001 twice (the second line free of charge) and I003,
+-- all three lines released in pick list 2
+INSERT INTO "ORDR" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
+  "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments", "UserSign",
+  "CreateDate", "UpdateDate", "U_CreatedBy", "U_Signature") VALUES
+  (52, 4902, 17, 'O', CURRENT_DATE, CURRENT_DATE + 2, CURRENT_DATE, 'C0002', 'Beta Foods', 9, 2.16, 'SGD', 26.16, 0, 1, 2, 15, 2,
+   'Van order', 1, CURRENT_DATE, CURRENT_DATE, 'Mobile', 'iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==');
+INSERT INTO "RDR1" ("DocEntry", "LineNum", "LineStatus", "ItemCode", "Dscription", "Quantity", "OpenQty", "Price", "PriceBefDi",
+  "LineTotal", "GTotal", "VatPrcnt", "VatSum", "VatGroup", "TaxCode", "WhsCode", "UomCode", "UomEntry", "ObjType", "DocDate", "Currency",
+  "SlpCode", "U_FocItem") VALUES
+  (52, 0, 'O', 'I001', 'Mineral Water 500ml', 12, 12, 1.00, 1.00, 12.00, 13.08, 9, 1.08, 'EX', 'EX', 'VAN1', 'PCS', 1, 17, CURRENT_DATE, 'SGD', 2, 'N'),
+  (52, 1, 'O', 'I001', 'Mineral Water 500ml', 1, 1, 0, 0, 0, 0, 9, 0, 'EX', 'EX', 'VAN1', 'PCS', 1, 17, CURRENT_DATE, 'SGD', 2, 'Y'),
+  (52, 2, 'O', 'I003', 'Potato Chips 150g', 6, 6, 2.00, 2.00, 12.00, 13.08, 9, 1.08, 'EX', 'EX', 'VAN1', 'PCS', 1, 17, CURRENT_DATE, 'SGD', 2, 'N');
+INSERT INTO "OPKL" ("AbsEntry", "Name", "OwnerCode", "PickDate", "Status", "UserSign", "CreateDate", "UpdateDate") VALUES
+  (2, 'driver1', 2, CURRENT_DATE, 'R', 1, CURRENT_DATE, CURRENT_DATE);
+INSERT INTO "PKL1" ("AbsEntry", "PickEntry", "OrderEntry", "OrderLine", "PickQtty", "PickStatus", "RelQtty", "BaseObject") VALUES
+  (2, 0, 52, 0, 0, 'R', 12, 17), (2, 1, 52, 1, 0, 'R', 1, 17), (2, 2, 52, 2, 0, 'R', 6, 17);
 INSERT INTO "ODLN" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
   "Address2", "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments",
   "UserSign", "CreateDate", "UpdateDate", "U_CreatedBy") VALUES
@@ -274,6 +293,8 @@ INSERT INTO "INV12" ("DocEntry", "StreetS", "StreetNoS", "BlockS", "BuildingS", 
   (2, '12 Alpha Street', '12', '', 'Alpha Warehouse', 'Singapore', '100012', '', '', 'SG', 'Loading Bay', '', '', '10 Alpha Street', 'Singapore', '100010', 'SG'),
   (3, '20 Beta Avenue', '20', '', '', 'Singapore', '200020', '', '', 'SG', '', '', '', '20 Beta Avenue', 'Singapore', '200020', 'SG'),
   (4, '30 Gamma Road', '30', '', '', 'Singapore', '300030', '', '', 'SG', '', '', '', '30 Gamma Road', 'Singapore', '300030', 'SG');
+-- invoice 1004 replaces an invoice of the old system, dated 15/03/2024 there
+UPDATE "OINV" SET "U_OldInvDate" = '2024-03-15' WHERE "DocNum" = 1004;
 -- credit note 3001 (C0001, open, against invoice 1001) and sales return 3501 (C0002)
 INSERT INTO "ORIN" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
   "NumAtCard", "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments",
@@ -318,6 +339,17 @@ INSERT INTO "PDN1" ("DocEntry", "LineNum", "BaseType", "BaseEntry", "BaseLine", 
   "TaxCode", "WhsCode", "UomCode", "UomEntry", "ObjType", "DocDate", "Currency") VALUES
   (1, 0, 22, 1, 0, '8001', 18, 1, 'C', 'I001', 'Mineral Water 500ml', 240, 0, 0.60, 0.60, 144.00, 156.96, 9, 12.96, 'TX', 'TX', 'HO',
    'PCS', 1, 20, CURRENT_DATE - 3, 'SGD');
+-- goods receipt PO 8091 (V0002, open), received by sales1
+INSERT INTO "OPDN" ("DocEntry", "DocNum", "ObjType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
+  "NumAtCard", "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "Comments",
+  "UserSign", "CreateDate", "UpdateDate") VALUES
+  (51, 8091, 20, 'O', CURRENT_DATE - 8, CURRENT_DATE - 8, CURRENT_DATE - 8, 'V0002', 'Snack Distributors', 'SD-DO-91', 9, 2.59,
+   'SGD', 31.39, 0, 2, 3, 17, 'Chips delivered to the van', 3, CURRENT_DATE - 8, CURRENT_DATE - 8);
+INSERT INTO "PDN1" ("DocEntry", "LineNum", "LineStatus", "ItemCode", "Dscription", "Quantity", "OpenQty", "Price", "PriceBefDi",
+  "LineTotal", "GTotal", "VatPrcnt", "VatSum", "VatGroup", "TaxCode", "WhsCode", "UomCode", "UomEntry", "ObjType", "DocDate", "Currency",
+  "SlpCode") VALUES
+  (51, 0, 'O', 'I003', 'Potato Chips 150g', 24, 24, 1.20, 1.20, 28.80, 31.39, 9, 2.59, 'TX', 'TX', 'HO', 'PCS', 1, 20, CURRENT_DATE - 8,
+   'SGD', 3);
 INSERT INTO "OPCH" ("DocEntry", "DocNum", "ObjType", "DocType", "DocStatus", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName",
   "NumAtCard", "VatPercent", "VatSum", "DocCur", "DocTotal", "PaidToDate", "GroupNum", "SlpCode", "Series", "CntctCode", "Comments",
   "UserSign", "CreateDate", "UpdateDate", "U_InvType") VALUES
@@ -382,6 +414,14 @@ INSERT INTO "ORCT" ("DocEntry", "DocNum", "DocType", "ObjType", "DocDate", "DocD
   (7003, 7003, 'C', 24, CURRENT_DATE - 1, CURRENT_DATE - 1, CURRENT_DATE - 1, 'C0002', 'Beta Foods', NULL, 0, '100301', 20.00, NULL,
    0, NULL, NULL, 'Y', 20.00, 'SGD', 20.00, 'OCBC', 'Cheque on account', 'Incoming Payments - C0002', 5, 20, 2, 1, CURRENT_DATE - 1,
    CURRENT_DATE - 1, 'manager', 'Cheque', 'Cheque', 'C0002', 'CC01');
+-- receipt 6951: cash 15.00 on account from C0004, taken by driver1 on a visit 15 days ago (no order or invoice of his that day)
+INSERT INTO "ORCT" ("DocEntry", "DocNum", "DocType", "ObjType", "DocDate", "DocDueDate", "TaxDate", "CardCode", "CardName", "CashAcct",
+  "CashSum", "PayNoDoc", "NoDocSum", "DocCurr", "DocTotal", "Comments", "JrnlMemo", "Series", "CntctCode", "UserSign", "CreateDate",
+  "UpdateDate", "U_Employee", "U_PayMode", "U_PaymentType", "U_CardCode", "U_OutletCode", "U_DateTime", "U_Latitude", "U_Longitude",
+  "U_CurrentAddress") VALUES
+  (6951, 6951, 'C', 24, CURRENT_DATE - 15, CURRENT_DATE - 15, CURRENT_DATE - 15, 'C0004', 'Delta Cafe', '100101', 15.00, 'Y', 15.00,
+   'SGD', 15.00, 'Cash on account', 'Incoming Payments - C0004', 20, 4, 2, CURRENT_DATE - 15, CURRENT_DATE - 15, 'driver1', 'Cash',
+   'Cash', 'C0004', 'CC01', to_char(CURRENT_DATE - 15, 'YYYYMMDD') || ' 101500', '1.3100', '103.9000', '40 Delta Lane');
 INSERT INTO "RCT1" ("DocNum", "LineID", "DueDate", "CheckNum", "BankCode", "Branch", "AcctNum", "CheckSum", "Currency", "CountryCod",
   "CheckAct") VALUES (7003, 0, CURRENT_DATE + 7, 100123, 'OCBC', 'Orchard', '5550001', 20.00, 'SGD', 'SG', '100301');
 INSERT INTO "RCT2" ("DocNum", "InvoiceId", "DocEntry", "SumApplied", "AppliedFC", "DcntSum", "InvType", "DocTransId", "DocLine",

@@ -60,6 +60,17 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void PurchaseDashboardListsTheWeeksAPInvoicesBySeries()
+        {
+            var details = Details("DashboardPurchaseDetails", "Weekly");
+            var list = details["DashboardPurchaseOrderDetails"];
+
+            Assert.AreEqual("APINV-8201", (string)Doc(list, "8201")["GRANo"]);
+            Assert.AreEqual("Pending", (string)Doc(list, "8201")["Status"]);
+            AssertCounts(details["DashboardPurchaseDetailsCount"][0], list, "NoOfGRA", "PurchaseAmount");
+        }
+
+        [Test]
         public void GRPODetailsGivesTheReceiptLinesAndNotFoundForAnUnknownNumber()
         {
             var answer = Api.Post("GRPODetails", new { GRPONo = "8101" });

@@ -32,6 +32,12 @@ namespace DorvoTor.Tests
             CollectionAssert.AreEqual(new[] { "600101", "600102" }, Rows(Api.Get("AccountCodeList")).Select(r => Col(r, "AcctCode")).OrderBy(c => c));
         }
 
+        [Test]
+        public void AvailableBinInWarehouseGivesTheWarehousesBins()
+        {
+            CollectionAssert.AreEquivalent(new[] { "HO-SYSTEM-BIN-LOCATION", "HO-A01" }, Rows(Api.Post("AvailableBinInWarehouse", new { WarehouseCode = "HO" })).Select(r => Col(r, "BinCode")));
+        }
+
         [TestCase("BPCustomerProductList")]
         [TestCase("CustomerProductList")]
         [TestCase("CustomerProductListHistory")]
@@ -88,6 +94,15 @@ namespace DorvoTor.Tests
             Assert.AreEqual("Yes", Col(row, "AllowFOC"));
         }
 
+        [Test]
+        public void FilterCategoryGivesTheGroupsItemsFromTheLetters()
+        {
+            var rows = Rows(Api.Post("FilterCategory", new { CategoryCode = "101", AlphaValue = "P" }));
+
+            CollectionAssert.AreEqual(new[] { "I003" }, rows.Select(r => Col(r, "ProductCode")).Distinct());
+            Assert.AreEqual(250m, decimal.Parse(Col(rows.Single(r => Col(r, "Warehouse") == "HO"), "StockInHand")));
+        }
+
         [TestCase("EditSODetails")]
         [TestCase("EditSODetailsWithFOC")]
         [TestCase("GetSalesOrderDetails")]
@@ -111,6 +126,15 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void GetItemBinLocationGivesTheBinHoldingTheItem()
+        {
+            var row = Rows(Api.Post("GetItemBinLocation", new { ItemCode = "I002", WarehouseCode = "HO" })).Single();
+
+            Assert.AreEqual("HO-A01", Col(row, "BinLocationCode"));
+            Assert.AreEqual(90m, decimal.Parse(Col(row, "OnHandQty")));
+        }
+
+        [Test]
         public void GetPurchaseOrderDetailsGivesThePurchaseOrder()
         {
             var row = Rows(Api.Post("GetPurchaseOrderDetails", new { PurchaseOrderNo = "8002" }))[0];
@@ -129,9 +153,38 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void GetStockDetailsGivesEachBatchOfTheItemInTheWarehouse()
+        {
+            var rows = Rows(Api.Get("GetStockDetails")).Where(r => Col(r, "ProductCode") == "I004" && Col(r, "Warehouse") == "HO").ToList();
+
+            CollectionAssert.AreEquivalent(new[] { "B2501", "B2502" }, rows.Select(r => Col(r, "BatchNumber")));
+            Assert.AreEqual(182m, decimal.Parse(Col(rows[0], "AvailableQty")));
+            Assert.AreEqual(DateTime.Today.AddDays(180).ToString("dd/MM/yyyy"), Col(rows.Single(r => Col(r, "BatchNumber") == "B2501"), "ExpiryDate"));
+        }
+
+        [Test]
         public void GetStringDetailsGivesTheCompanyConnection()
         {
             Assert.AreEqual("DORVOTOR", Col(Rows(Api.Get("GetStringDetails"))[0], "CompanyDB"));
+        }
+
+        [Test]
+        public void GRPOListGivesTheGoodsReceiptsOfTheUsersSalesEmployee()
+        {
+            var rows = Rows(Api.Post("GRPOList", Period(new { User = "sales1", VendorCode = "" })));
+
+            CollectionAssert.AreEqual(new[] { "GRPO-8091" }, rows.Select(r => Col(r, "SONumber")));
+            Assert.AreEqual(31.39m, decimal.Parse(Col(rows[0], "NetTotal")));
+            Assert.AreEqual(DateTime.Today.AddDays(-8).ToString("dd/MM/yyyy"), Col(rows[0], "SODate"));
+        }
+
+        [TestCase("InvoiceList")]
+        [TestCase("ScannedInvoiceList")]
+        public void InvoiceListsCountTheInvoicesLines(string job)
+        {
+            var row = Rows(Api.Post(job, new { User = "All", CustomerCode = "", FromDate = "", ToDate = "", DocStatus = "", DocNo = "1003", Priority = "" })).Single();
+
+            Assert.AreEqual("2", Col(row, "NoOfItemCount"));
         }
 
         [Test]
@@ -176,6 +229,16 @@ namespace DorvoTor.Tests
             CollectionAssert.AreEquivalent(new[] { "CN-3001", "INV-1002" }, rows.Select(r => Col(r, "InvoiceNo")));
             Assert.AreEqual(-21.8m, (decimal)rows.Single(r => Col(r, "InvoiceNo") == "CN-3001")["BalanceAmount"]);
             Assert.AreEqual(146.2m, (decimal)rows.Single(r => Col(r, "InvoiceNo") == "INV-1002")["BalanceAmount"]);
+        }
+
+        [Test]
+        public void ProductGivesTheItemWithItsOwnCartonPrice()
+        {
+            var row = Rows(Api.Post("Product", new { ProductCode = "I002" })).Single();
+
+            Assert.AreEqual(40m, decimal.Parse(Col(row, "CartonPrice")));
+            Assert.AreEqual(3.5m, decimal.Parse(Col(row, "Price")));
+            Assert.AreEqual(90m, decimal.Parse(Col(row, "StockInHand")));
         }
 
         [Test]
@@ -227,6 +290,28 @@ namespace DorvoTor.Tests
             Assert.AreEqual("CHEQUE", Col(rows[0], "PayMode"));
         }
 
+        [Test]
+        public void RouteSchedulerListGivesTheReceiptOfADayWithoutOrdersOrInvoices()
+        {
+            var day = DateTime.Today.AddDays(-15).ToString("yyyyMMdd");
+            var row = Rows(Api.Post("RouteSchedulerList", new { User = "driver1", FromDate = day, ToDate = day })).Single();
+
+            Assert.AreEqual("Incoming Payment", Col(row, "Type"));
+            Assert.AreEqual("6951", Col(row, "DocNum"));
+            Assert.AreEqual(day, Col(row, "DatePart"));
+            Assert.AreEqual("1.3100", Col(row, "U_Latitude"));
+        }
+
+        [Test]
+        public void VendorDetailsGivesTheVendorWithItsAddress()
+        {
+            var row = Rows(Api.Post("VendorDetails", new { VendorCode = "V0001" })).Single();
+
+            Assert.AreEqual("Fresh Supplies Pte Ltd", Col(row, "CustomerName"));
+            Assert.AreEqual("1 Supplier Way", Col(row, "Street"));
+            Assert.AreEqual("Singapore Dollar", Col(row, "CurrencyName"));
+        }
+
         [TestCase("CustomerAddress", "{CustomerCode:'C9999'}")]
         [TestCase("DuplicateInvoiceDetails", "{InvoiceNo:'9999'}")]
         [TestCase("EditSODetails", "{SalesOrderNo:'9999'}")]
@@ -237,6 +322,12 @@ namespace DorvoTor.Tests
         [TestCase("OutstandingInvoiceList_App", "{CustomerCode:'C0004'}")] // nothing open
         [TestCase("BPSalesOrderList", "{CustomerCode:'C0001',DocStatus:'',FromDate:'',ToDate:''}")] // only mobile orders
         [TestCase("OutgoingPaymentList", "{User:'driver1',CustomerCode:'',FromDate:'',ToDate:''}")] // paid out by manager
+        [TestCase("Product", "{ProductCode:'X999'}")]
+        [TestCase("FilterCategory", "{CategoryCode:'100',AlphaValue:'Z'}")]
+        [TestCase("VendorDetails", "{VendorCode:'C0001'}")] // a customer
+        [TestCase("AvailableBinInWarehouse", "{WarehouseCode:'VAN1'}")] // no bins
+        [TestCase("GetItemBinLocation", "{ItemCode:'I002',WarehouseCode:'VAN1'}")]
+        [TestCase("GRPOList", "{User:'nobody',VendorCode:'',DocStatus:'',FromDate:'',ToDate:''}")]
         public void UnknownOrUnmatchedDocumentIsNotFound(string job, string body)
         {
             var answer = Api.Post(job, JObject.Parse(body));

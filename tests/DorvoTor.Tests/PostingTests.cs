@@ -81,17 +81,18 @@ namespace DorvoTor.Tests
             Assert.AreEqual("C0002", (string)so["CustomerCode"]);
         }
 
-        [Test]
-        public void InvoicePaidInCashIsClosedByItsReceipt()
+        [TestCase("Cash", "CashAcct", "100101")]
+        [TestCase("BankTransfer", "TrsfrAcct", "100201")]
+        public void InvoicePaidOnTheSpotIsClosedByItsReceipt(string paymode, string account, string code)
         {
-            var answer = Invoice(i => i["Paymode"] = "Cash");
+            var answer = Invoice(i => { i["Paymode"] = paymode; i["BankTransferDate"] = Day; });
 
             Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
             var inv = Api.Post("InvoiceDetails", new { InvoiceNo = No(answer) })["ResponseData"][0];
             Assert.AreEqual("C", (string)inv["InvoiceStatus"]);
             Assert.AreEqual(2.18m, (decimal)inv["PaidAmount"]);
             var receipt = (string)answer["ResponseData"]["ReceiptNo"];
-            Assert.AreEqual("100101", Str($"SELECT \"CashAcct\" FROM \"ORCT\" WHERE \"DocNum\" = {receipt}"));
+            Assert.AreEqual(code, Str($"SELECT \"{account}\" FROM \"ORCT\" WHERE \"DocNum\" = {receipt}"));
         }
 
         [Test]
@@ -116,15 +117,24 @@ namespace DorvoTor.Tests
             Assert.AreEqual("C", Str($"SELECT \"DocStatus\" FROM \"ORDR\" WHERE \"DocNum\" = {so}"));
         }
 
+        static object Delivery(string stamp, string number = "", string status = null) => new
+        {
+            DONumber = number, status, DODate = Day, customerCode = "C0002", remark = stamp, DiscountPercentage = "0", createUser = "manager", Signature = "", Image = "",
+            PostingDeliveryOrderDetails = new[] { new { productCode = "I004", qty = "2", price = "1.50", itemDiscount = "0", taxCode = "EX", uomCode = "PCS", locationCode = "HO" } }
+        };
+
+        static object Schedule(string number, string code, string name) => new
+        {
+            ScheduleCustomerNo = number, VanCode = "VAN1", DocDate = Day,
+            PostingScheduleCustomerDetails = new[] { new { CustomerCode = code, CustomerName = name, Area = "North", Status = "Active",
+                Monday = "Y", Tuesday = "N", Wednesday = "N", Thursday = "N", Friday = "N", Saturday = "N", Sunday = "N" } }
+        };
+
         [Test]
         public void DeliveryOrderIsPosted()
         {
             var s = Stamp();
-            var answer = Api.Post("PostingDeliveryOrder", new
-            {
-                DONumber = "", DODate = Day, customerCode = "C0002", remark = s, DiscountPercentage = "0", createUser = "manager", Signature = "", Image = "",
-                PostingDeliveryOrderDetails = new[] { new { productCode = "I004", qty = "2", price = "1.50", itemDiscount = "0", taxCode = "EX", uomCode = "PCS", locationCode = "HO" } }
-            });
+            var answer = Api.Post("PostingDeliveryOrder", Delivery(s));
 
             Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
             var d = Api.Post("DeliveryOrderDetails", new { DeliveryOrderNo = No(answer) })["ResponseData"][0];
@@ -371,6 +381,90 @@ namespace DorvoTor.Tests
             CollectionAssert.AreEqual(new object[] { "C0004", "I003", 4m }, row.ItemArray);
         }
 
+        [Test]
+        public void InvoiceForAParticularCustomerIsPostedInTheUsersSeries()
+        {
+            var s = Stamp();
+            var answer = Api.Post("PostingInvoiceForParticularCustomer", InvoiceBody(s));
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            var row = Api.Query($"SELECT \"CardCode\", \"Series\", \"SlpCode\" FROM \"OINV\" WHERE \"DocNum\" = {No(answer)} AND \"Comments\" = '{s}'").Rows[0];
+            CollectionAssert.AreEqual(new object[] { "C0001", 11, 1 }, row.ItemArray);
+        }
+
+        [Test]
+        public void SaleToANonInvoiceCustomerLeavesStockByGoodsIssue()
+        {
+            var answer = Api.Post("PostingInvoiceForParticularCustomer", InvoiceBody(Stamp(), i => i["customerCode"] = "C0003"));
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            StringAssert.Contains("Goods Issue Created", (string)answer["StatusMessage"]);
+            var row = Api.Query($"SELECT h.\"Comments\", l.\"ItemCode\", l.\"Quantity\" FROM \"OIGE\" h JOIN \"IGE1\" l ON l.\"DocEntry\" = h.\"DocEntry\" WHERE h.\"DocNum\" = {No(answer)}").Rows[0];
+            CollectionAssert.AreEqual(new object[] { "C0003 : Instead of A/R Invoice", "I001", 2m }, row.ItemArray);
+        }
+
+        [Test]
+        public void DraftInvoiceIsNumberedAndThenConvertedIntoAnInvoice()
+        {
+            var s = Stamp();
+            var draft = Api.Post("PostingDraftInvoice", InvoiceBody(s));
+
+            Assert.AreEqual(8, (int)draft["StatusCode"], draft.ToString());
+            Assert.AreEqual(s, Str($"SELECT \"Comments\" FROM \"ODRF\" WHERE \"U_InvNo\" = '{No(draft)}'"));
+            var answer = Api.Post("ConvertInvoiceFromDraft", new { InvoiceNo = No(draft) });
+            Assert.AreEqual(8, (int)answer["StatusCode"], answer.ToString());
+            var row = Api.Query($"SELECT h.\"CardCode\", h.\"Comments\", l.\"ItemCode\", l.\"Quantity\" FROM \"OINV\" h JOIN \"INV1\" l ON l.\"DocEntry\" = h.\"DocEntry\" WHERE h.\"DocNum\" = {No(answer)} AND h.\"Comments\" = '{s}'").Rows[0];
+            CollectionAssert.AreEqual(new object[] { "C0001", s, "I001", 2m }, row.ItemArray);
+        }
+
+        [Test]
+        public void APInvoiceIsPostedOnceAndAnswersItsNumber()
+        {
+            var s = Stamp();
+            var answer = Api.Post("PostingAPInvoice", InvoiceBody(s, i => { i["VendorCode"] = "V0001"; i["PostingInvoiceDetails"][0]["productCode"] = "I002"; i["PostingInvoiceDetails"][0]["taxCode"] = "TX"; }));
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            var row = Api.Query($"SELECT h.\"DocNum\", h.\"CardCode\", l.\"ItemCode\", l.\"Quantity\" FROM \"OPCH\" h JOIN \"PCH1\" l ON l.\"DocEntry\" = h.\"DocEntry\" WHERE h.\"Comments\" = '{s}'").Rows.Cast<System.Data.DataRow>().Single();
+            CollectionAssert.AreEqual(new object[] { Convert.ToInt32(No(answer)), "V0001", "I002", 2m }, row.ItemArray);
+        }
+
+        [Test]
+        public void DeliveryOrderIsUpdatedWhileOpen()
+        {
+            var no = No(Api.Post("PostingDeliveryOrder", Delivery(Stamp())));
+            var s = Stamp();
+            var answer = Api.Post("PostingDeliveryOrder", Delivery(s, no, "O"));
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            Assert.AreEqual(no, No(answer));
+            Assert.AreEqual(s, Str($"SELECT \"Comments\" FROM \"ODLN\" WHERE \"DocNum\" = {no}"));
+        }
+
+        [Test]
+        public void SalesReturnIsUpdatedWhileOpen()
+        {
+            var s = Stamp();
+            var due = Convert.ToDateTime(Api.Scalar("SELECT \"DocDueDate\" FROM \"ORDN\" WHERE \"DocNum\" = 3501")).ToString("yyyyMMdd");
+            var answer = Api.Post("PostingSalesReturn", new { SRNumber = "3501", status = "O", SRDate = due, customerCode = "C0002", remark = s, createUser = "manager", Signature = "", Image = "" });
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            Assert.AreEqual("3501", No(answer));
+            Assert.AreEqual(s, Str("SELECT \"Comments\" FROM \"ORDN\" WHERE \"DocNum\" = 3501"));
+        }
+
+        [Test]
+        public void ScheduleLinesHoldTheCustomersCodeAndName()
+        {
+            const string line = "SELECT \"U_CardCode\" || '|' || \"U_CardName\" FROM \"@SCU1\" WHERE \"DocEntry\" = ";
+            var created = Api.Post("PostingScheduleCustomer", Schedule("", "C0004", "Delta Cafe"));
+            Assert.AreEqual(1, (int)created["StatusCode"], created.ToString());
+            Assert.AreEqual("C0004|Delta Cafe", Str(line + No(created)));
+            var answer = Api.Post("PostingScheduleCustomer", Schedule(No(created), "C0002", "Beta Foods"));
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            Assert.AreEqual("C0002|Beta Foods", Str(line + No(created)));
+        }
+
         static IEnumerable<TestCaseData> Refused()
         {
             yield return new TestCaseData("PostingSalesOrder", Order(Stamp(), o => o["customerCode"] = "NOPE"), 422, "Invalid BP code").SetName("RefusedSalesOrderForAnUnknownCustomer");
@@ -380,6 +474,13 @@ namespace DorvoTor.Tests
             yield return new TestCaseData("PostingReceipt", JObject.FromObject(new { CustomerCode = "C0001", RefNo = "", ReceiptsDetail = new object[0] }), 2, "Reference No should not be empty").SetName("RefusedReceiptWithoutReference");
             yield return new TestCaseData("UpdateDeliveryStatusSO", JObject.FromObject(new { SalesOrderNo = "99999", DeliveryStatus = "Delivered" }), 2, "cannot be found").SetName("RefusedDeliveryStatusOfAnUnknownOrder");
             yield return new TestCaseData("TrackingScanUpdate", JObject.FromObject(new { InvoiceNumber = "99999" }), 2, "cannot be found").SetName("RefusedTrackingScanOfAnUnknownInvoice");
+            yield return new TestCaseData("PostingInvoiceForParticularCustomer", InvoiceBody(Stamp(), i => i["customerCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedInvoiceForAParticularCustomerUnknown");
+            yield return new TestCaseData("PostingDraftInvoice", InvoiceBody(Stamp(), i => i["customerCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedDraftInvoiceForAnUnknownCustomer");
+            yield return new TestCaseData("ConvertInvoiceFromDraft", JObject.FromObject(new { InvoiceNo = "99999" }), 2, "Invoice :Document without lines").SetName("RefusedConversionOfAnUnknownDraft");
+            yield return new TestCaseData("PostingAPInvoice", InvoiceBody(Stamp(), i => i["VendorCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedAPInvoiceForAnUnknownVendor");
+            yield return new TestCaseData("PostingDeliveryOrder", JObject.FromObject(Delivery(Stamp(), "6001", "C")), 2, "Status must be Open").SetName("RefusedUpdateOfAClosedDeliveryOrder");
+            yield return new TestCaseData("PostingSalesReturn", JObject.FromObject(new { SRNumber = "3501", status = "C", SRDate = Day, customerCode = "C0002" }), 2, "Status must be Open").SetName("RefusedUpdateOfAClosedSalesReturn");
+            yield return new TestCaseData("PostingScheduleCustomer", JObject.FromObject(Schedule("99999", "C0004", "Delta Cafe")), 2, "No matching records found").SetName("RefusedUpdateOfAnUnknownSchedule");
         }
 
         [TestCaseSource(nameof(Refused))]

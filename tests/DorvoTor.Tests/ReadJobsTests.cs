@@ -136,6 +136,64 @@ namespace DorvoTor.Tests
             CollectionAssert.DoesNotContain(codes, "1004");
         }
 
+        [Test]
+        public void InvoiceDetailsAllGivesEveryInvoiceWithItsDate()
+        {
+            var row = Rows(Api.Get("InvoiceDetailsAll")).Single(r => Col(r, "InvoiceNumber") == "1003");
+
+            Assert.AreEqual("C0002", Col(row, "CustomerCode"));
+            Assert.AreEqual(DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), Col(row, "InvoiceDate"));
+        }
+
+        [Test]
+        public void SalesOrderDetailsAllFlagsTheSignedOrder()
+        {
+            var rows = Rows(Api.Get("GetSalesOrderDetailsAll"));
+
+            Assert.AreEqual("Y", Col(rows.Single(r => Col(r, "SONumber") == "4902"), "SignFlag"));
+            Assert.AreEqual("N", Col(rows.Single(r => Col(r, "SONumber") == "5001"), "SignFlag"));
+        }
+
+        [Test]
+        public void InvoiceForIncomingPaymentGivesTheCustomersOpenInvoices()
+        {
+            var row = Rows("GetInvoiceForIncomingPayment", "{CustomerCode:'C0003'}").Single(r => Col(r, "InvoiceNo") == "1004");
+
+            Assert.AreEqual("PO-G-77", Col(row, "ReferenceNo"));
+            Assert.AreEqual(DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), Col(row, "InvoiceDate"));
+        }
+
+        // 4902 has I001 on two lines: still one row, counting its three lines
+        [TestCase("", "")]
+        [TestCase("2000-01-01", "2100-12-31")]
+        public void PickListGivesAnOrderOnceWithItsNumberOfLines(string from, string to)
+        {
+            var row = Rows("PickList", "{DocType:'SO',DocNo:'4902',FromDate:'" + from + "',ToDate:'" + to + "'}").Single();
+
+            Assert.AreEqual("3", Col(row, "NoOfItem"));
+            Assert.AreEqual("R", Col(row, "PickListStatus"));
+        }
+
+        [Test]
+        public void PickListDetailsGivesTheOrdersReleasedLines()
+        {
+            var rows = Rows("PickListDetails", "{SalesOrderNo:'4902'}");
+
+            Assert.AreEqual(3, rows.Count);
+            Assert.AreEqual(6m, (decimal)rows.Single(r => Col(r, "ItemCode") == "I003")["RELEASE_QTY."]);
+        }
+
+        [TestCase("ReOrderSO", "{SalesOrderNo:'5001'}", "SONumber", "SO-5001")]
+        [TestCase("ReOrderDO", "{DeliveryOrderNo:'6001'}", "DONumber", "DO-6001")]
+        [TestCase("ReInvoice", "{InvoiceNo:'1004'}", "InvoiceDate", "15/03/2024")] // its old system's date
+        [TestCase("ReInvoiceList", "{CustomerCode:'C0002'}", "InvoiceNumber", "INV-1003")]
+        [TestCase("ReOrderSOList", "{CustomerCode:'C0001'}", "SONumber", "SO-5001")]
+        [TestCase("ReOrderDOList", "{CustomerCode:'C0002'}", "DONumber", "DO-6001")]
+        public void ReorderJobsGiveTheDocumentToRepeat(string job, string body, string column, string value)
+        {
+            CollectionAssert.Contains(Codes(Rows(job, body), column), value);
+        }
+
         [TestCase("LocationBasedLogin", "{User:'nobody'}")]
         [TestCase("BPLogin", "{Username:'C0001',Password:'wrong'}")]
         [TestCase("CustomerList", "{GroupCode:'999',User:'All'}")]
@@ -156,6 +214,16 @@ namespace DorvoTor.Tests
         [TestCase("NotificationsList", "{User:'nobody'}")]
         [TestCase("ScannedInvoiceList", "{User:'nobody'," + All + "}")]
         [TestCase("InvoiceByTracking", "{TrackingNo:'TRK9999'}")]
+        [TestCase("GetInvoiceForIncomingPayment", "{CustomerCode:'C9999'}")]
+        [TestCase("PickList", "{DocType:'SO',DocNo:'9999',FromDate:'',ToDate:''}")]
+        [TestCase("PickList", "{DocType:'INV',DocNo:'1003',FromDate:'',ToDate:''}")] // open, but not a reserve invoice
+        [TestCase("PickListDetails", "{SalesOrderNo:'9999'}")]
+        [TestCase("ReOrderSO", "{SalesOrderNo:'9999'}")]
+        [TestCase("ReOrderDO", "{DeliveryOrderNo:'9999'}")]
+        [TestCase("ReInvoice", "{InvoiceNo:'9999'}")]
+        [TestCase("ReInvoiceList", "{CustomerCode:'C9999'}")]
+        [TestCase("ReOrderSOList", "{CustomerCode:'C9999'}")]
+        [TestCase("ReOrderDOList", "{CustomerCode:'C9999'}")]
         public void UnknownUserCustomerOrDocumentIsNotFound(string job, string body)
         {
             var answer = Api.Post(job, JObject.Parse(body));

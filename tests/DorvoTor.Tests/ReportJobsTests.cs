@@ -67,6 +67,15 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void InvoiceSummaryListsEachInvoiceOnceWithItsWarehouse()
+        {
+            var rows = Rows(Api.Post("ReportInvoiceSummary", Range("manager", "C0001")));
+            CollectionAssert.AreEqual(new[] { "1001", "1002" }, rows.Select(r => (string)F(r, "DocNum")));
+            Assert.AreEqual("Head Office", (string)F(rows[1], "WarehouseName"));
+            Assert.AreEqual(146.20m, (decimal)F(rows[1], "Balance"));
+        }
+
+        [Test]
         public void ReceiptReportsTheCashReceipt()
         {
             var row = Row(Api.Post("ReportReceipt", Range("manager", "C0001")), "ReceiptNo", "7001");
@@ -83,6 +92,14 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void SavedReceiptSummaryGivesTheChequeReceipt()
+        {
+            var row = Rows(Api.Post("ReportSavedReceiptSummary", new { User = "manager", ReceiptNo = "7003" })).Single();
+            Assert.AreEqual(20m, (decimal)F(row, "PaidAmount"));
+            Assert.AreEqual(100123, (int)F(row, "CheckNumber"));
+        }
+
+        [Test]
         public void SalesReturnReportsTheCreditNote()
         {
             var row = Row(Api.Post("ReportSalesReturn", Range("manager")), "DocNum", "3001");
@@ -96,6 +113,14 @@ namespace DorvoTor.Tests
             var row = Rows(Api.Post("ReportSalesSummary", Range("manager"))).Single();
             Assert.AreEqual(DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), (string)F(row, "ToDateFormat"));
             Assert.AreEqual("%", (string)F(row, "CustomerCode"));
+        }
+
+        [Test]
+        public void SettlementReportListsTheCustomersCashReceipt()
+        {
+            var row = Row(Api.Post("ReportSettlement", Range("manager", "C0001")), "ReceiptNo", "7001");
+            Assert.AreEqual("Cash", (string)F(row, "PayMode"));
+            Assert.AreEqual(109m, (decimal)F(row, "PaymodeTotal"));
         }
 
         [Test]
@@ -116,20 +141,23 @@ namespace DorvoTor.Tests
         }
 
         [Test]
-        public void StockSummarySplitsSalesAndReturns()
+        public void StockSummarySplitsSalesAndReturnsAfterTheOpening()
         {
-            var row = Row(Api.Post("ReportStockSummary", new { WarehouseCode = "HO", FromDate = From, ToDate = Yesterday }), "ItemCode", "I001");
-            Assert.AreEqual(120m, (decimal)row["SalesQty"]);
+            var row = Row(Api.Post("ReportStockSummary", new { WarehouseCode = "HO", FromDate = Day(-5), ToDate = Yesterday }), "ItemCode", "I001");
+            Assert.AreEqual(20m, (decimal)row["SalesQty"]);
             Assert.AreEqual(20m, (decimal)row["ReturnQty"]);
+            Assert.AreEqual(400m, (decimal)row["OpeningQty"]);
+            Assert.AreEqual(590m, (decimal)row["Balance"]);
         }
 
         [Test]
-        public void StockSummaryAllItemGivesOpeningAndClosing()
+        public void StockSummaryAllItemOpensAtTheFromDateAndMovesToTheClosing()
         {
-            var body = new { Warehouse = "HO", FromDate = From, ToDate = Yesterday };
+            var body = new { Warehouse = "HO", FromDate = Day(-5), ToDate = Yesterday };
             var row = Row(Api.Post("ReportStockSummaryAllItem", body), "ItemCode", "I001");
-            Assert.AreEqual(640m, (decimal)row["Opening Qty"]);
+            Assert.AreEqual(400m, (decimal)row["Opening Qty"]);
             Assert.AreEqual(590m, (decimal)row["Closing Qty"]);
+            Assert.AreEqual(590m, (decimal)row["Opening Qty"] + (decimal)row["Inward Qty"] + (decimal)row["Outward Qty"]);
         }
 
         [Test]
@@ -269,6 +297,16 @@ namespace DorvoTor.Tests
         public void UnknownCustomerDocumentOrUserIsNotFound(string controller, string field, string value)
         {
             var answer = Api.Post(controller, new JObject { [field] = value });
+            Assert.AreEqual(3, (int)answer["StatusCode"], (string)answer["StatusMessage"]);
+        }
+
+        [TestCase("ReportInvoiceSummary")]
+        [TestCase("ReportSettlement")]
+        [TestCase("ReportSavedReceiptSummary")]
+        public void ReportOfAnUnknownCustomerOrReceiptIsNotFound(string controller)
+        {
+            var body = new { User = "manager", CustomerCode = "C9999", Status = "", Warehouse = "", FromDate = From, ToDate = Yesterday, ReceiptNo = "9999" };
+            var answer = Api.Post(controller, body);
             Assert.AreEqual(3, (int)answer["StatusCode"], (string)answer["StatusMessage"]);
         }
     }

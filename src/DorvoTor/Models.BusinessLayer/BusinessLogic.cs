@@ -493,6 +493,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 return _responseModel;
                             }
                         }
+                    }
                         else if (SRNumber != string.Empty & status == "O")
                         {
                             SAPbobsCOM.Documents oOrder = null;
@@ -503,7 +504,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 oCompany.Connect();
                             }
 
-                            string docEntry = SingleQuery("Select DocEntry from ORDN where DocNum = '" + EscapeSql(SRNumber) + "' ");
+                            string docEntry = SingleQuery("Select \"DocEntry\" from ORDN where \"DocNum\" = '" + EscapeSql(SRNumber) + "' ");
 
                             if (oOrder.GetByKey(Convert.ToInt32(docEntry)))
                             {
@@ -567,7 +568,6 @@ namespace DorvoTor.Models.BusinessLayer
                             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                             return _responseModel;
                         }
-                    }
                 }
                 catch (Exception ex)
                 {

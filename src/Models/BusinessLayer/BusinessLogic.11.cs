@@ -61,7 +61,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string CardCode = model.customerCode;
                     string InvoiceDate = model.invoiceDate;
                     string invNum = model.invoiceNumber;
-                    string UserNonInvct = SingleQuery("Select U_NonInv from OCRD where CardCode = '" + (CardCode ?? "").Replace("'", "''") + "' ");
+                    string UserNonInvct = SingleQuery("Select \"U_NonInv\" from OCRD where \"CardCode\" = '" + (CardCode ?? "").Replace("'", "''") + "' ");
                     if (CardCode != "" & InvoiceDate != "" & invNum == "" & UserNonInvct == "" | UserNonInvct == "No")// insert
                     {
                         DateTime date = DateTime.ParseExact(InvoiceDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
@@ -73,7 +73,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             string salePersoncode = string.Empty;
                             string cyrirexSeries = string.Empty;
-                            oRecordSet.DoQuery("SELECT T1.Series, IFNULL(T0.salesPrson,0) as salesPrson FROM OHEM T0 LEFT JOIN NNM2 T1 ON T1.UserSign = T0.UserId  WHERE T0.firstName = '" + (model.createUser ?? "").Replace("'", "''") + "' and T1.ObjectCode = '13'");
+                            oRecordSet.DoQuery("SELECT T1.\"Series\", IFNULL(T0.\"salesPrson\",0) as salesPrson FROM OHEM T0 LEFT JOIN NNM2 T1 ON T1.\"UserSign\" = T0.\"userId\"  WHERE T0.\"firstName\" = '" + (model.createUser ?? "").Replace("'", "''") + "' and T1.\"ObjectCode\" = '13'");
                             if ((oRecordSet.RecordCount > 0))
                             {
                                 oRecordSet.MoveFirst();
@@ -104,7 +104,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     images = Image.FromStream(memoryStream);
                                 }
-                                string filePath = SingleQuery("Select IFNULL(AttachPath,'') as AttachPath from OADP");
+                                string filePath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
                                 string att = filePath.Replace(@"\\", @"\");
                                 signaturepath = att + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp"; //der einfachheit: bmp hard-coded
                                 images.Save(signaturepath, System.Drawing.Imaging.ImageFormat.Bmp);
@@ -138,7 +138,7 @@ namespace DorvoTor.Models.BusinessLayer
                         string dorowscount = "0";
                         if (model.soNo != "")
                         {
-                            oRecordSet.DoQuery("Select T0.DocEntry, T1.LineNum from ORDR T0 LEFT JOIN RDR1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = '" + (model.soNo ?? "").Replace("'", "''") + "'");
+                            oRecordSet.DoQuery("Select T0.\"DocEntry\", T1.\"LineNum\" from ORDR T0 LEFT JOIN RDR1 T1 ON T1.\"DocEntry\" = T0.\"DocEntry\" where  T0.\"DocNum\" = '" + (model.soNo ?? "").Replace("'", "''") + "'");
                             if ((oRecordSet.RecordCount > 0))
                             {
                                 oRecordSet.MoveFirst();
@@ -148,7 +148,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         else if (model.doNo != "")
                         {
-                            oRecordSet.DoQuery("Select T0.DocEntry, T1.LineNum from ODLN T0 LEFT JOIN DLN1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = '" + (model.doNo ?? "").Replace("'", "''") + "'");
+                            oRecordSet.DoQuery("Select T0.\"DocEntry\", T1.\"LineNum\" from ODLN T0 LEFT JOIN DLN1 T1 ON T1.\"DocEntry\" = T0.\"DocEntry\" where  T0.\"DocNum\" = '" + (model.doNo ?? "").Replace("'", "''") + "'");
                             if ((oRecordSet.RecordCount > 0))
                             {
                                 oRecordSet.MoveFirst();
@@ -209,7 +209,7 @@ namespace DorvoTor.Models.BusinessLayer
                         else
                         {
                             string invnum = oCompany.GetNewObjectKey().ToString();
-                            string binreq = BinAbsEntry("Select DocNum from OINV where DocEntry='" + invnum + "'");
+                            string binreq = BinAbsEntry("Select \"DocNum\" from OINV where \"DocEntry\"='" + invnum + "'");
                             ioj.DocNum = binreq;
                             if ((oCompany.InTransaction == true))
                             {
@@ -248,7 +248,7 @@ namespace DorvoTor.Models.BusinessLayer
                         if (giResult == 0)
                         {
                             string giEntry = oCompany.GetNewObjectKey().ToString();
-                            string giNum = BinAbsEntry("Select DocNum from OIGE where DocEntry='" + giEntry + "'");
+                            string giNum = BinAbsEntry("Select \"DocNum\" from OIGE where \"DocEntry\"='" + giEntry + "'");
                             InvoiceReturn gir = new InvoiceReturn();
                             gir.DocNum = giNum;
                             _responseModel.ResponseData = gir;

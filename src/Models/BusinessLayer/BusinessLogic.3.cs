@@ -107,17 +107,17 @@ namespace DorvoTor.Models.BusinessLayer
             {
                 _responseModel = new ResponseModel();
 
-                _stringBuilder.Append(@"SELECT T0.DocEntry, T0.[CardCode] as CustomerCode, T0.[CardName] as CustomerName, T0.[DocNum] as InvoiceNumber, T0.[DocStatus] as InvoiceStatus, 
-                                        REPLACE(CONVERT(CHAR(10), T0.DocDate, 103), '-', '') as InvoiceDate, T0.DocTotal as NetTotal, (DocTotal - PaidToDate) as BalanceAmount,  
-                                        T0.[DiscSum] as TotalDiscount, T0.[PaidToDate] as PaidAmount, T0.[CntctCode] as ContactPersonCode, T0.[CreateDate], T0.[UpdateDate], 
-                                        T0.[Comments] as Remark, T0.[DocTotalFC] as FDocTotal, T0.[VatSumFC] as FTaxAmount, T0.PaidToDate as ReceivedAmount, T0.DocTotal as Total, 
-                                        T0.[DocTotalFC] as FTotal, T0.[DiscSum] as ITotalDiscount, T0.[VatSum] as TaxTotal, T0.PaidToDate as IPaidAmount, T0.[CreateDate], T0.[UpdateDate], 
-                                        T0.DocCur as CurrencyCode, T5.[CurrName] as CurrencyName, (Select top 1 CompnyName from OADM) as CompanyCode, T0.[DocTotal], T0.[DocRate],
-                                        ((T0.DocTotal - T0.VatSum) + T0.DiscSum) as SubTotal, IFNULL((Case when T6.[ECVatGroup] = 'IN' then 'I' when T6.[ECVatGroup] = 'EX' then 'E' 
-                                        when T6.[ECVatGroup] = 'ZR' then 'Z' end),'') as TaxType, T6.[ECVatGroup] as TaxCode, 
-                                        T7.[Rate] as TaxPerc, T0.DiscSum as BillDiscount
-                                        FROM [dbo].[OINV]  T0  LEFT JOIN [dbo].[OCRN]  T5 ON T0.[DocCur] = T5.[CurrCode] LEFT JOIN OCRD T6 ON T0.[CardCode] = T6.[CardCode] 
-                                        LEFT JOIN OVTG T7 ON T6.[ECVatGroup] = T7.[Code] ORDER BY T0.DocNum DESC");
+                _stringBuilder.Append(@"SELECT T0.""DocEntry"", T0.""CardCode"" as CustomerCode, T0.""CardName"" as CustomerName, T0.""DocNum"" as InvoiceNumber, T0.""DocStatus"" as InvoiceStatus, 
+                                        REPLACE(TO_VARCHAR(T0.""DocDate"", 'DD/MM/YYYY'), '-', '') as InvoiceDate, T0.""DocTotal"" as NetTotal, (""DocTotal"" - ""PaidToDate"") as BalanceAmount,  
+                                        T0.""DiscSum"" as TotalDiscount, T0.""PaidToDate"" as PaidAmount, T0.""CntctCode"" as ContactPersonCode, T0.""CreateDate"", T0.""UpdateDate"", 
+                                        T0.""Comments"" as Remark, T0.""DocTotalFC"" as FDocTotal, T0.""VatSumFC"" as FTaxAmount, T0.""PaidToDate"" as ReceivedAmount, T0.""DocTotal"" as Total, 
+                                        T0.""DocTotalFC"" as FTotal, T0.""DiscSum"" as ITotalDiscount, T0.""VatSum"" as TaxTotal, T0.""PaidToDate"" as IPaidAmount, T0.""CreateDate"", T0.""UpdateDate"", 
+                                        T0.""DocCur"" as CurrencyCode, T5.""CurrName"" as CurrencyName, (Select top 1 ""CompnyName"" from OADM) as CompanyCode, T0.""DocTotal"", T0.""DocRate"",
+                                        ((T0.""DocTotal"" - T0.""VatSum"") + T0.""DiscSum"") as SubTotal, IFNULL((Case when T6.""ECVatGroup"" = 'IN' then 'I' when T6.""ECVatGroup"" = 'EX' then 'E' 
+                                        when T6.""ECVatGroup"" = 'ZR' then 'Z' end),'') as TaxType, T6.""ECVatGroup"" as TaxCode, 
+                                        T7.""Rate"" as TaxPerc, T0.""DiscSum"" as BillDiscount
+                                        FROM ""OINV""  T0  LEFT JOIN ""OCRN""  T5 ON T0.""DocCur"" = T5.""CurrCode"" LEFT JOIN OCRD T6 ON T0.""CardCode"" = T6.""CardCode"" 
+                                        LEFT JOIN OVTG T7 ON T6.""ECVatGroup"" = T7.""Code"" ORDER BY T0.""DocNum"" DESC");
 
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();

@@ -1093,10 +1093,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     oPayment.TransferDate = BankTransferDate;
                                     oPayment.TransferSum = DocTotal;
                                     string sTransferAccount = string.Empty;
-                                    if (dataset.Tables[1].Rows.Count > 0)
-                                    {
-                                        sTransferAccount = dataset.Tables[1].Rows[0]["AcctCode"].ToString();
-                                    }
+                                    sTransferAccount = SingleQuery(@"SELECT Top 1 ""AcctCode"" FROM OACT T0 WHERE T0.""U_PaymentMode"" <> '' and T0.""U_PaymentMode"" = 'BankTransfer'");
                                     if (sTransferAccount != string.Empty)
                                     {
                                         oPayment.TransferAccount = sTransferAccount;

@@ -83,16 +83,16 @@ namespace DorvoTor.Models.BusinessLayer
                 {
                     model.CustomerCode = "%";
                 }
-                _stringBuilder.Append("SELECT T0.[DocNum] as InvoiceNo, T0.[DocType], T0.[DocStatus] as DocumentStatus, T0.[CardCode] as CustomerCode, T0.[CardName] as CustomerName, " +
-                    "REPLACE(CONVERT(CHAR(10), T0.DocDate, 103), '-', '') as InvoiceDate, T0.[NumAtCard] as ReferenceNo, T0.[DocCur] as DocumentCurrency, T0.[Address] as Address1, T0.[Address2] as Address2, " +
-                    "T0.[VatPercent] as TaxRate, T0.[VatSum] as TotalTax, T0.[VatSumFC] as FTotalTax, T0.[DiscSum] as TotalDiscount, T0.[DiscSumFC] as FTotalDiscount, T0.[DocRate] as DocumentRate, " +
-                    "T0.[DocTotal] as DocumentTotal, T0.[DocTotalFC] as FDocumentTotal, T0.[PaidToDate] as PaidAmount, T0.[PaidFC] as FPaidAmount, (T0.[DocTotal] - T0.[PaidToDate]) as BalanceDue, " +
-                    "T0.[PeyMethod] as Paymentmethod, IFNULL((Case when T1.[VatGroup] = 'IN' then 'I' when T1.[VatGroup] = 'EX' then 'E' when T1.[VatGroup] = 'ZR' then 'Z' end),'') as TaxType, " +
-                    "T1.[VatGroup] as TaxCode, T0.[CreateDate], T0.[UpdateDate], " +
-                    "T0.[DocDueDate], T1.[CntctPrsn] as ContactPerson, T1.[CreditLine] as CreditLimit , T1.[Balance] as OutstandingAmount, " +
-                    "(T1.CreditLine - T1.Balance) as BalanceAmount,  T1.[Cellular] as CustomerMobileNumber, T1.[E_Mail], T1.[Phone1], T1.[Phone2], " +
-                    "T1.[Fax], T1.[Notes] as Remark, T1.[GroupCode] as CustomerGroupCode  FROM[dbo].[OINV]  T0 INNER JOIN[dbo].[OCRD]  T1 ON T0.[CardCode] = T1.[CardCode] " +
-                     "Where T0.CardCode = '" + SqlLiteral(model.CustomerCode) + "' and T0.[DocStatus] = 'O' ");
+                _stringBuilder.Append("SELECT T0.\"DocNum\" as InvoiceNo, T0.\"DocType\", T0.\"DocStatus\" as DocumentStatus, T0.\"CardCode\" as CustomerCode, T0.\"CardName\" as CustomerName, " +
+                    "REPLACE(TO_VARCHAR(T0.\"DocDate\", 'DD/MM/YYYY'), '-', '') as InvoiceDate, T0.\"NumAtCard\" as ReferenceNo, T0.\"DocCur\" as DocumentCurrency, T0.\"Address\" as Address1, T0.\"Address2\" as Address2, " +
+                    "T0.\"VatPercent\" as TaxRate, T0.\"VatSum\" as TotalTax, T0.\"VatSumFC\" as FTotalTax, T0.\"DiscSum\" as TotalDiscount, T0.\"DiscSumFC\" as FTotalDiscount, T0.\"DocRate\" as DocumentRate, " +
+                    "T0.\"DocTotal\" as DocumentTotal, T0.\"DocTotalFC\" as FDocumentTotal, T0.\"PaidToDate\" as PaidAmount, T0.\"PaidFC\" as FPaidAmount, (T0.\"DocTotal\" - T0.\"PaidToDate\") as BalanceDue, " +
+                    "T0.\"PeyMethod\" as Paymentmethod, IFNULL((Case when T1.\"VatGroup\" = 'IN' then 'I' when T1.\"VatGroup\" = 'EX' then 'E' when T1.\"VatGroup\" = 'ZR' then 'Z' end),'') as TaxType, " +
+                    "T1.\"VatGroup\" as TaxCode, T0.\"CreateDate\", T0.\"UpdateDate\", " +
+                    "T0.\"DocDueDate\", T1.\"CntctPrsn\" as ContactPerson, T1.\"CreditLine\" as CreditLimit , T1.\"Balance\" as OutstandingAmount, " +
+                    "(T1.\"CreditLine\" - T1.\"Balance\") as BalanceAmount,  T1.\"Cellular\" as CustomerMobileNumber, T1.\"E_Mail\", T1.\"Phone1\", T1.\"Phone2\", " +
+                    "T1.\"Fax\", T1.\"Notes\" as Remark, T1.\"GroupCode\" as CustomerGroupCode  FROM \"OINV\"  T0 INNER JOIN \"OCRD\"  T1 ON T0.\"CardCode\" = T1.\"CardCode\" " +
+                     "Where T0.\"CardCode\" = '" + SqlLiteral(model.CustomerCode) + "' and T0.\"DocStatus\" = 'O' ");
                 sqlDataAccessLayer = new Models.SqlConnections.SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
 

@@ -217,16 +217,16 @@ FROM OCRD T0 Where T0.""CardType"" = 'C' and T0.""GroupCode"" like('" + EscapeSq
             {
                 _responseModel = new ResponseModel();
                 Cust.VendorCode = Cust.VendorCode;
-                _stringBuilder.Append("SELECT Top 1 T0.CardCode as CustomerCode, T0.CardName as CustomerName, T0.GroupCode, T0.CntctPrsn as ContactPerson," +
-                    "T1.Address, T1.Street, T1.City,T1.State,T1.ZipCode,T1.Country,  REPLACE(CONVERT(CHAR(10), T0.CreateDate, 103), '-', '') as CreateDate," +
-                    "REPLACE(CONVERT(CHAR(10), T0.UpdateDate, 103), '-', '') as UpdateDate, T0.validFor, T0.frozenFor as Active,T0.Notes as Remark,T0.CreditLine as CreditLimit," +
-                    "T0.Currency as CurrencyCode,T2.CurrName as CurrencyName, T0.ECVatGroup as TaxCode, T3.Name as TaxName, T3.Rate as TaxPercentage, T0.Balance as OutstandingAmount, " +
-                    "(T0.CreditLine - T0.Balance) as Balance, IFNULL((Case when T0.ECVatGroup = 'IN' then 'I' when T0.ECVatGroup = 'EX' then 'E' when T0.ECVatGroup = " +
+                _stringBuilder.Append("SELECT Top 1 T0.\"CardCode\" as CustomerCode, T0.\"CardName\" as CustomerName, T0.\"GroupCode\", T0.\"CntctPrsn\" as ContactPerson," +
+                    "T1.\"Address\", T1.\"Street\", T1.\"City\",T1.\"State\",T1.\"ZipCode\",T1.\"Country\",  REPLACE(CAST(T0.\"CreateDate\" AS char(10)), '-', '') as CreateDate," +
+                    "REPLACE(CAST(T0.\"UpdateDate\" AS char(10)), '-', '') as UpdateDate, T0.\"validFor\", T0.\"frozenFor\" as Active,T0.\"Notes\" as Remark,T0.\"CreditLine\" as CreditLimit," +
+                    "T0.\"Currency\" as CurrencyCode,T2.\"CurrName\" as CurrencyName, T0.\"ECVatGroup\" as TaxCode, T3.\"Name\" as TaxName, T3.\"Rate\" as TaxPercentage, T0.\"Balance\" as OutstandingAmount, " +
+                    "(T0.\"CreditLine\" - T0.\"Balance\") as Balance, IFNULL((Case when T0.\"ECVatGroup\" = 'IN' then 'I' when T0.\"ECVatGroup\" = 'EX' then 'E' when T0.\"ECVatGroup\" = " +
                     "'ZR' then 'Z' end),'') as TaxType " +
-                    "FROM OCRD T0 LEFT JOIN CRD1 T1 ON T0.CardCode = T1.CardCode " +
-                    "Left JOIN OCRN T2 ON T2.CurrCode = T0.Currency " +
-                    "LEFT JOIN OVTG T3 ON T3.Code = T0.ECVatGroup " +
-                    "WHERE T0.CardType = 'S' and T0.CardCode = '" + EscapeSqlLiteral(Cust.VendorCode) + "' ");
+                    "FROM OCRD T0 LEFT JOIN CRD1 T1 ON T0.\"CardCode\" = T1.\"CardCode\" " +
+                    "Left JOIN OCRN T2 ON T2.\"CurrCode\" = T0.\"Currency\" " +
+                    "LEFT JOIN OVTG T3 ON T3.\"Code\" = T0.\"ECVatGroup\" " +
+                    "WHERE T0.\"CardType\" = 'S' and T0.\"CardCode\" = '" + EscapeSqlLiteral(Cust.VendorCode) + "' ");
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
                 this.Query = _stringBuilder.ToString();
@@ -346,8 +346,8 @@ IFNULL(T0.""U_Reason"", '') AS ""Reason"", IFNULL(T0.""U_Remark"", '') AS ""Deli
 LEFT JOIN LATERAL (SELECT TOP 1 * FROM CRD1 WHERE CRD1.""CardCode"" = T1.""CardCode"" AND CRD1.""AdresType"" = 'B' ORDER BY CRD1.""Address"") AS BillAddr ON 1=1 
 LEFT JOIN LATERAL (SELECT TOP 1 * FROM CRD1 WHERE CRD1.""CardCode"" = T1.""CardCode"" AND CRD1.""AdresType"" = 'S' ORDER BY CRD1.""Address"") AS ShipAddr ON 1=1 
 LEFT JOIN LATERAL (SELECT CONCAT(CONCAT(CONCAT(IFNULL(T12.""StreetS"", ''), ' '), IFNULL(T12.""ZipCodeS"", '')), CONCAT(' ', IFNULL(T12.""CountryS"", ''))) AS ""ShipAddress"",
-T12.""ZipCodeS"" FROM INV12 T12 WHERE T12.""DocEntry"" = T0.""DocEntry"") AS ShipTo ON 1=1 LEFT JOIN LATERAL (SELECT COUNT(*) AS ""ItemCount"" FROM INV12
-WHERE INV12.""DocEntry"" = T0.""DocEntry"") AS ItemCount ON 1=1 LEFT JOIN OSLP Slp ON T0.""SlpCode"" = Slp.""SlpCode"" WHERE T0.""CANCELED"" = 'N' " + DocStatus + " AND T0.$CardCode$ LIKE '" + EscapeSqlLiteral(BP) + "' " + criteria + "  " + SAPUserName + " " + DocNo + " " + Priority + " AND IFNULL(NULLIF(T0.$U_OrderStatus$, ''), '') NOT IN ('C') ORDER BY ShipTo.$ZipCodeS$ ASC ";
+T12.""ZipCodeS"" FROM INV12 T12 WHERE T12.""DocEntry"" = T0.""DocEntry"") AS ShipTo ON 1=1 LEFT JOIN LATERAL (SELECT COUNT(*) AS ""ItemCount"" FROM INV1
+WHERE INV1.""DocEntry"" = T0.""DocEntry"") AS ItemCount ON 1=1 LEFT JOIN OSLP Slp ON T0.""SlpCode"" = Slp.""SlpCode"" WHERE T0.""CANCELED"" = 'N' " + DocStatus + " AND T0.$CardCode$ LIKE '" + EscapeSqlLiteral(BP) + "' " + criteria + "  " + SAPUserName + " " + DocNo + " " + Priority + " AND IFNULL(NULLIF(T0.$U_OrderStatus$, ''), '') NOT IN ('C') ORDER BY ShipTo.$ZipCodeS$ ASC ";
                 GetInvoice = GetInvoice.Replace("$", "\"");
                 _stringBuilder.Append(GetInvoice);
                 sqlDataAccessLayer = new SqlConnectionData();

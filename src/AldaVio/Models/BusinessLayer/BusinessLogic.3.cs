@@ -78,7 +78,7 @@ namespace DorvoTor.Models.BusinessLayer
                         objInvoiceDraft.Comments = model.remark;
                         objInvoiceDraft.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
 
-                        string binID = BinAbsEntry("Select IFNULL(max(U_InvNo),1000) + 1 from ODRF ");
+                        string binID = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
                         objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(binID);
 
 
@@ -86,7 +86,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             string Series = string.Empty;
                             string SalesPersonCode = string.Empty;
-                            rs.DoQuery("SELECT T1.Series, IFNULL(T0.salesPrson,0) as salesPrson FROM OHEM T0 LEFT JOIN NNM2 T1 ON T1.UserSign = T0.UserId  WHERE T0.firstName = '" + EscapeSqlLiteral(model.createUser) + "' and T1.ObjectCode = '13'");
+                            rs.DoQuery("SELECT T1.\"Series\", IFNULL(T0.\"salesPrson\",0) as salesPrson FROM OHEM T0 LEFT JOIN NNM2 T1 ON T1.\"UserSign\" = T0.\"userId\"  WHERE T0.\"firstName\" = '" + EscapeSqlLiteral(model.createUser) + "' and T1.\"ObjectCode\" = '13'");
                             if (rs.RecordCount > 0)
                             {
                                 rs.MoveFirst();
@@ -139,7 +139,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         else
                         {
-                            string DocNum = BinAbsEntry("Select IFNULL(max(U_InvNo),1000) from ODRF ");
+                            string DocNum = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) from ODRF ");
                             invoiceRes.DocNum = DocNum;
                             if (oCompany.InTransaction)
                             {
@@ -165,8 +165,8 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             oCompany.Connect();
                         }
-                        string docEntry = SingleQuery("Select DocEntry from ODRF where U_InvNo = '" + EscapeSqlLiteral(invoiceNumber) + "' ");
-                        string lineCount = SingleQuery("Select Count(*) as NoOfLine from DRF1 T0 where T0.DocEntry = '" + EscapeSqlLiteral(docEntry) + "' ");
+                        string docEntry = SingleQuery("Select \"DocEntry\" from ODRF where \"U_InvNo\" = '" + EscapeSqlLiteral(invoiceNumber) + "' ");
+                        string lineCount = SingleQuery("Select Count(*) as NoOfLine from DRF1 T0 where T0.\"DocEntry\" = '" + EscapeSqlLiteral(docEntry) + "' ");
                         int invDocEntry = Convert.ToInt32(docEntry);
                         if (objInvoiceDraft.GetByKey(invDocEntry))
                         {
@@ -304,7 +304,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                         objInvoice = oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oDrafts);
                         objInvoicenew = oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oInvoices);
-                        string _DocIDataEntry = BinAbsEntry("Select top 1 DocEntry from ODRF where U_InvNo='" + EscapeSqlLiteral(Convert.ToString(model.InvoiceNo)) + "' Order by DocEntry DESC");
+                        string _DocIDataEntry = BinAbsEntry("Select top 1 \"DocEntry\" from ODRF where \"U_InvNo\"='" + EscapeSqlLiteral(Convert.ToString(model.InvoiceNo)) + "' Order by \"DocEntry\" DESC");
 
                         if (_DocIDataEntry == "")
                         {
@@ -323,7 +323,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
 
                             string NewObjeKey = oCompany.GetNewObjectKey();
-                            string DocID = BinAbsEntry("Select DocNum from OINV where DocEntry='" + EscapeSqlLiteral(NewObjeKey) + "'");
+                            string DocID = BinAbsEntry("Select \"DocNum\" from OINV where \"DocEntry\"='" + EscapeSqlLiteral(NewObjeKey) + "'");
 
 
                             invoice.DocNum = DocID;

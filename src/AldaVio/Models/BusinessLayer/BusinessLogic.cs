@@ -3,7 +3,7 @@ using Google.Apis.Auth.OAuth2;
 using Newtonsoft.Json;
 using SAPbobsCOM;
 using System;
-using System.Data.SqlClient;
+using System.Data.Odbc;
 using System.Data;
 using DorvoTor.Models.DomainClasses;
 using System.Configuration;
@@ -51,7 +51,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                     string connectionString = ConfigurationManager.ConnectionStrings["sqlConnectionString"].ToString();
 
-                    con_staging = new SqlConnection(connectionString);
+                    con_staging = new OdbcConnection(connectionString);
                     con_staging.Open();
 
 
@@ -102,7 +102,7 @@ namespace DorvoTor.Models.BusinessLayer
                     "WHERE T0.firstName = @createUser ";
 
 
-                    sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                     sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser", model.createUser ?? string.Empty);
                     datatable = new DataTable();
                     sqlDataAdapter.Fill(datatable);
@@ -223,7 +223,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 Query = "Select T0.DocEntry, T1.LineNum from ORDR T0 " +
                                     "LEFT JOIN RDR1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = @soNo";
 
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@soNo", model.soNo ?? string.Empty);
                                 datatable = new DataTable();
                                 sqlDataAdapter.Fill(datatable);
@@ -241,7 +241,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 Query = "Select T0.DocEntry, T1.LineNum from ODLN T0 " +
                                    "LEFT JOIN DLN1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = @doNo";
 
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@doNo", model.doNo ?? string.Empty);
                                 datatable = new DataTable();
                                 sqlDataAdapter.Fill(datatable);
@@ -288,7 +288,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                   + "  Select Rate from OVTG Where Code = @taxCode";
 
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode", invoice.uomCode.ToString());
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode", ItemCode);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@locationCode", invoice.locationCode.ToString());
@@ -647,7 +647,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     docentrys = oCompany.GetNewObjectKey().ToString();
                                     Query = " Select DocNum,DocTotal from OINV where DocEntry= '" + docentrys + "' ";
-                                    sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                     datatable1 = new DataTable();
                                     sqlDataAdapter.Fill(datatable1);
                                     docNum = datatable1.Rows[0]["DocNum"].ToString();
@@ -677,7 +677,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     dARC = " & Sales Return ";
                                     Query = " Select DocNum,DocTotal from ORIN where DocEntry= '" + dDOC + "'";
 
-                                    sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                     datatable1 = new DataTable();
                                     sqlDataAdapter.Fill(datatable1);
 
@@ -731,7 +731,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     "   SELECT Top 1 AcctCode FROM OACT T0 WHERE T0.[U_PaymentMode] <> '' and T0.[U_PaymentMode] = 'BankTransfer' ";
 
 
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 dataset = new DataSet();
                                 sqlDataAdapter.Fill(dataset);
 

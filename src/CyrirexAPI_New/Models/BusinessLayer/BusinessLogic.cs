@@ -90,7 +90,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 using (MemoryStream ms = new MemoryStream(bytes))
                                 {
                                     Image img = Image.FromStream(ms);
-                                    string pathSign = SingleQuery("Select IFNULL(AttachPath,'') as AttachPath from OADP");
+                                    string pathSign = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
                                     var replaceSign = pathSign.Replace("\\\\", "\\");
                                     filePathSign = replaceSign + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                     img.Save(filePathSign, ImageFormat.Bmp);
@@ -192,7 +192,7 @@ namespace DorvoTor.Models.BusinessLayer
                         else
                         {
                             string invEntry = oCompany.GetNewObjectKey().ToString();
-                            string docNumber = BinAbsEntry("Select DocNum from OPCH where DocEntry='" + invEntry + "'");
+                            string docNumber = BinAbsEntry("Select \"DocNum\" from OPCH where \"DocEntry\"='" + invEntry + "'");
                             objInvoiceReturn.DocNum = docNumber;
                             if (oCompany.InTransaction)
                             {

@@ -225,9 +225,9 @@ namespace DorvoTor.Models.BusinessLayer
                 if (model.DocStatus != "") { DocStatus = model.DocStatus; } else { DocStatus = "%"; }
                 if (model.FromDate != string.Empty && model.ToDate != string.Empty)
                 {
-                    Query = " and T0.DocDate >= '" + EscapeSqlValue(model.FromDate) + "' and T0.DocDate <= '" + EscapeSqlValue(model.ToDate) + "'";
+                    Query = " and T0.\"DocDate\" >= '" + EscapeSqlValue(model.FromDate) + "' and T0.\"DocDate\" <= '" + EscapeSqlValue(model.ToDate) + "'";
                 }
-                _stringBuilder.Append(@"SELECT T0.[CardCode] as CustomerCode, T0.[CardName] as CustomerName, T0.[DocNum] as Code, CONCAT(T1.SeriesName,CONCAT('-',T0.[DocNum])) as SONumber, T0.[DocStatus] as SOStatus, REPLACE(CONVERT(CHAR(10), T0.DocDate, 103), '-', '') as SODate, T0.DocTotal as NetTotal, (DocTotal - PaidToDate) as Balance,  T0.[DiscSum] as TotalDiscount, T0.[PaidToDate] as PaidAmount, T0.[CntctCode] as ContactPersonCode, REPLACE(CONVERT(CHAR(10), T0.CreateDate, 103), '-', '') as CreateDate, REPLACE(CONVERT(CHAR(10), T0.UpdateDate, 103), '-', '') as UpdateDate, T0.[Comments] as Remark FROM OPDN T0 LEFT JOIN NNM1 T1 ON T1.Series = T0.Series WHERE T0.CANCELED = 'N' and T1.ObjectCode = '20' and T0.SlpCode = (SELECT TOP 1 T0.salesPrson FROM OHEM T0 WHERE T0.firstName = '" + EscapeSqlValue(User) + "') and T0.DocStatus like '" + EscapeSqlValue(DocStatus) + "' and T0.CardCode like '" + EscapeSqlValue(VendorCode) + "'" + Query + " ORDER BY T0.DocNum DESC");
+                _stringBuilder.Append(@"SELECT T0.""CardCode"" as CustomerCode, T0.""CardName"" as CustomerName, T0.""DocNum"" as Code, CONCAT(T1.""SeriesName"",CONCAT('-',T0.""DocNum"")) as SONumber, T0.""DocStatus"" as SOStatus, TO_VARCHAR(TO_DATE(T0.""DocDate""), 'DD/MM/YYYY') as SODate, T0.""DocTotal"" as NetTotal, (""DocTotal"" - ""PaidToDate"") as Balance,  T0.""DiscSum"" as TotalDiscount, T0.""PaidToDate"" as PaidAmount, T0.""CntctCode"" as ContactPersonCode, REPLACE(CAST(T0.""CreateDate"" AS char(10)), '-', '') as CreateDate, REPLACE(CAST(T0.""UpdateDate"" AS char(10)), '-', '') as UpdateDate, T0.""Comments"" as Remark FROM OPDN T0 LEFT JOIN NNM1 T1 ON T1.""Series"" = T0.""Series"" WHERE T0.CANCELED = 'N' and T1.""ObjectCode"" = '20' and T0.""SlpCode"" = (SELECT TOP 1 T0.""salesPrson"" FROM OHEM T0 WHERE T0.""firstName"" = '" + EscapeSqlValue(User) + @"') and T0.""DocStatus"" like '" + EscapeSqlValue(DocStatus) + @"' and T0.""CardCode"" like '" + EscapeSqlValue(VendorCode) + "'" + Query + @" ORDER BY T0.""DocNum"" DESC");
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
                 Query = _stringBuilder.ToString();
@@ -415,7 +415,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         string WTQ1BaseEntry2 = SingleQuery(WTQ1CheckQry);
 
-                        string NoOfLine = SingleQuery(@"Select Count(*) as NoOfLine from WTQ1 T0 where T0.DocEntry = '" + WTQ1BaseEntry2 + @"' ");
+                        string NoOfLine = SingleQuery(@"Select Count(*) as NoOfLine from WTQ1 T0 where T0.""DocEntry"" = '" + WTQ1BaseEntry2 + @"' ");
                         if(oInventoryTransfer.GetByKey(Convert.ToInt32(WTQ1BaseEntry2)))
                         {
                             try

@@ -86,46 +86,46 @@ namespace DorvoTor.Models.BusinessLayer
                     DocNum = "%";
                 }
                 _stringBuilder.Append(@"SELECT 
-    T3.DocNum,
-    T3.CardCode,
-    T3.CardName,
-    T3.DocDate,
-    T0.PickDate,
-    T0.OwnerCode,
-    T0.Name,
-    T0.Status, 
-T2.ItemCode As 'ItemCode',
-    T2.Dscription As 'ItemName',
-    T2.UomCode,
-    SUM(T1.PickQtty) AS 'PICK_QTY.',
-    SUM(T1.RelQtty) AS 'RELEASE_QTY.',
-    SUM(T2.Quantity) as OrderQty,
-    SUM(T2.Quantity) - SUM(T1.PickQtty) as Balance,T3.DocStatus, '0' StockInHand
+    T3.""DocNum"",
+    T3.""CardCode"",
+    T3.""CardName"",
+    T3.""DocDate"",
+    T0.""PickDate"",
+    T0.""OwnerCode"",
+    T0.""Name"",
+    T0.""Status"", 
+T2.""ItemCode"" As ""ItemCode"",
+    T2.""Dscription"" As ""ItemName"",
+    T2.""UomCode"",
+    SUM(T1.""PickQtty"") AS ""PICK_QTY."",
+    SUM(T1.""RelQtty"") AS ""RELEASE_QTY."",
+    SUM(T2.""Quantity"") as OrderQty,
+    SUM(T2.""Quantity"") - SUM(T1.""PickQtty"") as Balance,T3.""DocStatus"", '0' StockInHand
 FROM      
     OPKL T0
 INNER JOIN 
-    PKL1 T1 ON T0.AbsEntry = T1.AbsEntry    
+    PKL1 T1 ON T0.""AbsEntry"" = T1.""AbsEntry""    
 LEFT  JOIN  
-    RDR1 T2 ON T2.DocEntry = T1.OrderEntry AND T1.OrderLine = T2.LineNum AND BaseObject = 17     
+    RDR1 T2 ON T2.""DocEntry"" = T1.""OrderEntry"" AND T1.""OrderLine"" = T2.""LineNum"" AND ""BaseObject"" = 17     
 LEFT  JOIN  
-    ORDR T3 ON T2.DocEntry = T3.DocEntry and T3.ObjType = T1.BaseObject
+    ORDR T3 ON T2.""DocEntry"" = T3.""DocEntry"" and T3.""ObjType"" = T1.""BaseObject""
 WHERE     
-    T3.DocNum = '" + EscapeSqlValue(DocNum) + @"'
+    T3.""DocNum"" = '" + EscapeSqlValue(DocNum) + @"'
 GROUP BY 
-    T2.Dscription,
-    T0.PickDate,
-    T0.OwnerCode,
-    T0.Name,
-    T0.Status,
-     T2.ItemCode,
-    T2.UomCode,
-    T3.DocNum,
-    T3.CardCode,
-    T3.CardName,
-    T3.DocDate,
-    T3.DocDate,
-    T3.DocStatus,
-    T2.Quantity
+    T2.""Dscription"",
+    T0.""PickDate"",
+    T0.""OwnerCode"",
+    T0.""Name"",
+    T0.""Status"",
+     T2.""ItemCode"",
+    T2.""UomCode"",
+    T3.""DocNum"",
+    T3.""CardCode"",
+    T3.""CardName"",
+    T3.""DocDate"",
+    T3.""DocDate"",
+    T3.""DocStatus"",
+    T2.""Quantity""
 
 ");
                 sqlDataAccessLayer = new SqlConnectionData();
@@ -158,7 +158,7 @@ GROUP BY
                             SAPbobsCOM.Recordset Recordset = (SAPbobsCOM.Recordset)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
                             int DocEntry = 0;
                             string PickListDate = "";
-                            Recordset.DoQuery("SELECT DocEntry,Convert(CHAR(8),DocDate,112) from ORDR where DocNum = '" + EscapeSqlValue(model.SalesOrderNo) + "'");
+                            Recordset.DoQuery("SELECT \"DocEntry\", TO_VARCHAR(\"DocDate\", 'YYYYMMDD') from ORDR where \"DocNum\" = '" + EscapeSqlValue(model.SalesOrderNo) + "'");
                             if (Recordset.RecordCount > 0)
                             {
                                 Recordset.MoveFirst();
@@ -181,7 +181,7 @@ GROUP BY
                                 oSOLine.SetCurrentLine(line);
                                 oPickList_Lines.BaseObjectType = "17";
                                 oPickList_Lines.OrderEntry = oSalesOrder.DocEntry;
-                                string ItemCode = SingleQuery("Select LineNum from RDR1 where ItemCode = '" + EscapeSqlValue(item.ItemCode) + "' and DocEntry = '" + DocEntry + "' ");
+                                string ItemCode = SingleQuery("Select \"LineNum\" from RDR1 where \"ItemCode\" = '" + EscapeSqlValue(item.ItemCode) + "' and \"DocEntry\" = '" + DocEntry + "' ");
                                 oPickList_Lines.OrderRowID = Convert.ToInt32(ItemCode);
                                 oPickList_Lines.ReleasedQuantity = Convert.ToDouble(item.ReleaseQty);
                                 oPickList_Lines.Add();
@@ -218,9 +218,9 @@ GROUP BY
                                         foreach (PostingPickListDetails Itemdetails in model.PostingPickListDetails)
                                         {
                                             oPickList_Lines.SetCurrentLine(line2);
-                                            oPickList_Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select AbsEntry from  OBIN Where BinCode = '" + EscapeSqlValue(Itemdetails.BinLocationCode) + "'"));
+                                            oPickList_Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select \"AbsEntry\" from  OBIN Where \"BinCode\" = '" + EscapeSqlValue(Itemdetails.BinLocationCode) + "'"));
 
-                                            string ILine = SingleQuery("Select LineNum from RDR1 where ItemCode = '" + EscapeSqlValue(Itemdetails.ItemCode) + "' and DocEntry = '" + DocEntry + "' ");
+                                            string ILine = SingleQuery("Select \"LineNum\" from RDR1 where \"ItemCode\" = '" + EscapeSqlValue(Itemdetails.ItemCode) + "' and \"DocEntry\" = '" + DocEntry + "' ");
                                             oPickList_Lines.BinAllocations.BaseLineNumber = Convert.ToInt32(ILine);
                                             oPickList_Lines.BinAllocations.Quantity = oPickList_Lines.ReleasedQuantity;
                                             oPickList_Lines.BinAllocations.Add();
@@ -285,6 +285,28 @@ GROUP BY
                                         oPickList_Lines.PickedQuantity = oPickList_Lines.ReleasedQuantity;
                                     }
                                     int lRetCode = oPickList.Update();
+                                    if (lRetCode != 0)
+                                    {
+                                        string error = oCompany.GetLastErrorDescription().ToString();
+                                        if (oCompany.Connected)
+                                        {
+                                            oCompany.Disconnect();
+                                        }
+                                        invreturn.Error = "Picked List Update Failed :" + error.ToString().Replace('"', ' ').Trim();
+                                        _responseModel.ResponseData = invreturn;
+                                        _responseModel.StatusCode = (int)StatusCodes.Failed;
+                                        _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                                        return _responseModel;
+                                    }
+                                    invreturn.DocNum = model.PickListNo;
+                                    if (oCompany.Connected)
+                                    {
+                                        oCompany.Disconnect();
+                                    }
+                                    _responseModel.ResponseData = invreturn;
+                                    _responseModel.StatusCode = (int)StatusCodes.Success;
+                                    _responseModel.StatusMessage = "PickList '" + model.PickListNo + "' Picked Successfully";
+                                    return _responseModel;
                                 }
                             }
                             else

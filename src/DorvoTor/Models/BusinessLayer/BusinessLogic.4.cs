@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
+using System.Data.Odbc;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
@@ -48,7 +48,7 @@ namespace DorvoTor.Models.BusinessLayer
                     #endregion
 
                     var dbcon = ConfigurationManager.ConnectionStrings["sqlConnectionString"].ToString();
-                    con_staging = new SqlConnection(dbcon);
+                    con_staging = new OdbcConnection(dbcon);
                     con_staging.Open();
 
                     string itemCode = "";
@@ -69,7 +69,7 @@ namespace DorvoTor.Models.BusinessLayer
                     #region to get Series based on User
                     Query = "SELECT (SELECT T0.\"Series\" FROM NNM1 T0 LEFT OUTER JOIN OUSR T1 ON T1.\"Fax\" = T0.\"U_UserCode\" WHERE T1.\"USER_CODE\" = '" + EscapeSqlLiteral(model.createUser) + "' AND T0.\"IsForCncl\" = 'N' AND T0.\"ObjectCode\" = '13' AND T0.\"Locked\" = 'N') AS \"Series\", (SELECT T0.\"Series\" FROM NNM1 T0 LEFT OUTER JOIN OUSR T1 ON T1.\"Fax\" = T0.\"U_UserCode\" WHERE T1.USER_CODE = '" + EscapeSqlLiteral(model.createUser) + "' AND T0.\"IsForCncl\" = 'N' AND T0.\"ObjectCode\" = '14' AND T0.\"Locked\" = 'N') AS \"SR_Series\", IFNULL(T0.\"salesPrson\", 0) AS \"salesPrson\", (SELECT T0.\"Series\" FROM NNM1 T0 LEFT OUTER JOIN OUSR T1 ON T1.\"Fax\" = T0.\"U_UserCode\" WHERE T1.USER_CODE = '" + EscapeSqlLiteral(model.createUser) + "' AND T0.\"IsForCncl\" = 'N' AND T0.\"ObjectCode\" = '24' AND T0.\"Locked\" = 'N') AS \"IP_Series\"    FROM OHEM T0 WHERE T0.\"firstName\" = '" + EscapeSqlLiteral(model.createUser) + "'";
                     Query = Query.Replace("@", "\"");
-                    sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                     datatable = new DataTable();
                     sqlDataAdapter.Fill(datatable);
                     if (datatable.Rows.Count > 0)
@@ -167,7 +167,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 Query = "Select T0.\"DocEntry\", T1.\"LineNum\" from ORDR T0 LEFT JOIN RDR1 T1 ON T1.\"DocEntry\" = T0.\"DocEntry\" where  T0.\"DocNum\" = '" + EscapeSqlLiteral(model.soNo) + "'";
                                 Query = Query.Replace("@", "\"");
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 datatable = new DataTable();
                                 sqlDataAdapter.Fill(datatable);
                                 if (datatable.Rows.Count > 0)
@@ -181,7 +181,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 Query = "Select T0.\"DocEntry\", T1.\"LineNum\" from ODLN T0 LEFT JOIN DLN1 T1 ON T1.\"DocEntry\" = T0.\"DocEntry\" where  T0.\"DocNum\" = '" + EscapeSqlLiteral(model.doNo) + "'";
                                 Query = Query.Replace("@", "\"");
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 datatable = new DataTable();
                                 sqlDataAdapter.Fill(datatable);
                                 if (datatable.Rows.Count > 0)
@@ -205,15 +205,18 @@ namespace DorvoTor.Models.BusinessLayer
                                 itemCode = _PostingInvoiceDetails.productCode.ToString();
                                 #endregion
                                 #region to Get UomEntry,PackQty and List of Batch details based on Selected Warehouse
-                                Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '"
-                                + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode.ToString()) + "' "
-                                + " select (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"PcsPerCarton\", (select \"DistNumber\" from OBTN where \"SysNumber\"=q.\"SysNumber\"  and \"ItemCode\"=q.\"ItemCode\" and \"WhsCode\"=q.\"WhsCode\") \"BatchNum\", (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"AvlQty\",  'N' as \"AlreadySelected\" from OBTQ q where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "' and \"WhsCode\"='" + EscapeSqlLiteral(_PostingInvoiceDetails.locationCode.ToString()) + "' " +
-                                "and (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) > 0 "
-                                + " Select \"Rate\" from OVTG Where \"Code\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.taxCode.ToString()) + "'";
-                                Query = Query.Replace("@", "\"");
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                string[] Queries = { " Select \"UomEntry\" from OUOM where \"UomCode\" = '"
+                                + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode.ToString()) + "' ",
+                                " select (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"PcsPerCarton\", (select \"DistNumber\" from OBTN where \"SysNumber\"=q.\"SysNumber\"  and \"ItemCode\"=q.\"ItemCode\" and \"WhsCode\"=q.\"WhsCode\") \"BatchNum\", (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"AvlQty\",  'N' as \"AlreadySelected\" from OBTQ q where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "' and \"WhsCode\"='" + EscapeSqlLiteral(_PostingInvoiceDetails.locationCode.ToString()) + "' " +
+                                "and (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) > 0 ",
+                                " Select \"Rate\" from OVTG Where \"Code\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.taxCode.ToString()) + "'" };
                                 dataset = new DataSet();
-                                sqlDataAdapter.Fill(dataset);
+                                foreach (string OneQuery in Queries)
+                                {
+                                    Query = OneQuery.Replace("@", "\"");
+                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
+                                    sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
+                                }
                                 #endregion
                                 #region To Sales
                                 if (Convert.ToDouble(_PostingInvoiceDetails.qty) > 0)
@@ -503,7 +506,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 newInvoiceSR_no = oCompany.GetNewObjectKey().ToString();
                                 Query = "Select \"DocNum\",\"DocTotal\" from OINV where \"DocEntry\" = '" + newInvoiceSR_no + "' ";
                                 Query = Query.Replace("@", "\"");
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 datatable1 = new DataTable();
                                 sqlDataAdapter.Fill(datatable1);
                                 newinvoice_no = datatable1.Rows[0]["DocNum"].ToString();
@@ -529,7 +532,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     newpaymentnumber = newpaymentnumber + " & Sales Return ";
                                     Query = "Select \"DocNum\",\"DocTotal\" from ORIN where \"DocEntry\" = '" + newSRSR_no + "'";
                                     Query = Query.Replace("@", "\"");
-                                    sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                     datatable1 = new DataTable();
                                     sqlDataAdapter.Fill(datatable1);
                                     SRnet = Convert.ToDouble(datatable1.Rows[0]["DocTotal"].ToString());
@@ -542,13 +545,15 @@ namespace DorvoTor.Models.BusinessLayer
                             if (model.Paymode != "" && amount > 0)
                             {
                                 #region to get account code, IP series details
-                                Query = "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'Cheque'" +
-                                         " " +
-                                          "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'BankTransfer'";
-                                Query = Query.Replace("@", "\"");
-                                sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
+                                string[] Queries = { "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'Cheque'",
+                                          "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'BankTransfer'" };
                                 dataset = new DataSet();
-                                sqlDataAdapter.Fill(dataset);
+                                foreach (string OneQuery in Queries)
+                                {
+                                    Query = OneQuery.Replace("@", "\"");
+                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
+                                    sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
+                                }
                                 #endregion
                                 #region to Post Payment Transactions
                                 Payments oPayment = null;

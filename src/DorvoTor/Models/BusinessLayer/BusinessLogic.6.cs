@@ -462,35 +462,35 @@ namespace DorvoTor.Models.BusinessLayer
                 _responseModel = new ResponseModel();
                 var query = "";
 
-                _stringBuilder.Append("SELECT T0.ItemCode as ProductCode, " +
-                    " T0.ItemName as ProductName, " +
-                    " T1.WhsCode as Warehouse, " +
-                    " T0.InvntryUom as UoMName, " + 
-                    " IFNULL((Case when T0.VatGourpSa = 'IN' then 'I' when T0.VatGourpSa = 'EX' then 'E' when T0.VatGourpSa = 'ZR' then 'Z' end),'') as TaxType, " + 
-                    " (Case when  IFNULL(T0.VatGourpSa,'') = '' then 'N' else 'Y' end) as havTax, " +
-                    " T0.VatGourpSa as TaxCode, " +
-                    " (T1.OnHand - T1.IsCommited) as StockInHand, " +
-                    " T1.IsCommited as SOQty, " +
-                    " T1.OnOrder as POQty, " +
-                    " ((T1.OnOrder - T1.IsCommited) + T1.OnHand) as AvailableQty," +
-                    " IFNULL(T5.Rate,0.00) as TaxRate, " +
-                    " T0.CodeBars as BarCode, " +
-                    " T0.frozenFor as IsActive, " +
-                    " T0.UserSign as CreateUser, " +
-                    " REPLACE(CONVERT(CHAR(10), T0.CreateDate, 103), '-', '') as CreateDate, " +
-                    " REPLACE(CONVERT(CHAR(10), T0.UpdateDate, 103), '-', '') as ModifyDate, " +
-                    " T0.ValidComm as Remarks," +
-                    "(case when T0.ManBtchNum = 'Y' then 'Yes' when T0.ManSerNum = 'Y' then 'Yes' else 'None' end) ManageBatchOrSerial," +
-                    "T0.ManBtchNum as ManageBatchNumber, "  +
-                    "T0.ManSerNum as ManageSerialNumber,"+
-                    "T2.DistNumber as BatchNumber, " +
-                    "REPLACE(CONVERT(CHAR(10), IFNULL(T2.ExpDate,getdate()), 103), '-', '')  as ExpiryDate, " +
-                    "REPLACE(CONVERT(CHAR(10), IFNULL(T2.MnfDate,getdate()), 103), '-', '') as ManufactureDate " +
+                _stringBuilder.Append("SELECT T0.\"ItemCode\" as ProductCode, " +
+                    " T0.\"ItemName\" as ProductName, " +
+                    " T1.\"WhsCode\" as Warehouse, " +
+                    " T0.\"InvntryUom\" as UoMName, " + 
+                    " IFNULL((Case when T0.\"VatGourpSa\" = 'IN' then 'I' when T0.\"VatGourpSa\" = 'EX' then 'E' when T0.\"VatGourpSa\" = 'ZR' then 'Z' end),'') as TaxType, " + 
+                    " (Case when  IFNULL(T0.\"VatGourpSa\",'') = '' then 'N' else 'Y' end) as havTax, " +
+                    " T0.\"VatGourpSa\" as TaxCode, " +
+                    " (T1.\"OnHand\" - T1.\"IsCommited\") as StockInHand, " +
+                    " T1.\"IsCommited\" as SOQty, " +
+                    " T1.\"OnOrder\" as POQty, " +
+                    " ((T1.\"OnOrder\" - T1.\"IsCommited\") + T1.\"OnHand\") as AvailableQty," +
+                    " IFNULL(T5.\"Rate\",0.00) as TaxRate, " +
+                    " T0.\"CodeBars\" as BarCode, " +
+                    " T0.\"frozenFor\" as IsActive, " +
+                    " T0.\"UserSign\" as CreateUser, " +
+                    " REPLACE(CAST(T0.\"CreateDate\" AS char(10)), '-', '') as CreateDate, " +
+                    " REPLACE(CAST(T0.\"UpdateDate\" AS char(10)), '-', '') as ModifyDate, " +
+                    " T0.\"ValidComm\" as Remarks," +
+                    "(case when T0.\"ManBtchNum\" = 'Y' then 'Yes' when T0.\"ManSerNum\" = 'Y' then 'Yes' else 'None' end) ManageBatchOrSerial," +
+                    "T0.\"ManBtchNum\" as ManageBatchNumber, "  +
+                    "T0.\"ManSerNum\" as ManageSerialNumber,"+
+                    "T2.\"DistNumber\" as BatchNumber, " +
+                    "REPLACE(TO_VARCHAR(IFNULL(T2.\"ExpDate\", CURRENT_DATE), 'DD/MM/YYYY'), '-', '')  as ExpiryDate, " +
+                    "REPLACE(TO_VARCHAR(IFNULL(T2.\"MnfDate\", CURRENT_DATE), 'DD/MM/YYYY'), '-', '') as ManufactureDate " +
                     "FROM OITM T0 " +
-                    "Left JOIN OITW T1 ON T0.ItemCode = T1.ItemCode Left JOIN OBTN T2 ON T0.ItemCode = T2.ItemCode "+
-                    "LEFT JOIN ITM1 T3 ON T3.ItemCode = T0.ItemCode LEFT JOIN OPLN T4 ON T3.PriceList = T4.ListNum LEFT JOIN OVTG T5 ON T5.Code = T0.VatGourpSa "+
-                    "LEFT JOIN OUOM T6 ON T6.UomName = T0.InvntryUom  " +
-                    "WHERE T3.PriceList = '2' ");
+                    "Left JOIN OITW T1 ON T0.\"ItemCode\" = T1.\"ItemCode\" Left JOIN OBTN T2 ON T0.\"ItemCode\" = T2.\"ItemCode\" "+
+                    "LEFT JOIN ITM1 T3 ON T3.\"ItemCode\" = T0.\"ItemCode\" LEFT JOIN OPLN T4 ON T3.\"PriceList\" = T4.\"ListNum\" LEFT JOIN OVTG T5 ON T5.\"Code\" = T0.\"VatGourpSa\" "+
+                    "LEFT JOIN OUOM T6 ON T6.\"UomName\" = T0.\"InvntryUom\"  " +
+                    "WHERE T3.\"PriceList\" = '2' ");
 
                 sqlDataAccessLayer = new DorvoTor.Models.SqlConnections.SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();

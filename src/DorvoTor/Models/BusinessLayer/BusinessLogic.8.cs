@@ -72,7 +72,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     GeneralDataCollection oChildren = oGeneralData.Child("SCU1");
                                     GeneralData oChild = oChildren.Add();
                                     oChild.SetProperty("U_CardCode", Item.CustomerCode.ToString());
-                                    oChild.SetProperty("U_CardCode", Item.CustomerName.ToString());
+                                    oChild.SetProperty("U_CardName", Item.CustomerName.ToString());
                                     oChild.SetProperty("U_Status", Item.Status.ToString());
                                     oChild.SetProperty("U_Area", Item.Area.ToString());
                                     oChild.SetProperty("U_Mon", Item.Monday.ToString());
@@ -155,7 +155,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 odocChildren = odocGeneralData.Child("SCU1");
                                 GeneralData oChild = odocChildren.Add();
                                 oChild.SetProperty("U_CardCode", Item.CustomerCode.ToString());
-                                oChild.SetProperty("U_CardCode", Item.CustomerName.ToString());
+                                oChild.SetProperty("U_CardName", Item.CustomerName.ToString());
                                 oChild.SetProperty("U_Status", Item.Status.ToString());
                                 oChild.SetProperty("U_Area", Item.Area.ToString());
                                 oChild.SetProperty("U_Mon", Item.Monday.ToString());

@@ -53,68 +53,68 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 if (model.FromDate != string.Empty & model.ToDate != string.Empty)
                 {
-                    filterDoc = " and T0.DocDate >= '" + EscapeSqlLiteral(model.FromDate) + "' and T0.DocDate <= '" + EscapeSqlLiteral(model.ToDate) + "'";
+                    filterDoc = " and T0.\"DocDate\" >= '" + EscapeSqlLiteral(model.FromDate) + "' and T0.\"DocDate\" <= '" + EscapeSqlLiteral(model.ToDate) + "'";
                 }
                 if (isCustomerCode)
                 {
                     _stringBuilder.Append("Select * from ( Select Distinct " +
                             "'" + EscapeSqlLiteral(model.FromDate) + "' as FromDate, " +
                             "'" + EscapeSqlLiteral(model.ToDate) + "' as ToDate, " +
-                            "T0.DocNum, " +
-                            "T0.CardCode as CustomerCode, " +
-                            "T0.CardName as CustomerName, " +
-                            "T1.WhsCode as WarehouseCode, " +
-                            "T2.WhsName as WarehouseName, "
-                            + "(Case when T0.NumAtCard NOT IN ('') then T0.NumAtCard else CONCAT(T8.SeriesName,CONCAT('-',T0.[DocNum])) end) as InvoiceNo, "
-                            + "T0.[DocTotal] as NetTotal, "
-                            + "T0.[PaidToDate] as PaidAmount, "
-                            + "(T0.[DocTotal] - T0.[PaidToDate]) as Balance " +
+                            "T0.\"DocNum\", " +
+                            "T0.\"CardCode\" as CustomerCode, " +
+                            "T0.\"CardName\" as CustomerName, " +
+                            "T1.\"WhsCode\" as WarehouseCode, " +
+                            "T2.\"WhsName\" as WarehouseName, "
+                            + "(Case when T0.\"NumAtCard\" NOT IN ('') then T0.\"NumAtCard\" else CONCAT(T8.\"SeriesName\",CONCAT('-',T0.\"DocNum\")) end) as InvoiceNo, "
+                            + "T0.\"DocTotal\" as NetTotal, "
+                            + "T0.\"PaidToDate\" as PaidAmount, "
+                            + "(T0.\"DocTotal\" - T0.\"PaidToDate\") as Balance " +
                             "FROM OINV T0 " +
-                            "LEFT JOIN INV1 T1 ON T0.[DocEntry] = T1.[DocEntry] " +
-                            "LEFT JOIN OWHS T2 ON T1.[WhsCode] = T1.[WhsCode] " +
-                            "LEFT JOIN NNM1 T8 ON T0.[Series] = T8.[Series] WHERE T8.ObjectCode = '13' " +
-                            "and T0.SlpCode = (SELECT TOP 1 T0.salesPrson FROM OHEM T0 WHERE T0.firstName = " +
+                            "LEFT JOIN INV1 T1 ON T0.\"DocEntry\" = T1.\"DocEntry\" " +
+                            "LEFT JOIN OWHS T2 ON T1.\"WhsCode\" = T2.\"WhsCode\" " +
+                            "LEFT JOIN NNM1 T8 ON T0.\"Series\" = T8.\"Series\" WHERE T8.\"ObjectCode\" = '13' " +
+                            "and T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
                             "'" + salesPerson + "')" +
                             " and T0.CANCELED = 'N' " +
-                            "and  T1.WhsCode " +
+                            "and  T1.\"WhsCode\" " +
                             "like '" + warehouse + "'" +
-                            " and T0.CardCode " +
-                            "like '" + customerCode + "' and T0.DocStatus like " +
+                            " and T0.\"CardCode\" " +
+                            "like '" + customerCode + "' and T0.\"DocStatus\" like " +
                             "'" + status + "'"
                             + "" + filterDoc + "" +
-                            "  and T2.InActive = 'N' and T2.WhsCode = 'HO' " +
-                            ") as X Order by DocNum");
+                            "  and T2.\"Inactive\" = 'N' and T2.\"WhsCode\" = 'HO' " +
+                            ") as X Order by \"DocNum\"");
                 }
                 else
                 {
                     _stringBuilder.Append("Select * from ( Select Distinct " +
                             "'" + EscapeSqlLiteral(model.FromDate) + "' as FromDate, " +
                             "'" + EscapeSqlLiteral(model.ToDate) + "' as ToDate, " +
-                            "T0.DocNum, " +
+                            "T0.\"DocNum\", " +
                             "'' as CustomerCode, " +
                             "'' as CustomerName, " +
-                            "T1.WhsCode as WarehouseCode, " +
-                            "T2.WhsName as WarehouseName, " +
-                            "(Case when T0.NumAtCard NOT IN ('') " +
-                            "then T0.NumAtCard else CONCAT(T8.SeriesName,CONCAT('-',T0.[DocNum])) end) as InvoiceNo, " +
-                            "T0.[DocTotal] as NetTotal, " +
-                            "T0.[PaidToDate] as PaidAmount, " +
-                            "(T0.[DocTotal] - T0.[PaidToDate]) as Balance " +
+                            "T1.\"WhsCode\" as WarehouseCode, " +
+                            "T2.\"WhsName\" as WarehouseName, " +
+                            "(Case when T0.\"NumAtCard\" NOT IN ('') " +
+                            "then T0.\"NumAtCard\" else CONCAT(T8.\"SeriesName\",CONCAT('-',T0.\"DocNum\")) end) as InvoiceNo, " +
+                            "T0.\"DocTotal\" as NetTotal, " +
+                            "T0.\"PaidToDate\" as PaidAmount, " +
+                            "(T0.\"DocTotal\" - T0.\"PaidToDate\") as Balance " +
                             "FROM OINV T0 " +
-                            "LEFT JOIN INV1 T1 ON T0.[DocEntry] = T1.[DocEntry] " +
-                            "LEFT JOIN OWHS T2 ON T1.[WhsCode] = T1.[WhsCode] " +
-                            "LEFT JOIN NNM1 T8 ON T0.[Series] = T8.[Series] WHERE T8.ObjectCode = '13' " +
-                            "and T0.SlpCode = (SELECT TOP 1 T0.salesPrson FROM OHEM T0 WHERE T0.firstName = " +
+                            "LEFT JOIN INV1 T1 ON T0.\"DocEntry\" = T1.\"DocEntry\" " +
+                            "LEFT JOIN OWHS T2 ON T1.\"WhsCode\" = T2.\"WhsCode\" " +
+                            "LEFT JOIN NNM1 T8 ON T0.\"Series\" = T8.\"Series\" WHERE T8.\"ObjectCode\" = '13' " +
+                            "and T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
                             "'" + salesPerson + "')" +
                             " and T0.CANCELED = 'N' " +
-                            "and  T1.WhsCode " +
+                            "and  T1.\"WhsCode\" " +
                             "like '" + warehouse + "'" +
-                            " and T0.CardCode " +
-                            "like '" + customerCode + "' and T0.DocStatus like " +
+                            " and T0.\"CardCode\" " +
+                            "like '" + customerCode + "' and T0.\"DocStatus\" like " +
                             "'" + status + "'"
                             + "" + filterDoc + "" +
-                            "  and T2.InActive = 'N' and T2.WhsCode = 'HO' " +
-                            ") as X Order by DocNum");
+                            "  and T2.\"Inactive\" = 'N' and T2.\"WhsCode\" = 'HO' " +
+                            ") as X Order by \"DocNum\"");
                 }
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
@@ -625,48 +625,48 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 if (model.FromDate != string.Empty & model.ToDate != string.Empty)
                 {
-                    filterDoc = " and T1.DocDate >= '" + EscapeSqlLiteral(model.FromDate) + "' and T1.DocDate <= '" + EscapeSqlLiteral(model.ToDate) + "'";
+                    filterDoc = " and T1.\"DocDate\" >= '" + EscapeSqlLiteral(model.FromDate) + "' and T1.\"DocDate\" <= '" + EscapeSqlLiteral(model.ToDate) + "'";
                 }
                 if (isCustomerCode)
                 {
                     _stringBuilder.Append("SELECT '" + EscapeSqlLiteral(model.FromDate) + "' as FromDate, " +
                         "'" + EscapeSqlLiteral(model.ToDate) + "' as ToDate, " +
-                        "T1.DocNum as Code, T1.DocNum as ReceiptNo, " +
-                        "(Case when T1.CashSum != 0 then 'Cash' When T1.TrsfrSum != 0 then 'BankTransfer'  When T2.CheckSum != 0 then 'Cheque' end) as PayMode, " +
-                        "T1.ObjType, " +
-                        "REPLACE(CONVERT(CHAR(10), T1.DocDate, 103), '-', '') as ReceiptDate, " +
-                        "T1.CardCode as CustomerCode, " +
-                        "T1.CardName as CustomerName, " +
-                        "(Case when T1.CashSum > 0 then T1.CashSum When T1.TrsfrSum > 0 then T1.TrsfrSum  When T2.CheckSum > 0 then T2.CheckSum end) as PaymodeTotal, " +
-                        "T1.DocTotal as ReceiptTotal, " +
-                        "T1.VatSum as Tax, " +
-                        "IFNULL(T1.CashSum, 0) as CashSum, " +
-                        "IFNULL(T1.TrsfrSum, 0) as TrsfrSum, " +
-                        "IFNULL(T2.CheckSum, 0) as CheckSum, " +
-                        "IFNULL(T2.DueDate, '') as CheckDueDate, " +
-                        "IFNULL(T2.CheckNum, 0) as CheckNumber FROM[dbo].[ORCT] T1 LEFT JOIN[dbo].[RCT1] T2 ON T2.DocNum = T1.DocEntry " +
-                        "Where T1.CardCode like '" + customerCode + "' " + filterDoc + " " +
-                        "and T1.U_Employee = '" + salesPerson + "'");
+                        "T1.\"DocNum\" as Code, T1.\"DocNum\" as ReceiptNo, " +
+                        "(Case when T1.\"CashSum\" != 0 then 'Cash' When T1.\"TrsfrSum\" != 0 then 'BankTransfer'  When T2.\"CheckSum\" != 0 then 'Cheque' end) as PayMode, " +
+                        "T1.\"ObjType\", " +
+                        "REPLACE(CAST(T1.\"DocDate\" AS char(10)), '-', '') as ReceiptDate, " +
+                        "T1.\"CardCode\" as CustomerCode, " +
+                        "T1.\"CardName\" as CustomerName, " +
+                        "(Case when T1.\"CashSum\" > 0 then T1.\"CashSum\" When T1.\"TrsfrSum\" > 0 then T1.\"TrsfrSum\"  When T2.\"CheckSum\" > 0 then T2.\"CheckSum\" end) as PaymodeTotal, " +
+                        "T1.\"DocTotal\" as ReceiptTotal, " +
+                        "T1.\"VatSum\" as Tax, " +
+                        "IFNULL(T1.\"CashSum\", 0) as CashSum, " +
+                        "IFNULL(T1.\"TrsfrSum\", 0) as TrsfrSum, " +
+                        "IFNULL(T2.\"CheckSum\", 0) as CheckSum, " +
+                        "IFNULL(T2.\"DueDate\", '') as CheckDueDate, " +
+                        "IFNULL(T2.\"CheckNum\", 0) as CheckNumber FROM ORCT T1 LEFT JOIN RCT1 T2 ON T2.\"DocNum\" = T1.\"DocEntry\" " +
+                        "Where T1.\"CardCode\" like '" + customerCode + "' " + filterDoc + " " +
+                        "and T1.\"U_Employee\" = '" + salesPerson + "'");
                 }
                 else
                 {
                     _stringBuilder.Append("Select '" + EscapeSqlLiteral(model.FromDate) + "' as FromDate, " +
                         "'" + EscapeSqlLiteral(model.ToDate) + "' as ToDate, " +
-                        "T1.DocNum as Code, T1.DocNum as ReceiptNo, " +
-                        "(Case when T1.CashSum != 0 then 'Cash' When T1.TrsfrSum != 0 then 'BankTransfer'  When T2.CheckSum != 0 then 'Cheque' end) as PayMode, " +
-                        "T1.ObjType, " +
-                        "REPLACE(CONVERT(CHAR(10), T1.DocDate, 103), '-', '') as ReceiptDate, " +
+                        "T1.\"DocNum\" as Code, T1.\"DocNum\" as ReceiptNo, " +
+                        "(Case when T1.\"CashSum\" != 0 then 'Cash' When T1.\"TrsfrSum\" != 0 then 'BankTransfer'  When T2.\"CheckSum\" != 0 then 'Cheque' end) as PayMode, " +
+                        "T1.\"ObjType\", " +
+                        "REPLACE(CAST(T1.\"DocDate\" AS char(10)), '-', '') as ReceiptDate, " +
                         "'' as CustomerCode, " +
                         "'' as CustomerName, " +
-                        "(Case when T1.CashSum > 0 then T1.CashSum When T1.TrsfrSum > 0 then T1.TrsfrSum  When T2.CheckSum > 0 then T2.CheckSum end) as PaymodeTotal, " +
-                        "T1.DocTotal as ReceiptTotal, " +
-                        "T1.VatSum as Tax, " +
-                        "IFNULL(T1.CashSum, 0) as CashSum, " +
-                        "IFNULL(T1.TrsfrSum, 0) as TrsfrSum, " +
-                        "IFNULL(T2.CheckSum, 0) as CheckSum, " +
-                        "IFNULL(T2.DueDate, '') as CheckDueDate, " +
-                        "IFNULL(T2.CheckNum, 0) as CheckNumber " +
-                        "FROM[dbo].[ORCT] T1 LEFT JOIN[dbo].[RCT1] T2 ON T2.DocNum = T1.DocEntry Where T1.CardCode like '" + customerCode + "' " + filterDoc + " and T1.U_Employee = '" + salesPerson + "'");
+                        "(Case when T1.\"CashSum\" > 0 then T1.\"CashSum\" When T1.\"TrsfrSum\" > 0 then T1.\"TrsfrSum\"  When T2.\"CheckSum\" > 0 then T2.\"CheckSum\" end) as PaymodeTotal, " +
+                        "T1.\"DocTotal\" as ReceiptTotal, " +
+                        "T1.\"VatSum\" as Tax, " +
+                        "IFNULL(T1.\"CashSum\", 0) as CashSum, " +
+                        "IFNULL(T1.\"TrsfrSum\", 0) as TrsfrSum, " +
+                        "IFNULL(T2.\"CheckSum\", 0) as CheckSum, " +
+                        "IFNULL(T2.\"DueDate\", '') as CheckDueDate, " +
+                        "IFNULL(T2.\"CheckNum\", 0) as CheckNumber " +
+                        "FROM ORCT T1 LEFT JOIN RCT1 T2 ON T2.\"DocNum\" = T1.\"DocEntry\" Where T1.\"CardCode\" like '" + customerCode + "' " + filterDoc + " and T1.\"U_Employee\" = '" + salesPerson + "'");
                 }
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();

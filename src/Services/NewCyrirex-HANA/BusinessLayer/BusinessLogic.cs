@@ -1,7 +1,7 @@
 using System;
 using System.Configuration;
 using System.Linq;
-using System.Data.SqlClient;
+using System.Data.Odbc;
 using System.Data;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
@@ -47,7 +47,7 @@ namespace DorvoTor.Models.BusinessLayer
                     catch (Exception ex) { }
 
                     string connectionString = ConfigurationManager.ConnectionStrings["sqlConnectionString"].ToString();               
-                    con_staging = new SqlConnection(connectionString);
+                    con_staging = new OdbcConnection(connectionString);
                     con_staging.Open();
 
                         string from_WhsCode = model.FromWhsCode;
@@ -67,7 +67,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 oStockTransfer.FromWarehouse = from_WhsCode;
                                 oStockTransfer.ToWarehouse = to_WhsCode;
                                 oStockTransfer.Comments = model.Remarks;
-                                Query = "SELECT IFNULL(T0.salesPrson, 0) as salesPrson FROM OHEM T0 WHERE T0.firstName = '" + EscapeSqlValue(model.User) + "' ";
+                                Query = "SELECT IFNULL(T0.\"salesPrson\", 0) as \"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = '" + EscapeSqlValue(model.User) + "' ";
                                 string SalesCode = SingleQuery(Query);
                                 if (SalesCode != string.Empty)
                                 {
@@ -79,7 +79,7 @@ namespace DorvoTor.Models.BusinessLayer
                               
                                 if (model.InvTransReqNo != "")
                                 {
-                                    recinvtransreq.DoQuery("Select T0.DocEntry, T1.LineNum from OWTQ T0 LEFT JOIN WTQ1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = '" + EscapeSqlValue(model.InvTransReqNo) + "'");
+                                    recinvtransreq.DoQuery("Select T0.\"DocEntry\", T1.\"LineNum\" from OWTQ T0 LEFT JOIN WTQ1 T1 ON T1.\"DocEntry\" = T0.\"DocEntry\" where  T0.\"DocNum\" = '" + EscapeSqlValue(model.InvTransReqNo) + "'");
                                     if (recinvtransreq.RecordCount > 0)
                                     {
                                         recinvtransreq.MoveFirst();
@@ -112,20 +112,20 @@ namespace DorvoTor.Models.BusinessLayer
                                     oStockTransfer.Lines.WarehouseCode = items.ToWhsCode;
 
                                    Query = " select";
-                                    Query += " (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode = @ItemCode) and UomEntry = (Select UomEntry from OUOM Where UomCode = @UomCode)) as PcsPerCarton,";
-                                    Query += " (select DistNumber from OBTN where SysNumber=q.SysNumber  and ItemCode=q.ItemCode and WhsCode=q.WhsCode) 'BatchNum',";
-                                    Query += " (IFNULL(q.Quantity,0)-IFNULL(q.CommitQty,0)) / (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode = @ItemCode) and UomEntry = (Select UomEntry from OUOM Where UomCode = @UomCode)) as 'AvlQty'";
+                                    Query += " (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlValue(itemcode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlValue(uomcode) + "')) as \"PcsPerCarton\",";
+                                    Query += " (select \"DistNumber\" from OBTN where \"SysNumber\"=q.\"SysNumber\"  and \"ItemCode\"=q.\"ItemCode\" and \"WhsCode\"=q.\"WhsCode\") \"BatchNum\",";
+                                    Query += " (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlValue(itemcode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlValue(uomcode) + "')) as \"AvlQty\"";
                                     Query += " from OBTQ q";
-                                    Query += " where ItemCode=@ItemCode and WhsCode=@FromWhsCode and (IFNULL(q.Quantity,0)-IFNULL(q.CommitQty,0)) / (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode = @ItemCode) and UomEntry = (Select UomEntry from OUOM Where UomCode = @UomCode)) > 0";
-                                   Query += "   SELECT BinActivat FROM OWHS Where WhsCode = @FromWhsCode";
-                                   Query += "  SELECT BinActivat FROM OWHS Where WhsCode = @ToWhsCode";
-                                   sqlDataAdapter = new SqlDataAdapter(Query, con_staging);
-                                   sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@ItemCode", itemcode ?? string.Empty);
-                                   sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@UomCode", uomcode ?? string.Empty);
-                                   sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@FromWhsCode", items.FromWhsCode.ToString());
-                                   sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@ToWhsCode", items.ToWhsCode ?? string.Empty);
+                                    Query += " where \"ItemCode\"='" + EscapeSqlValue(itemcode) + "' and \"WhsCode\"='" + EscapeSqlValue(items.FromWhsCode.ToString()) + "' and (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlValue(itemcode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlValue(uomcode) + "')) > 0";
+                                   string[] Queries = { Query,
+                                   "SELECT \"BinActivat\" FROM OWHS Where \"WhsCode\" = '" + EscapeSqlValue(items.FromWhsCode.ToString()) + "'",
+                                   "SELECT \"BinActivat\" FROM OWHS Where \"WhsCode\" = '" + EscapeSqlValue(items.ToWhsCode) + "'" };
                                    dataset = new DataSet();
-                                   sqlDataAdapter.Fill(dataset);
+                                   foreach (string OneQuery in Queries)
+                                   {
+                                       sqlDataAdapter = new OdbcDataAdapter(OneQuery, con_staging);
+                                       sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
+                                   }
 
                                     string tmpBtNo = string.Empty;
                                     double tmpAvlQty = 0;
@@ -174,7 +174,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         foreach (var binitem in items.FromBinLocation)
                                         {
                                             oStockTransfer.Lines.BinAllocations.BinActionType = SAPbobsCOM.BinActionTypeEnum.batFromWarehouse;
-                                            oStockTransfer.Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select AbsEntry from  OBIN Where BinCode = '" + EscapeSqlValue(binitem.BinCode) + "'"));
+                                            oStockTransfer.Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select \"AbsEntry\" from  OBIN Where \"BinCode\" = '" + EscapeSqlValue(binitem.BinCode) + "'"));
                                             oStockTransfer.Lines.BinAllocations.Quantity = Convert.ToDouble(binitem.Qty);
                                             oStockTransfer.Lines.BinAllocations.Add();
                                         }
@@ -184,7 +184,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         foreach (var binitem in items.ToBinLocation)
                                         {
                                             oStockTransfer.Lines.BinAllocations.BinActionType = SAPbobsCOM.BinActionTypeEnum.batToWarehouse;
-                                            oStockTransfer.Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select AbsEntry from  OBIN Where BinCode = '" + EscapeSqlValue(binitem.BinCode) + "'"));
+                                            oStockTransfer.Lines.BinAllocations.BinAbsEntry = Convert.ToInt32(SingleQuery("Select \"AbsEntry\" from  OBIN Where \"BinCode\" = '" + EscapeSqlValue(binitem.BinCode) + "'"));
                                             oStockTransfer.Lines.BinAllocations.Quantity = Convert.ToDouble(binitem.Qty);
                                             oStockTransfer.Lines.BinAllocations.Add();
                                         }
@@ -213,7 +213,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 else
                                 {
                                     string DocNum = oCompany.GetNewObjectKey().ToString();
-                                    string SAPInvNo = BinAbsEntry("Select DocNum from OWTR where DocEntry='" + DocNum + "'");
+                                    string SAPInvNo = BinAbsEntry("Select \"DocNum\" from OWTR where \"DocEntry\"='" + DocNum + "'");
                                     invoice.DocNum = SAPInvNo;
 
                                     if (oCompany.InTransaction)
@@ -398,7 +398,7 @@ namespace DorvoTor.Models.BusinessLayer
             {
                 _responseModel = new ResponseModel();
 
-                _stringBuilder.Append("Select BinCode from OBIN Where WhsCode = '"+ EscapeSqlValue(model.WarehouseCode) + "'");
+                _stringBuilder.Append("Select \"BinCode\" from OBIN Where \"WhsCode\" = '"+ EscapeSqlValue(model.WarehouseCode) + "'");
 
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
@@ -417,7 +417,7 @@ namespace DorvoTor.Models.BusinessLayer
             {
                 _responseModel = new ResponseModel();
 
-                _stringBuilder.Append("SELECT T1.ItemCode,T1.WhsCode,T1.[OnHandQty],T2.[BinCode] as BinLocationCode FROM [dbo].[OIBQ] T1 INNER JOIN OBIN T2 ON T1.BinAbs = T2.AbsEntry WHERE T1.[OnHandQty] > 0  and T1.[ItemCode] = '"+ EscapeSqlValue(model.ItemCode) + "'  and T1.WhsCode = '"+ EscapeSqlValue(model.WarehouseCode) + "' order by T1.ItemCode");
+                _stringBuilder.Append("SELECT T1.\"ItemCode\",T1.\"WhsCode\",T1.\"OnHandQty\",T2.\"BinCode\" as BinLocationCode FROM OIBQ T1 INNER JOIN OBIN T2 ON T1.\"BinAbs\" = T2.\"AbsEntry\" WHERE T1.\"OnHandQty\" > 0  and T1.\"ItemCode\" = '"+ EscapeSqlValue(model.ItemCode) + "'  and T1.\"WhsCode\" = '"+ EscapeSqlValue(model.WarehouseCode) + "' order by T1.\"ItemCode\"");
 
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();

@@ -270,7 +270,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             oCompany.Connect();
                         }
-                        string InputDONum = SingleQuery("Select DocEntry from ODLN where DocNum = '" + EscapeSqlLiteral(model.DONumber) + "' ");
+                        string InputDONum = SingleQuery("Select \"DocEntry\" from ODLN where \"DocNum\" = '" + EscapeSqlLiteral(model.DONumber) + "' ");
                         int DOCNum = Convert.ToInt32(InputDONum);
                         if (oDocument.GetByKey(Convert.ToInt32(InputDONum)))
                         {
