@@ -210,13 +210,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 " select (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"PcsPerCarton\", (select \"DistNumber\" from OBTN where \"SysNumber\"=q.\"SysNumber\"  and \"ItemCode\"=q.\"ItemCode\" and \"WhsCode\"=q.\"WhsCode\") \"BatchNum\", (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) as \"AvlQty\",  'N' as \"AlreadySelected\" from OBTQ q where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "' and \"WhsCode\"='" + EscapeSqlLiteral(_PostingInvoiceDetails.locationCode.ToString()) + "' " +
                                 "and (IFNULL(q.\"Quantity\",0)-IFNULL(q.\"CommitQty\",0)) / (Select \"BaseQty\" from UGP1 where \"UgpEntry\" = (select \"UgpEntry\" from OITM where \"ItemCode\" = '" + EscapeSqlLiteral(itemCode) + "') and \"UomEntry\" = (Select \"UomEntry\" from OUOM Where \"UomCode\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.uomCode) + "')) > 0 ",
                                 " Select \"Rate\" from OVTG Where \"Code\" = '" + EscapeSqlLiteral(_PostingInvoiceDetails.taxCode.ToString()) + "'" };
-                                dataset = new DataSet();
-                                foreach (string OneQuery in Queries)
-                                {
-                                    Query = OneQuery.Replace("@", "\"");
-                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
-                                    sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
-                                }
+                                dataset = FillEach(Array.ConvertAll(Queries, OneQuery => OneQuery.Replace("@", "\"")));
                                 #endregion
                                 #region To Sales
                                 if (Convert.ToDouble(_PostingInvoiceDetails.qty) > 0)
@@ -547,13 +541,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 #region to get account code, IP series details
                                 string[] Queries = { "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'Cheque'",
                                           "SELECT Top 1 \"AcctCode\" FROM OACT T0 WHERE T0.\"U_PaymentMode\" <> '' and T0.\"U_PaymentMode\" = 'BankTransfer'" };
-                                dataset = new DataSet();
-                                foreach (string OneQuery in Queries)
-                                {
-                                    Query = OneQuery.Replace("@", "\"");
-                                    sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
-                                    sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
-                                }
+                                dataset = FillEach(Array.ConvertAll(Queries, OneQuery => OneQuery.Replace("@", "\"")));
                                 #endregion
                                 #region to Post Payment Transactions
                                 Payments oPayment = null;

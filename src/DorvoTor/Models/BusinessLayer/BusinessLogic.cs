@@ -310,6 +310,20 @@ namespace DorvoTor.Models.BusinessLayer
             return sqlDataAccessLayer.responseData("BPCustomerProductList");
         }
 
+        /// <summary>
+        /// Fills a DataSet from single SELECTs on con_staging, a table each in their order (Tables[0], Tables[1], ...)
+        /// </summary>
+        private DataSet FillEach(params string[] queries)
+        {
+            DataSet filled = new DataSet();
+            foreach (string query in queries)
+            {
+                sqlDataAdapter = new OdbcDataAdapter(query, con_staging);
+                sqlDataAdapter.Fill(filled, "Table" + filled.Tables.Count);
+            }
+            return filled;
+        }
+
 
 
     }

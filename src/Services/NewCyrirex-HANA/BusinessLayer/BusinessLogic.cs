@@ -120,12 +120,7 @@ namespace DorvoTor.Models.BusinessLayer
                                    string[] Queries = { Query,
                                    "SELECT \"BinActivat\" FROM OWHS Where \"WhsCode\" = '" + EscapeSqlValue(items.FromWhsCode.ToString()) + "'",
                                    "SELECT \"BinActivat\" FROM OWHS Where \"WhsCode\" = '" + EscapeSqlValue(items.ToWhsCode) + "'" };
-                                   dataset = new DataSet();
-                                   foreach (string OneQuery in Queries)
-                                   {
-                                       sqlDataAdapter = new OdbcDataAdapter(OneQuery, con_staging);
-                                       sqlDataAdapter.Fill(dataset, "Table" + dataset.Tables.Count);
-                                   }
+                                   dataset = FillEach(Queries);
 
                                     string tmpBtNo = string.Empty;
                                     double tmpAvlQty = 0;
