@@ -102,13 +102,14 @@ namespace DorvoTor.Tests
         public void PickListMadeFromASalesOrderReleasesAndPicksTheOrderedLine()
         {
             var last = Convert.ToInt32(Api.Scalar("SELECT MAX(\"AbsEntry\") FROM \"OPKL\""));
-            Posted("PostingPickList", new { PickListNo = "", SalesOrderNo = "5001", SODocStatus = "O", PickListDate = "",
+            var answer = Posted("PostingPickList", new { PickListNo = "", SalesOrderNo = "5001", SODocStatus = "O", PickListDate = "",
                 PostingPickListDetails = new[] { new { ItemCode = "I003", ReleaseQty = 4, BinLocationCode = "HO-A01" } } });
 
-            var pick = Api.Query("SELECT H.\"Status\", H.\"PickDate\", L.\"OrderEntry\", L.\"OrderLine\", L.\"RelQtty\", L.\"PickQtty\" FROM \"OPKL\" H "
+            var pick = Api.Query("SELECT H.\"Status\", H.\"PickDate\", L.\"OrderEntry\", L.\"OrderLine\", L.\"RelQtty\", L.\"PickQtty\", H.\"AbsEntry\" FROM \"OPKL\" H "
                 + "JOIN \"PKL1\" L ON L.\"AbsEntry\" = H.\"AbsEntry\" WHERE H.\"AbsEntry\" > " + last).Rows.Cast<System.Data.DataRow>().Single();
             var orderDate = Api.Scalar("SELECT \"DocDate\" FROM \"ORDR\" WHERE \"DocNum\" = 5001"); // the pick date when none is given
             Assert.AreEqual(new object[] { "Y", orderDate, 1, 1, 4m, 4m }, new[] { pick[0], pick[1], Convert.ToInt32(pick[2]), Convert.ToInt32(pick[3]), Convert.ToDecimal(pick[4]), Convert.ToDecimal(pick[5]) });
+            Assert.AreEqual(pick[6].ToString(), Num(answer));
         }
 
         static string Stamp() => "T-" + Guid.NewGuid().ToString("N").Substring(0, 10);

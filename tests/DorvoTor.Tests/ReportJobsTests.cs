@@ -148,6 +148,10 @@ namespace DorvoTor.Tests
             Assert.AreEqual(20m, (decimal)row["ReturnQty"]);
             Assert.AreEqual(400m, (decimal)row["OpeningQty"]);
             Assert.AreEqual(590m, (decimal)row["Balance"]);
+
+            // from before the item's first movement there is no opening, and the balance is in less out
+            row = Row(Api.Post("ReportStockSummary", new { WarehouseCode = "HO", FromDate = Day(-31), ToDate = Yesterday }), "ItemCode", "I001");
+            Assert.AreEqual(new[] { 0m, 760m, 170m, 590m }, new[] { (decimal)row["OpeningQty"], (decimal)row["In1"], (decimal)row["Out1"], (decimal)row["Balance"] });
         }
 
         [Test]

@@ -206,7 +206,7 @@ GROUP BY
                             else
                             {
                                 string absoluteEntry = oCompany.GetNewObjectKey().ToString();
-                                string PickListNo = "";
+                                string PickListNo = absoluteEntry;
                                 {
                                     oPickList = null;
                                     oPickList_Lines = null;
