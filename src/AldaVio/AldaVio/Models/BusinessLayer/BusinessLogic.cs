@@ -354,7 +354,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 DateTime strDatePOT = DateTime.ParseExact(orderDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
                                 oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT); ;
-                                oInvoice.DocDueDate = System.Convert.ToDateTime(strDatePOT); ;
+                                oInvoice.DocDueDate = string.IsNullOrEmpty(delDate) ? System.Convert.ToDateTime(strDatePOT) : DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
                                 oInvoice.Comments = model.remark;
 
@@ -419,6 +419,18 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     strItemCode = lines.productCode.ToString();
                                     docQty = Convert.ToDouble(lines.qty);
+
+                                    #region uom
+                                    Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + lines.uomCode.ToString().Replace("'", "''") + "' ";
+                                    int Uomentry = -1;
+                                    oRS.DoQuery(Query);
+                                    if (oRS.RecordCount > 0)
+                                    {
+                                        oRS.MoveFirst();
+                                        Uomentry = Convert.ToInt32(oRS.Fields.Item(0).Value);
+                                        oInvoice.Lines.UoMEntry = Uomentry;
+                                    }
+                                    #endregion
 
                                     if (docQty > 0)
                                     {
