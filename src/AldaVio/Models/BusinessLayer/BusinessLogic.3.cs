@@ -78,9 +78,6 @@ namespace DorvoTor.Models.BusinessLayer
                         objInvoiceDraft.Comments = model.remark;
                         objInvoiceDraft.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
 
-                        string binID = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
-                        objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(binID);
-
 
                         if (model.createUser != string.Empty)
                         {
@@ -122,7 +119,13 @@ namespace DorvoTor.Models.BusinessLayer
                             ++i;
                         }
 
-                        resultForDoc = objInvoiceDraft.Add();
+                        string binID;
+                        lock (DraftInvoiceNumberLock)
+                        {
+                            binID = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
+                            objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(binID);
+                            resultForDoc = objInvoiceDraft.Add();
+                        }
                         if (resultForDoc != 0)
                         {
                             InvoiceReturn invoice = new InvoiceReturn();
@@ -139,8 +142,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         else
                         {
-                            string DocNum = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) from ODRF ");
-                            invoiceRes.DocNum = DocNum;
+                            invoiceRes.DocNum = binID;
                             if (oCompany.InTransaction)
                             {
                                 oCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
@@ -261,6 +263,14 @@ namespace DorvoTor.Models.BusinessLayer
                 _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
                 return _responseModel;
             }
+            if (oCompany.Connected)
+            {
+                oCompany.Disconnect();
+            }
+            invoiceRes.Error = "Invalid document Number";
+            _responseModel.ResponseData = invoiceRes;
+            _responseModel.StatusCode = (int)StatusCodes.Failed;
+            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
 
@@ -288,7 +298,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                     string createTempFilePath = "InvoiceDraftToDef.xml";
 
-                    string converInvoiceDataFilePath = "C:\\AppUser\\Draft\\draft.xml";
+                    string converInvoiceDataFilePath = "C:\\AppUser\\Draft\\draft" + Guid.NewGuid().ToString("N") + ".xml";
 
                     string tempFileLocation = "C:Temp/" + createTempFilePath;
 
@@ -402,6 +412,8 @@ namespace DorvoTor.Models.BusinessLayer
             xml.SelectSingleNode("/BOM/BO/AdmInfo/Object").InnerText = ((int)SAPbobsCOM.BoObjectTypes.oInvoices).ToString();
             xml.Save(filePath);
         }
+
+        private static readonly object DraftInvoiceNumberLock = new object();
 
         /// <summary>
         /// Doubles single quotes so a value can be placed inside a SQL string literal.
