@@ -84,26 +84,29 @@ namespace DorvoTor.Models.BusinessLayer
                   "SELECT " +
 
                   "(Select T0.Series from NNM1 T0 LEFT JOIN OUSR T1 ON T1.Fax = T0.U_UserCode " +
-                   "Where T1.USER_CODE = @createUser and T0.IsForCncl = 'N' and T0.ObjectCode = '13'  " +
+                   "Where T1.USER_CODE = ? and T0.IsForCncl = 'N' and T0.ObjectCode = '13'  " +
                    "and T0.Locked = 'N') as Series, " +
 
                    "(Select T0.Series from NNM1 T0 LEFT JOIN OUSR T1 ON T1.Fax = T0.U_UserCode " +
-                   "Where T1.USER_CODE = @createUser and T0.IsForCncl = 'N' and T0.ObjectCode = '14' " +
+                   "Where T1.USER_CODE = ? and T0.IsForCncl = 'N' and T0.ObjectCode = '14' " +
                    "and T0.Locked = 'N') as SR_Series, " +
 
                     " IFNULL(T0.salesPrson,0) as salesPrson, " +
 
                     "(Select T0.Series from NNM1 T0 LEFT JOIN OUSR T1 ON T1.Fax = T0.U_UserCode " +
-                    "Where T1.USER_CODE = @createUser and T0.IsForCncl = 'N' and T0.ObjectCode = '24'  " +
+                    "Where T1.USER_CODE = ? and T0.IsForCncl = 'N' and T0.ObjectCode = '24'  " +
                     "and T0.Locked = 'N') as IP_Series " +
 
                     "FROM OHEM T0 " +
 
-                    "WHERE T0.firstName = @createUser ";
+                    "WHERE T0.firstName = ? ";
 
 
                     sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
-                    sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser", model.createUser ?? string.Empty);
+                    sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser1", model.createUser ?? string.Empty);
+                    sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser2", model.createUser ?? string.Empty);
+                    sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser3", model.createUser ?? string.Empty);
+                    sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@createUser4", model.createUser ?? string.Empty);
                     datatable = new DataTable();
                     sqlDataAdapter.Fill(datatable);
                     if (datatable.Rows.Count > 0)
@@ -171,11 +174,9 @@ namespace DorvoTor.Models.BusinessLayer
                                 try
                                 {
                                     byte[] imageBytes = Convert.FromBase64String(Signature);
-                                    Image newImage;
                                     using (MemoryStream ms = new MemoryStream(imageBytes))
+                                    using (Image newImage = Image.FromStream(ms))
                                     {
-                                        newImage = Image.FromStream(ms);
-                                    }
 
 
                                     string checkPath = SingleQuery("Select IFNULL(AttachPath,'') as AttachPath from OADP");
@@ -185,6 +186,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     uploadpath_creditNote_Sq = AttachPathSalesOrder + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 
                                     newImage.Save(uploadpath_creditNote_Sq, System.Drawing.Imaging.ImageFormat.Bmp);
+                                    }
                                 }
                                 catch (Exception e)
                                 {
@@ -221,7 +223,7 @@ namespace DorvoTor.Models.BusinessLayer
                             if (model.soNo != "")
                             {
                                 Query = "Select T0.DocEntry, T1.LineNum from ORDR T0 " +
-                                    "LEFT JOIN RDR1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = @soNo";
+                                    "LEFT JOIN RDR1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = ?";
 
                                 sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@soNo", model.soNo ?? string.Empty);
@@ -239,7 +241,7 @@ namespace DorvoTor.Models.BusinessLayer
                             else if (model.doNo != "")
                             {
                                 Query = "Select T0.DocEntry, T1.LineNum from ODLN T0 " +
-                                   "LEFT JOIN DLN1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = @doNo";
+                                   "LEFT JOIN DLN1 T1 ON T1.DocEntry = T0.DocEntry where  T0.DocNum = ?";
 
                                 sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@doNo", model.doNo ?? string.Empty);
@@ -270,28 +272,34 @@ namespace DorvoTor.Models.BusinessLayer
                                 ItemCode = invoice.productCode.ToString();
                                 Query = " " +
 
-                                  " Select UomEntry from OUOM where UomCode = @uomCode " +
+                                  " Select UomEntry from OUOM where UomCode = ? " +
 
-                                  "  select (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode = @itemCode) and UomEntry " +
-                    "= (Select UomEntry from OUOM Where UomCode = @uomCode)) as PcsPerCarton, " +
+                                  "  select (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode = ?) and UomEntry " +
+                    "= (Select UomEntry from OUOM Where UomCode = ?)) as PcsPerCarton, " +
 
                   "(select DistNumber from OBTN where SysNumber=q.SysNumber  and ItemCode=q.ItemCode and WhsCode=q.WhsCode) 'BatchNum', " +
 
                   "(IFNULL(q.Quantity,0)-IFNULL(q.CommitQty,0)) / (Select BaseQty from UGP1 where UgpEntry = (select UgpEntry from OITM where ItemCode " +
-                  "= @itemCode) and UomEntry = (Select UomEntry from OUOM Where UomCode = @uomCode)) as 'AvlQty',  " +
+                  "= ?) and UomEntry = (Select UomEntry from OUOM Where UomCode = ?)) as 'AvlQty',  " +
 
                   "'N' as AlreadySelected " +
 
-                  "from OBTQ q where ItemCode=@itemCode and WhsCode=@locationCode and (IFNULL(q.Quantity,0)-IFNULL(q.CommitQty,0)) / (Select BaseQty from UGP1 where UgpEntry " +
-                  "= (select UgpEntry from OITM where ItemCode = @itemCode) and UomEntry = (Select UomEntry from OUOM Where " +
-                  "UomCode = @uomCode)) > 0 "
+                  "from OBTQ q where ItemCode=? and WhsCode=? and (IFNULL(q.Quantity,0)-IFNULL(q.CommitQty,0)) / (Select BaseQty from UGP1 where UgpEntry " +
+                  "= (select UgpEntry from OITM where ItemCode = ?) and UomEntry = (Select UomEntry from OUOM Where " +
+                  "UomCode = ?)) > 0 "
 
-                  + "  Select Rate from OVTG Where Code = @taxCode";
+                  + "  Select Rate from OVTG Where Code = ?";
 
                                 sqlDataAdapter = new OdbcDataAdapter(Query, con_staging);
-                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode", invoice.uomCode.ToString());
-                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode", ItemCode);
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode1", invoice.uomCode.ToString());
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode1", ItemCode);
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode2", invoice.uomCode.ToString());
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode2", ItemCode);
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode3", invoice.uomCode.ToString());
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode3", ItemCode);
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@locationCode", invoice.locationCode.ToString());
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@itemCode4", ItemCode);
+                                sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@uomCode4", invoice.uomCode.ToString());
                                 sqlDataAdapter.SelectCommand.Parameters.AddWithValue("@taxCode", invoice.taxCode.ToString());
                                 dataset = new DataSet();
                                 sqlDataAdapter.Fill(dataset);
@@ -425,7 +433,14 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             oDoc.Lines.BatchNumbers.BatchNumber = BatchCode;
 
-                                            oDoc.Lines.BatchNumbers.Quantity = avlQty;
+                                            if (invoice.uomCode.ToString() != "CTN")
+                                            {
+                                                oDoc.Lines.BatchNumbers.Quantity = avlQty;
+                                            }
+                                            else
+                                            {
+                                                oDoc.Lines.BatchNumbers.Quantity = perPallet * avlQty;
+                                            }
 
                                             oDoc.Lines.BatchNumbers.Add();
                                             newqty = newqty - avlQty;
@@ -499,7 +514,14 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             oDoc.Lines.BatchNumbers.BatchNumber = BatchCode;
 
-                                            oDoc.Lines.BatchNumbers.Quantity = avlQty;
+                                            if (invoice.uomCode.ToString() != "CTN")
+                                            {
+                                                oDoc.Lines.BatchNumbers.Quantity = avlQty;
+                                            }
+                                            else
+                                            {
+                                                oDoc.Lines.BatchNumbers.Quantity = perPallet * avlQty;
+                                            }
 
                                             oDoc.Lines.BatchNumbers.Add();
                                             newqty = newqty - avlQty;
@@ -840,6 +862,14 @@ namespace DorvoTor.Models.BusinessLayer
                         return _responseModel;
                     }
 
+                    if (oCompany.Connected == true)
+                    {
+                        oCompany.Disconnect();
+                    }
+                    invoiceReturn.Error = "Invoice : Customer code and invoice date are required and invoice number must be empty";
+                    _responseModel.ResponseData = invoiceReturn;
+                    _responseModel.StatusCode = 2;
+                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                     return _responseModel;
 
                 }
