@@ -23,7 +23,7 @@ namespace DorvoTor.Models.BusinessLayer
                 double cash1 = model.CashAmnt;
                 double bank = model.BankTransferAmnt;
                 double totalpymtmeans = cash1 + bank;
-                if (Convert.ToDouble(model.netTotal) != totalpymtmeans)
+                if (Convert.ToDecimal(model.netTotal) != Convert.ToDecimal(totalpymtmeans))
                     {
                         DomainClasses.InvoiceReturn invoiceReturn1 = new DomainClasses.InvoiceReturn();
                         invoiceReturn1.Error = "Total Sales amount is not matching with " +
@@ -292,6 +292,17 @@ namespace DorvoTor.Models.BusinessLayer
                     return _responseModel;
 
 
+                }
+                else
+                {
+                    if (oCompany.InTransaction)
+                        oCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
+                    if (oCompany.Connected) { oCompany.Disconnect(); }
+                    invoiceReturn.Error = "Customer not found for the outlet or invoice details are not valid";
+                    _responseModel.ResponseData = invoiceReturn;
+                    _responseModel.StatusCode = (int)DomainClasses.StatusCodes.Failed;
+                    _responseModel.StatusMessage = DomainClasses.StatusCodes.Failed.ToString();
+                    return _responseModel;
                 }
 
                 }
