@@ -327,8 +327,9 @@ namespace DorvoTor.Models.BusinessLayer
                             else
                             {
                                 DateTime parsedDocDateValue = DateTime.ParseExact(DocDateFrmModel, "yyyyMMdd", CultureInfo.InvariantCulture);
+                                DateTime parsedDocDateValue1 = DateTime.ParseExact(DocDueDateFrmModel, "yyyyMMdd", CultureInfo.InvariantCulture);
                                 oDoc.DocDate = Convert.ToDateTime(parsedDocDateValue);
-                                oDoc.DocDueDate = Convert.ToDateTime(parsedDocDateValue);
+                                oDoc.DocDueDate = Convert.ToDateTime(parsedDocDateValue1);
                                 oDoc.Comments = model.remark;
                                 string imagePath = model.Signature; //string request for base64 string.
                                 string fileName = string.Empty;
@@ -411,10 +412,10 @@ namespace DorvoTor.Models.BusinessLayer
                                             oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(docItem.focQty);
                                         }
                                         oDoc.Lines.Add();
+                                        rowCount = rowCount + 1;
                                     }
                                     if (Convert.ToDouble(docItem.focQty) > 0 && Convert.ToDouble(docItem.price) > 0)
                                     {
-                                        rowCount = rowCount + 1;
                                         itemqty = Convert.ToDouble(docItem.focQty);
 
                                         oDoc.Lines.SetCurrentLine(rowCount);
@@ -436,8 +437,8 @@ namespace DorvoTor.Models.BusinessLayer
 
                                         oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(docItem.focQty);
                                         oDoc.Lines.Add();
+                                        rowCount++;
                                     }
-                                    rowCount++;
                                 }
                                 int Success = -1;
                                 Success = oDoc.Update();
