@@ -1,7 +1,7 @@
 // Stand-in for SAP Crystal Reports (CrystalDecisions.CrystalReports.Engine / CrystalDecisions.Shared), which
 // cannot be had here. ReportDocument records the report file loaded, the database logon and the parameter
 // values; ExportToDisk writes a one-page PDF that names the report and lists the logon (not the password)
-// and each parameter, one per line.
+// and each parameter, one per line. Close (and Dispose) unloads the report.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace CrystalDecisions.Shared
 
 namespace CrystalDecisions.CrystalReports.Engine
 {
-    public class ReportDocument
+    public class ReportDocument : IDisposable
     {
         private string _fileName;
         private string _user = "", _password = "", _server = "", _database = "";
@@ -54,6 +54,17 @@ namespace CrystalDecisions.CrystalReports.Engine
             };
             lines.AddRange(_parameters.Select(p => "Parameter " + p.Key + " = " + Format(p.Value)));
             File.WriteAllBytes(fileName, Pdf(lines));
+        }
+
+        public void Close()
+        {
+            _fileName = null;
+            _parameters.Clear();
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         private static string Format(object val)

@@ -15,6 +15,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -81,7 +82,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -108,6 +109,9 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "InvoiceByProduct.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
+                    cryRpt = null;
 
                     ObjdownloadPDF.PdfURL = pdfURL + "InvoiceByProduct.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
@@ -117,6 +121,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
