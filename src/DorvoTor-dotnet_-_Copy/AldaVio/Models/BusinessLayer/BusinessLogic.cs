@@ -65,7 +65,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         // Create a unique file name based on the current date and time
                         string fileName = string.Format("Doc_Add_PostSaleOrder_{0}_{1:yyyyMMdd_HHmmss}.json", model.customerCode, DateTime.Now);
-                        string filePath = @"C:\Log\ErrorLog\" + fileName;
+                        string filePath = baseDirectory + fileName;
 
                         using (System.IO.StreamWriter sw = new System.IO.StreamWriter(filePath))
                         {
@@ -367,7 +367,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 var docDate = DateTime.ParseExact(soDate, "yyyyMMdd", CultureInfo.InvariantCulture);
                                 oDoc.DocDate = Convert.ToDateTime(docDate);
-                                oDoc.DocDueDate = Convert.ToDateTime(docDate);
+                                oDoc.DocDueDate = string.IsNullOrEmpty(soDeliveryDate) ? Convert.ToDateTime(docDate) : DateTime.ParseExact(soDeliveryDate, "yyyyMMdd", CultureInfo.InvariantCulture);
                                 oDoc.Comments = model.remark;
 
                                 #region Update Attachment
