@@ -364,7 +364,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     DateTime dt = System.DateTime.ParseExact(invoiceDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                     vDrafts.DocDate = Convert.ToDateTime(dt);
-                                    vDrafts.DocDueDate = Convert.ToDateTime(dt);
+                                    vDrafts.DocDueDate = string.IsNullOrEmpty(deliveryDate) ? Convert.ToDateTime(dt) : Convert.ToDateTime(System.DateTime.ParseExact(deliveryDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
                                     vDrafts.Comments = model.remark;
 
                                     string Base64 = model.Signature;
@@ -444,6 +444,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             }
                                             vDrafts.Lines.WarehouseCode = item.locationCode.ToString();
                                             vDrafts.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
+                                            vDrafts.Lines.TaxCode = item.taxCode.ToString();
 
 
                                             Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + item.uomCode.ToString().Replace("'", "''") + "' ";
@@ -456,6 +457,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                 vDrafts.Lines.UoMEntry = basisPriceListEntry1;
                                             }
                                             vDrafts.Lines.Add();
+                                            Linenum++;
                                         }
                                        
 
@@ -484,8 +486,8 @@ namespace DorvoTor.Models.BusinessLayer
                                             vDrafts.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
 
                                             vDrafts.Lines.Add();
+                                            Linenum++;
                                         }
-                                        Linenum++;
                                     }
 
                                     int finalKey = -1;
@@ -607,6 +609,13 @@ namespace DorvoTor.Models.BusinessLayer
                 return _responseModel;
 
             }
+            if (oCompany.Connected)
+            {
+                oCompany.Disconnect();
+            }
+            _responseModel.ResponseData = objResult;
+            _responseModel.StatusCode = Convert.ToInt32(StatusCodes.Failed);
+            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
     }
