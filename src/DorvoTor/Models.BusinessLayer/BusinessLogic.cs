@@ -54,7 +54,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
 
                         var jsonFileName = string.Format("Doc_Add_PostingSaleReturn_{0}_{1:yyyyMMdd_HHmmss}.json", FileNamePart(model.customerCode), DateTime.Now);
-                        var filePath = @"C:\Log\ErrorLog\" + jsonFileName;
+                        var filePath = folderPath + jsonFileName;
 
                         using (var tw = new StreamWriter(filePath))
                         {
@@ -568,6 +568,18 @@ namespace DorvoTor.Models.BusinessLayer
                             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                             return _responseModel;
                         }
+
+                        InvoiceReturn modelNotPosted = new InvoiceReturn();
+                        if (oCompany.Connected)
+                        {
+                            oCompany.Disconnect();
+                        }
+                        modelNotPosted.Error = "Sales Return : document not found or required data missing";
+                        ErrorLog.WriteLog("The Error is : " + modelNotPosted.Error + "" + Environment.NewLine + "RequestData : " + model);
+                        _responseModel.ResponseData = modelNotPosted;
+                        _responseModel.StatusCode = 2;
+                        _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                        return _responseModel;
                 }
                 catch (Exception ex)
                 {
