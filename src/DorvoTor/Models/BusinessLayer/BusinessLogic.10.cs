@@ -143,7 +143,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             else
                                             {
                                                 oStockTransfer.Lines.BatchNumbers.BatchNumber = strBatchNo;
-                                                oStockTransfer.Lines.BatchNumbers.Quantity = AvlQty;
+                                                oStockTransfer.Lines.BatchNumbers.Quantity = UomCode.ToString() != "CTN" ? AvlQty : pcsPerCarton * AvlQty;
                                                 oStockTransfer.Lines.BatchNumbers.Add();
                                                 Qty1 = Qty1 - AvlQty;
                                             }
@@ -272,7 +272,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             else
                                             {
                                                 oStockGI.Lines.BatchNumbers.BatchNumber = strBatchNo;
-                                                oStockGI.Lines.BatchNumbers.Quantity = AvlQty;
+                                                oStockGI.Lines.BatchNumbers.Quantity = strUoMCode.ToString() != "CTN" ? AvlQty : pcsPerCarton * AvlQty;
                                                 oStockGI.Lines.BatchNumbers.Add();
                                                 Qty1 = Qty1 - AvlQty;
                                             }
