@@ -187,12 +187,17 @@ GROUP BY
                                 oPickList_Lines.Add();
                                 line++;
                             }
+                            oCompany.StartTransaction();
                             int resultAdd = oPickList.Add();
 
                             if (resultAdd != 0)
                             {
                                 InvoiceReturn invReturn = new InvoiceReturn();
                                 string error = oCompany.GetLastErrorDescription().ToString();
+                                if (oCompany.InTransaction)
+                                {
+                                    oCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
+                                }
                                 if (oCompany.Connected)
                                 {
                                     oCompany.Disconnect();
@@ -306,6 +311,18 @@ GROUP BY
                                     _responseModel.ResponseData = invreturn;
                                     _responseModel.StatusCode = (int)StatusCodes.Success;
                                     _responseModel.StatusMessage = "PickList '" + model.PickListNo + "' Picked Successfully";
+                                    return _responseModel;
+                                }
+                                else
+                                {
+                                    if (oCompany.Connected)
+                                    {
+                                        oCompany.Disconnect();
+                                    }
+                                    invreturn.Error = "PickList '" + model.PickListNo + "' not found";
+                                    _responseModel.ResponseData = invreturn;
+                                    _responseModel.StatusCode = (int)StatusCodes.Failed;
+                                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                                     return _responseModel;
                                 }
                             }
@@ -489,6 +506,18 @@ GROUP BY
                                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                                 return _responseModel;
                             }
+                        }
+                        else
+                        {
+                            if (oCompany.Connected)
+                            {
+                                oCompany.Disconnect();
+                            }
+                            invreturn.Error = "Journal Entry '" + Q1 + "' already exists";
+                            _responseModel.ResponseData = invreturn;
+                            _responseModel.StatusCode = (int)StatusCodes.Failed;
+                            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                            return _responseModel;
                         }
                         #endregion
                     }
