@@ -312,8 +312,11 @@ namespace DorvoTor.Models.BusinessLayer
 
                                         if (Loopcounting < Convert.ToInt32(count))
                                         {
-                                            oinvoice.Series = -1;
-                                            oinvoice.DocNum = Convert.ToInt32(model.soNo);
+                                            if (model.soNo != "")
+                                            {
+                                                oinvoice.Series = -1;
+                                                oinvoice.DocNum = Convert.ToInt32(model.soNo);
+                                            }
 
                                     if (model.soNo != "")
                                     {
@@ -429,8 +432,9 @@ namespace DorvoTor.Models.BusinessLayer
                                                     batnumber = Convert.ToString(batch.Fields.Item("BatchNum").Value);
                                                     quantity = Convert.ToDouble(batch.Fields.Item("AvlQty").Value);
                                                     sqty = Convert.ToDouble(batch.Fields.Item("PcsPerCarton").Value);
+                                                    double pcsqty = item.uomCode.ToString() != "CTN" ? qty : qty * sqty;
 
-                                                    if (qty <= quantity)
+                                                    if (pcsqty <= quantity)
                                                     {
 
 
@@ -452,7 +456,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                         oinvoice.Lines.BatchNumbers.BatchNumber = batnumber;
                                                         oinvoice.Lines.BatchNumbers.Quantity = quantity;
                                                         oinvoice.Lines.BatchNumbers.Add();
-                                                        qty = qty - quantity;
+                                                        qty = item.uomCode.ToString() != "CTN" ? qty - quantity : qty - quantity / sqty;
                                                     }
 
                                                     if (qty <= 0)
@@ -1076,6 +1080,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string filename = "MailInvoiceNo_" + invDoc + ".pdf";
                                     string pdfFilePath = folderpath + filename;
                                     rd.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, folderpath + "MailInvoiceNo_" + invDoc + ".pdf");
+                                    rd.Close();
+                                    rd.Dispose();
                                     download.PdfURL = MailPDF + "MailInvoiceNo_" + invDoc + ".pdf";
 
 
@@ -1087,7 +1093,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string fromEmail = Convert.ToString(sqlrecod.Fields.Item("MailID").Value);
                                     string fromPassword = Convert.ToString(sqlrecod.Fields.Item("MailPwd").Value);
                                     string strsmtpkey = Convert.ToString(sqlrecod.Fields.Item("Server").Value);
-                                    int port = Convert.ToInt32(sqlrecod.Fields.Item("Port").Value);
+                                    int port;
+                                    int.TryParse(Convert.ToString(sqlrecod.Fields.Item("Port").Value), out port);
                                     string toEmail = invCustomerEmail;
 
 
