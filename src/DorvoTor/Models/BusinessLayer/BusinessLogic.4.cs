@@ -126,13 +126,13 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     Image image;
                                     using (MemoryStream ms = new MemoryStream(imageBytes))
+                                    using (image = Image.FromStream(ms))
                                     {
-                                        image = Image.FromStream(ms);
+                                        string AttchPath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
+                                        string NewAttchPath = AttchPath.Replace(@"\\", @"\");
+                                        PostingAttachmentFilePath = NewAttchPath + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
+                                        image.Save(PostingAttachmentFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
                                     }
-                                    string AttchPath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                    string NewAttchPath = AttchPath.Replace(@"\\", @"\");
-                                    PostingAttachmentFilePath = NewAttchPath + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
-                                    image.Save(PostingAttachmentFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
                                 }
                                 catch (Exception e)
                                 {
@@ -217,7 +217,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     isInvoice = true;
                                     quantity = Convert.ToDouble(_PostingInvoiceDetails.qty);
-                                    if (baseEntry != "")
+                                    if (baseEntry != "" && index < Convert.ToInt32(baseCount))
                                     {
                                         if (index < Convert.ToInt32(baseCount))
                                         {
@@ -248,6 +248,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                 }
                                             }
                                         }
+                                        oInvoices.Lines.Quantity = quantity;
                                         oInvoices.Lines.Add();
                                     }
                                     else
@@ -317,7 +318,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             else
                                             {
                                                 oInvoices.Lines.BatchNumbers.BatchNumber = TempBatchno;
-                                                oInvoices.Lines.BatchNumbers.Quantity = TempAvalQty;
+                                                oInvoices.Lines.BatchNumbers.Quantity = _PostingInvoiceDetails.uomCode.ToString() != "CTN" ? TempAvalQty : PackQty * TempAvalQty;
                                                 oInvoices.Lines.BatchNumbers.Add();
                                                 qtyleft = qtyleft - TempAvalQty;
                                             }
@@ -654,6 +655,10 @@ namespace DorvoTor.Models.BusinessLayer
                         _responseModel.StatusMessage = "Failed";
                         return _responseModel;
                     }
+                    if (oCompany.Connected) { oCompany.Disconnect(); }
+                    _responseModel.ResponseData = invoicereturn;
+                    _responseModel.StatusCode = 2;
+                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                     return _responseModel;
                 }
                 catch (Exception ex)
