@@ -130,7 +130,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             else
                             {
-                                CashAccCode = SingleQuery("Select ifnull(U_CashAcct,'') from OPRC Where PrcCode = '" + safeProfitCenter + "' ");
+                                CashAccCode = SingleQuery("Select isnull(U_CashAcct,'') from OPRC Where PrcCode = '" + safeProfitCenter + "' ");
                             }
                             if (CashAccCode != string.Empty)
                             {
@@ -372,7 +372,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             else
                             {
-                                CashAccCode = SingleQuery("Select ifnull(U_CashAcct,'') from OPRC Where PrcCode = '" + safeProfitCenter + "' ");
+                                CashAccCode = SingleQuery("Select isnull(U_CashAcct,'') from OPRC Where PrcCode = '" + safeProfitCenter + "' ");
                             }
                             if (CashAccCode != string.Empty)
                             {
