@@ -138,7 +138,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 Image image;
                                 using (MemoryStream ms = new MemoryStream(imgByteArray))
                                 {
-                                    image = Image.FromStream(ms);
+                                    image = new Bitmap(Image.FromStream(ms));
                                 }
                                 var imagePath = "";
                                 if (oCompany.DbServerType == SAPbobsCOM.BoDataServerTypes.dst_HANADB)
@@ -150,7 +150,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     imagePath = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                var pathToSave = imagePath.Replace(@"\\", @"\");
+                                var pathToSave = (imagePath.StartsWith(@"\\") ? @"\" : "") + imagePath.Replace(@"\\", @"\");
                                 string filenamewPath = pathToSave + @"Signature_Receipt" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                 image.Save(filenamewPath, System.Drawing.Imaging.ImageFormat.Bmp);
                                 savePath = filenamewPath;
@@ -241,6 +241,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     double receivedamt = Convert.ToDouble(itemReceiptsDetail.Paidamount);
 
                                     decimal invDocTotal = decimal.Round(Convert.ToDecimal(jsonData), 2);
+                                    if (itemReceiptsDetail.DiscountAmount == "") { itemReceiptsDetail.DiscountAmount = "0"; }
                                     double balanceAmt = Convert.ToDouble(invDocTotal) - Convert.ToDouble(itemReceiptsDetail.DiscountAmount);
                                     if (balanceAmt == receivedamt)
                                     {
@@ -288,6 +289,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     double receivedamt = Convert.ToDouble(itemReceiptsDetail.Paidamount);
 
                                     decimal invDocTotal = decimal.Round(Convert.ToDecimal(jsonData), 2);
+                                    if (itemReceiptsDetail.DiscountAmount == "") { itemReceiptsDetail.DiscountAmount = "0"; }
                                     double balanceAmt = Convert.ToDouble(invDocTotal) - Convert.ToDouble(itemReceiptsDetail.DiscountAmount);
                                     if (balanceAmt == receivedamt)
                                     {
