@@ -259,7 +259,7 @@ namespace DorvoTor.Models.BusinessLayer
                     oCompany.Disconnect();
                 }
 
-                string QueryString = @"SELECT '" + EscapeSqlLiteral(TotalPaidAmount) + "' as @TotalPaidAmount@ , Sum(T1.@CashSum@) as @CashSum@, T1.@U_Employee@ as @SalesEmployee@ FROM ORCT T1 LEFT JOIN RCT1 T2 ON T1.@DocEntry@ = T2.@DocNum@ where T1.@Canceled@='N' and T1.@DocDate@ = '" + EscapeSqlLiteral(model.Date) + @"' and T1.@U_Employee@ = '" + EscapeSqlLiteral(model.User) + @"' Group by T1.@U_Employee@  ";
+                string QueryString = @"SELECT '" + EscapeSqlLiteral(TotalPaidAmount) + "' as @TotalPaidAmount@ , Sum(T1.@CashSum@) as @CashSum@, T1.@U_Employee@ as @SalesEmployee@ FROM ORCT T1 LEFT JOIN (SELECT DISTINCT @DocNum@ FROM RCT1) T2 ON T1.@DocEntry@ = T2.@DocNum@ where T1.@Canceled@='N' and T1.@DocDate@ = '" + EscapeSqlLiteral(model.Date) + @"' and T1.@U_Employee@ = '" + EscapeSqlLiteral(model.User) + @"' Group by T1.@U_Employee@  ";
                 QueryString = QueryString.Replace("@", @"""");
                 _stringBuilder.Append(QueryString);
 
