@@ -73,8 +73,8 @@ namespace DorvoTor.Models.BusinessLayer
                             "LEFT JOIN INV1 T1 ON T0.\"DocEntry\" = T1.\"DocEntry\" " +
                             "LEFT JOIN OWHS T2 ON T1.\"WhsCode\" = T2.\"WhsCode\" " +
                             "LEFT JOIN NNM1 T8 ON T0.\"Series\" = T8.\"Series\" WHERE T8.\"ObjectCode\" = '13' " +
-                            "and T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
-                            "'" + salesPerson + "')" +
+                            "and (T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
+                            "'" + salesPerson + "') or '" + salesPerson + "' = '%')" +
                             " and T0.CANCELED = 'N' " +
                             "and  T1.\"WhsCode\" " +
                             "like '" + warehouse + "'" +
@@ -104,8 +104,8 @@ namespace DorvoTor.Models.BusinessLayer
                             "LEFT JOIN INV1 T1 ON T0.\"DocEntry\" = T1.\"DocEntry\" " +
                             "LEFT JOIN OWHS T2 ON T1.\"WhsCode\" = T2.\"WhsCode\" " +
                             "LEFT JOIN NNM1 T8 ON T0.\"Series\" = T8.\"Series\" WHERE T8.\"ObjectCode\" = '13' " +
-                            "and T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
-                            "'" + salesPerson + "')" +
+                            "and (T0.\"SlpCode\" = (SELECT TOP 1 T0.\"salesPrson\" FROM OHEM T0 WHERE T0.\"firstName\" = " +
+                            "'" + salesPerson + "') or '" + salesPerson + "' = '%')" +
                             " and T0.CANCELED = 'N' " +
                             "and  T1.\"WhsCode\" " +
                             "like '" + warehouse + "'" +
@@ -476,7 +476,7 @@ namespace DorvoTor.Models.BusinessLayer
                         "FROM $ORCT$ T1 LEFT OUTER JOIN $RCT1$ T2 ON T2.$DocNum$ = T1.$DocEntry$ " +
                         "WHERE T1.$Canceled$ = 'N' " +
                         "AND T1.$CardCode$ LIKE '" + customerCode + "' " + filterDoc + " " +
-                        "AND T1.$U_Employee$ = '" + salesPerson + "'";
+                        "AND T1.$U_Employee$ LIKE '" + salesPerson + "'";
                     query = query.Replace("$", "\"");
                     _stringBuilder.Append(query);
                 }
@@ -501,7 +501,7 @@ namespace DorvoTor.Models.BusinessLayer
                         "FROM $ORCT$ T1 LEFT OUTER JOIN $RCT1$ T2 ON T2.$DocNum$ = T1.$DocEntry$ " +
                         "WHERE T1.$Canceled$ = 'N' " +
                         "AND T1.$CardCode$ LIKE '" + customerCode + "' " + filterDoc + " " +
-                        "AND T1.$U_Employee$ = '" + salesPerson + "'";
+                        "AND T1.$U_Employee$ LIKE '" + salesPerson + "'";
                     query = query.Replace("$", "\"");
                     _stringBuilder.Append(query);
                 }
@@ -574,7 +574,7 @@ namespace DorvoTor.Models.BusinessLayer
                     "FROM $ORCT$ T1 LEFT OUTER JOIN $RCT1$ T2 ON T2.$DocNum$ = T1.$DocEntry$ " +
                     "Where T1.$Canceled$ = 'N' " +
                     "AND T1.$CardCode$ like '" + customerCode + "' " + filterDoc + " " +
-                    "and T1.$U_Employee$ = '" + salesPerson + "'";
+                    "and T1.$U_Employee$ like '" + salesPerson + "'";
                 query = query.Replace("$", "\"");
                 _stringBuilder.Append(query);
                 sqlDataAccessLayer = new SqlConnectionData();
@@ -646,7 +646,7 @@ namespace DorvoTor.Models.BusinessLayer
                         "IFNULL(T2.\"DueDate\", '') as CheckDueDate, " +
                         "IFNULL(T2.\"CheckNum\", 0) as CheckNumber FROM ORCT T1 LEFT JOIN RCT1 T2 ON T2.\"DocNum\" = T1.\"DocEntry\" " +
                         "Where T1.\"CardCode\" like '" + customerCode + "' " + filterDoc + " " +
-                        "and T1.\"U_Employee\" = '" + salesPerson + "'");
+                        "and T1.\"U_Employee\" like '" + salesPerson + "'");
                 }
                 else
                 {
@@ -666,7 +666,7 @@ namespace DorvoTor.Models.BusinessLayer
                         "IFNULL(T2.\"CheckSum\", 0) as CheckSum, " +
                         "IFNULL(T2.\"DueDate\", '') as CheckDueDate, " +
                         "IFNULL(T2.\"CheckNum\", 0) as CheckNumber " +
-                        "FROM ORCT T1 LEFT JOIN RCT1 T2 ON T2.\"DocNum\" = T1.\"DocEntry\" Where T1.\"CardCode\" like '" + customerCode + "' " + filterDoc + " and T1.\"U_Employee\" = '" + salesPerson + "'");
+                        "FROM ORCT T1 LEFT JOIN RCT1 T2 ON T2.\"DocNum\" = T1.\"DocEntry\" Where T1.\"CardCode\" like '" + customerCode + "' " + filterDoc + " and T1.\"U_Employee\" like '" + salesPerson + "'");
                 }
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
