@@ -72,7 +72,7 @@ namespace DorvoTor.Models.SqlConnections
         {
             sqlCommand = new SqlCommand(Query, sqlConnection);
             sqlCommand.Transaction = sqlTransaction;
-            return sqlCommand.ExecuteScalar().ToString();
+            return Convert.ToString(sqlCommand.ExecuteScalar());
         }
         #endregion
 
@@ -156,6 +156,9 @@ namespace DorvoTor.Models.SqlConnections
             catch (Exception ex)
             {
                 ErrorLog.WriteLog(ex.ToString());
+                this.responseModel.StatusCode = (int)StatusCodes.Exception;
+                this.responseModel.StatusMessage = ex.Message;
+                dtTable = null;
             }
             finally
             {
@@ -168,6 +171,11 @@ namespace DorvoTor.Models.SqlConnections
         internal ResponseModel responseData()
         {
             this.dtTable = GetDataTable();
+
+            if (this.dtTable == null)
+            {
+                return this.responseModel;
+            }
 
             if (this.dtTable.Rows.Count > 0)
             {
