@@ -24,6 +24,7 @@ namespace DorvoTor.Models.BusinessLayer
         public ResponseModel DownloadPDFCustomerStatementWhatsapp(PDFRequest model)
         {
             string strResponse = DIAPIConnectCompay();
+            ReportDocument crystalReport = null;
             InvoiceReturn returnObject = new InvoiceReturn();
 
             if (strResponse == "Company Connected Successfully")
@@ -56,7 +57,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string Password = strsplit[5].ToString();
 
                     //pdf method
-                    ReportDocument crystalReport = new ReportDocument();
+                    crystalReport = new ReportDocument();
                     crystalReport.Load(reportResult);
                     
                     crystalReport.SetDatabaseLogon(UserID, Password);
@@ -101,6 +102,14 @@ namespace DorvoTor.Models.BusinessLayer
                     _responseModel.StatusMessage = StatusCodes.Failed.ToString();
 
                 }
+                finally
+                {
+                    if (crystalReport != null)
+                    {
+                        crystalReport.Close();
+                        crystalReport.Dispose();
+                    }
+                }
 
             }
             else
@@ -124,6 +133,7 @@ namespace DorvoTor.Models.BusinessLayer
         public ResponseModel DownloadPDFCustomerStatementToDateWhatsapp(PDFRequest model)
         {
             string strResponse = DIAPIConnectCompay();
+            ReportDocument crystalReport = null;
             InvoiceReturn returnObject = new InvoiceReturn();
 
             if (strResponse == "Company Connected Successfully")
@@ -157,7 +167,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string Password = strsplit[5].ToString();
 
                     //pdf method
-                    ReportDocument crystalReport = new ReportDocument();
+                    crystalReport = new ReportDocument();
                     crystalReport.Load(reportResult);
                     
                     crystalReport.SetDatabaseLogon(UserID, Password);
@@ -201,6 +211,14 @@ namespace DorvoTor.Models.BusinessLayer
                     _responseModel.StatusMessage = StatusCodes.Failed.ToString();
 
                 }
+                finally
+                {
+                    if (crystalReport != null)
+                    {
+                        crystalReport.Close();
+                        crystalReport.Dispose();
+                    }
+                }
 
             }
             else
@@ -224,6 +242,7 @@ namespace DorvoTor.Models.BusinessLayer
         public ResponseModel EmployeeWiseSalesOrderReportWhatsapp(PDFRequest model)
         {
             string strResponse = DIAPIConnectCompay();
+            ReportDocument crystalReport = null;
             InvoiceReturn returnObject = new InvoiceReturn();
 
             if (strResponse == "Company Connected Successfully")
@@ -256,7 +275,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string Password = strsplit[5].ToString();
 
                     //pdf method
-                    ReportDocument crystalReport = new ReportDocument();
+                    crystalReport = new ReportDocument();
                     crystalReport.Load(reportResult);
                     
                     crystalReport.SetDatabaseLogon(UserID, Password);
@@ -309,6 +328,14 @@ namespace DorvoTor.Models.BusinessLayer
                     _responseModel.StatusCode = 2;
                     _responseModel.StatusMessage = StatusCodes.Failed.ToString();
 
+                }
+                finally
+                {
+                    if (crystalReport != null)
+                    {
+                        crystalReport.Close();
+                        crystalReport.Dispose();
+                    }
                 }
 
             }
