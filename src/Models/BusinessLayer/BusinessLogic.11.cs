@@ -62,7 +62,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string InvoiceDate = model.invoiceDate;
                     string invNum = model.invoiceNumber;
                     string UserNonInvct = SingleQuery("Select \"U_NonInv\" from OCRD where \"CardCode\" = '" + (CardCode ?? "").Replace("'", "''") + "' ");
-                    if (CardCode != "" & InvoiceDate != "" & invNum == "" & UserNonInvct == "" | UserNonInvct == "No")// insert
+                    if (CardCode != "" & InvoiceDate != "" & invNum == "" & (UserNonInvct == "" | UserNonInvct == "No"))// insert
                     {
                         DateTime date = DateTime.ParseExact(InvoiceDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                         oInvoice.DocDate = Convert.ToDateTime(date);
@@ -102,7 +102,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 Image images;
                                 using (MemoryStream memoryStream = new MemoryStream(byteBuffer))
                                 {
-                                    images = Image.FromStream(memoryStream);
+                                    images = new Bitmap(Image.FromStream(memoryStream));
                                 }
                                 string filePath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
                                 string att = filePath.Replace(@"\\", @"\");
