@@ -264,7 +264,7 @@ namespace DorvoTor.Models.BusinessLayer
                 string count2 = GetSingleValue(@"select count(*) from ""OINV"" T0   LEFT OUTER JOIN NNM1 T1 ON T1.""Series"" = T0.""Series"" LEFT OUTER JOIN OCRD T5 ON 
                                             T5.""CardCode"" = T0.""CardCode""    WHERE T0.CANCELED = 'N' AND T1.""ObjectCode"" = '13' " + GroupCondition + " and   T0.\"DocStatus\" like '%' " + Query + " ");
                 string count3 = GetSingleValue(@"select count(*) from ""ORCT"" T0   LEFT OUTER JOIN NNM1 T1 ON T1.""Series"" = T0.""Series"" LEFT OUTER JOIN OCRD T5 ON 
-                                            T5.""CardCode"" = T0.""CardCode""    WHERE  T1.""ObjectCode"" = '24' and T0.""U_Employee"" = '" + SalesPersonCondition + "' " + Query + " ");
+                                            T5.""CardCode"" = T0.""CardCode""    WHERE  T1.""ObjectCode"" = '24' and T0.""U_Employee"" like '" + SalesPersonCondition + "' " + Query + " ");
 
                 if (count1 != "0")
                 {
@@ -282,7 +282,7 @@ namespace DorvoTor.Models.BusinessLayer
                 {
                     Conditions = @" select top 1  T0.""CardCode"",T0.""CardName"",""DocNum"",""DocDate"", 'Incoming Payment' as ""Type"",SUBSTRING(""U_DateTime"", 1, 8) AS ""DatePart"",SUBSTRING(""U_DateTime"", 10, 6) AS ""TimePart"",""DocDate"",""U_DateTime"",""U_Latitude"",""U_Longitude"", ""U_CurrentAddress"" from ""ORCT"" T0   
                                             LEFT OUTER JOIN NNM1 T1 ON T1.""Series"" = T0.""Series"" LEFT OUTER JOIN OCRD T5 ON T5.""CardCode"" = T0.""CardCode"" WHERE   T1.""ObjectCode"" = '24'  
-                                            and T0.""U_Employee"" = '" + SalesPersonCondition + "' "+ Query + @" ORDER BY T0.""CardCode"" DESC";
+                                            and T0.""U_Employee"" like '" + SalesPersonCondition + "' "+ Query + @" ORDER BY T0.""CardCode"" DESC";
                 }
                 Conditions = Conditions.Replace("$", "\"");
                 _stringBuilder.Append(Conditions);
