@@ -57,7 +57,7 @@ namespace DorvoTor.Models.BusinessLayer
                             Directory.CreateDirectory(path);
                         }
 
-                        string strFileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", model.customerCode, DateTime.Now);
+                        string strFileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", Path.GetFileName(model.customerCode), DateTime.Now);
                         string strFilePath = @"C:\Log\ErrorLog\" + strFileName;
                         ErrorLog.WriteLog("Doc_Add_PostingInvoice_FilePath " + strFilePath);
                         using (StreamWriter streamWriter = new StreamWriter(strFilePath))
@@ -289,7 +289,8 @@ namespace DorvoTor.Models.BusinessLayer
                                         if (i < Convert.ToInt32(SlpCode))
                                         {
                                             oinvoice.Series = -1;
-                                            oinvoice.DocNum = Convert.ToInt32(model.soNo);
+                                            if (model.soNo != "")
+                                                oinvoice.DocNum = Convert.ToInt32(model.soNo);
                                             if (model.soNo != "")
                                             {
                                                 string BINE = Convert.ToString(iBaseEntry);
@@ -1159,6 +1160,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string FullFileName = FolderPath + CustomerCode1;
 
                                     OBJ.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, FolderPath + @"MailInvoiceNo_" + InvoiceNo + ".pdf");
+                                    OBJ.Close();
+                                    OBJ.Dispose();
                                     _downloadPDF.PdfURL = pdfURL + @"MailInvoiceNo_" + InvoiceNo + ".pdf";
 
                                     Query = @"SELECT IFNULL(""U_MailID"", '') AS ""MailID"", IFNULL(""U_MailPwd"", '') AS ""MailPwd"", IFNULL(""U_Server"", '') AS ""Server"",IFNULL(""U_UPort"", '') AS ""Port"" FROM OADM";
@@ -1170,7 +1173,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string SenderMail = Convert.ToString(RecordSet.Fields.Item("MailID").Value);
                                     string Password = Convert.ToString(RecordSet.Fields.Item("MailPwd").Value);
                                     string Server = Convert.ToString(RecordSet.Fields.Item("Server").Value);
-                                    int Port = Convert.ToInt32(RecordSet.Fields.Item("Port").Value);
+                                    int Port;
+                                    int.TryParse(Convert.ToString(RecordSet.Fields.Item("Port").Value), out Port);
                                     string ToMail = strResult;
 
                                     try
