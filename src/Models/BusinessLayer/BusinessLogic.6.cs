@@ -75,7 +75,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 System.Drawing.Image img;
                                 using (var ms = new System.IO.MemoryStream(imageBytes))
                                 {
-                                    img = System.Drawing.Image.FromStream(ms);
+                                    img = new System.Drawing.Bitmap(System.Drawing.Image.FromStream(ms));
                                 }
                                 string AttachPath;
 
@@ -89,7 +89,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     AttachPath = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                string dir = AttachPath.Replace(@"\\", @"\");
+                                string dir = (AttachPath.StartsWith(@"\\") ? @"\" : "") + AttachPath.Replace(@"\\", @"\");
                                 filePath = dir + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 
                                 // Save the image
@@ -266,7 +266,7 @@ namespace DorvoTor.Models.BusinessLayer
                             string strSQL = "Select @DocEntry@ from OPCH where @DocNum@='" + (POType ?? string.Empty).Replace("'", "''") + "'";
                             strSQL = strSQL.Replace("@", "\"");
                             string POEntry = SingleQuery(strSQL);
-                            strSQL = "Select Count(*) as @NoOfLine@ from OPCH T0 where T0.@DocEntry@ = '" + POEntry + "' ";
+                            strSQL = "Select Count(*) as @NoOfLine@ from PCH1 T0 where T0.@DocEntry@ = '" + POEntry + "' ";
                             strSQL = strSQL.Replace("@", "\"");
                             string NoOfLines = SingleQuery(strSQL);
                             int DocEntry = Convert.ToInt32(POEntry);
@@ -332,6 +332,14 @@ namespace DorvoTor.Models.BusinessLayer
                         }
 
                     }
+                    if (oCompany.Connected)
+                    {
+                        oCompany.Disconnect();
+                    }
+                    _responseModel.ResponseData = invReturn;
+                    _responseModel.StatusCode = 2;
+                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                    return _responseModel;
                 }
                 catch (Exception ex)
                 {
