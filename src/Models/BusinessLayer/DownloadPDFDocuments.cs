@@ -49,31 +49,33 @@ namespace DorvoTor.Models.BusinessLayer
 
                     string[] DbName = ConfigurationManager.AppSettings.Get("SAPConnect").Split(';');
 
-                    ReportDocument cryRpt = new ReportDocument();
-                    cryRpt.Load(ConfigurationManager.AppSettings.Get(reportKey));
-                    cryRpt.SetDatabaseLogon(DbName[4], DbName[5]);
-
-                    string ID = SingleQuery(@"Select ""DocEntry"" from " + table + @" where ""DocNum"" = '" + EscapeSqlLiteral(documentNum) + "' ");
-
-                    string exportpath = ConfigurationManager.AppSettings.Get("CrystalReportExportPath");
-
-                    cryRpt.SetParameterValue("DocKey@", ID);
-                    cryRpt.SetParameterValue("OBJECTID@", objectId);
-
-                    if (!Directory.Exists(exportpath))
+                    using (ReportDocument cryRpt = new ReportDocument())
                     {
-                        Directory.CreateDirectory(exportpath);
+                        cryRpt.Load(ConfigurationManager.AppSettings.Get(reportKey));
+                        cryRpt.SetDatabaseLogon(DbName[4], DbName[5]);
+
+                        string ID = SingleQuery(@"Select ""DocEntry"" from " + table + @" where ""DocNum"" = '" + EscapeSqlLiteral(documentNum) + "' ");
+
+                        string exportpath = ConfigurationManager.AppSettings.Get("CrystalReportExportPath");
+
+                        cryRpt.SetParameterValue("DocKey@", ID);
+                        cryRpt.SetParameterValue("OBJECTID@", objectId);
+
+                        if (!Directory.Exists(exportpath))
+                        {
+                            Directory.CreateDirectory(exportpath);
+                        }
+
+                        cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, exportpath + prefix + documentNum + ".pdf");
+
+                        DownloadPDF downloadPDF = new DownloadPDF();
+                        downloadPDF.PdfURL = ConfigurationManager.AppSettings.Get("pdfURL") + prefix + documentNum + ".pdf";
+
+                        _responseModel.ResponseData = downloadPDF;
+                        _responseModel.StatusCode = 1;
+                        _responseModel.StatusMessage = StatusCodes.Success.ToString();
+                        return _responseModel;
                     }
-
-                    cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, exportpath + prefix + documentNum + ".pdf");
-
-                    DownloadPDF downloadPDF = new DownloadPDF();
-                    downloadPDF.PdfURL = ConfigurationManager.AppSettings.Get("pdfURL") + prefix + documentNum + ".pdf";
-
-                    _responseModel.ResponseData = downloadPDF;
-                    _responseModel.StatusCode = 1;
-                    _responseModel.StatusMessage = StatusCodes.Success.ToString();
-                    return _responseModel;
                 }
                 catch (Exception ex)
                 {
