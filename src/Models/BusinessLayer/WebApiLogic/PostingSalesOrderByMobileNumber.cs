@@ -350,6 +350,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             }
                                             _odocs.Lines.WarehouseCode = _lines.locationCode.ToString();
                                             _odocs.Lines.DiscountPercent = Convert.ToDouble(_lines.itemDiscount);
+                                            _odocs.Lines.TaxCode = _lines.taxCode.ToString();
                                             Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + _lines.uomCode.ToString().Replace("'", "''") + "' ";
                                             oRecordset.DoQuery(Query);
                                             if (oRecordset.RecordCount > 0)
@@ -379,6 +380,10 @@ namespace DorvoTor.Models.BusinessLayer
                                             }
                                             _odocs.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(_lines.focQty);
                                             _odocs.Lines.Add();
+                                            if (Convert.ToDouble(_lines.qty) > 0)
+                                            {
+                                                _rowCounts++;
+                                            }
                                         }
                                         _rowCounts++;
                                     }
@@ -431,6 +436,14 @@ namespace DorvoTor.Models.BusinessLayer
                                 return _responseModel;
                             }
                         }
+                        if (oCompany.Connected)
+                        {
+                            oCompany.Disconnect();
+                        }
+                        salesOrderResponse.Error = "Sales Order : No matching customer, date, open order or status found";
+                        _responseModel.ResponseData = salesOrderResponse;
+                        _responseModel.StatusCode = (int)DorvoTor.Models.DomainClasses.StatusQueue.Failed;
+                        _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                         return _responseModel;
                     }
                     if (oCompany.Connected)
