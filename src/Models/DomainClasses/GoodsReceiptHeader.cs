@@ -8,6 +8,6 @@ namespace DorvoTor.Models.DomainClasses
         public string GoodsReceiptNo { get; set; }
         public string DocDate { get; set; }
 
-        private List<GoodsReceiptDetails> GoodsReceiptDetails { get; set; }
+        public List<GoodsReceiptDetails> GoodsReceiptDetails { get; set; }
     }
 }
