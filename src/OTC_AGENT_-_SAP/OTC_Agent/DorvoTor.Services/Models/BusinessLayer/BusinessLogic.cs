@@ -223,7 +223,8 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                         }
 
-                        if (!string.IsNullOrEmpty(filePath) || !string.IsNullOrEmpty(filePath1))
+                        bool attachedNow = lRetCodeEntry != -1 && (!string.IsNullOrEmpty(filePath) || !string.IsNullOrEmpty(filePath1));
+                        if (attachedNow)
                         {
                             oDraft.UserFields.Fields.Item("U_IsTrackingScanned").Value = "Yes";
                         }
@@ -240,7 +241,7 @@ namespace DorvoTor.Models.BusinessLayer
                             Recordset attachRS = (Recordset)oCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
                             attachRS.DoQuery(attachmentQuery);
 
-                            if (attachRS.RecordCount == 0)
+                            if (attachRS.RecordCount == 0 && !attachedNow)
                             {
                                 InvoiceReceipt invoiceReceipt1 = new InvoiceReceipt();
                                 if (oCompany.Connected) { oCompany.Disconnect(); }
@@ -328,6 +329,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string pdfFilePath = exportPath + pdfFileName;
 
                                     oRpt.ExportToDisk(ExportFormatType.PortableDocFormat, pdfpath + "InvoiceReport_DocNo_" + documentNumber1 + ".pdf");
+                                    oRpt.Close();
+                                    oRpt.Dispose();
 
                                     downloadPDF.PdfURL = url + "InvoiceReport_DocNo_" + documentNumber1 + ".pdf";
 
@@ -503,6 +506,9 @@ namespace DorvoTor.Models.BusinessLayer
                     _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                     return _responseModel;
                 }
+                _responseModel.ResponseData = invoiceReceipt;
+                _responseModel.StatusCode = (int)StatusCodes.Failed;
+                _responseModel.StatusMessage = "Invoice " + model.InvoiceNumber + " updated; " + invoiceReceipt.MailStatus;
                 return _responseModel;
             }
             }
