@@ -140,15 +140,17 @@ namespace DorvoTor.Models.BusinessLayer
                             if (imageNamePath != "")
                             {
                                 SAPbobsCOM.Attachments2 oAttachments = oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oAttachments2) as SAPbobsCOM.Attachments2;
+                                int signEntry = oDocument.AttachmentEntry;
+                                bool hasEntry = signEntry > 0 && oAttachments.GetByKey(signEntry);
                                 oAttachments.Lines.Add();
                                 oAttachments.Lines.FileName = System.IO.Path.GetFileNameWithoutExtension(imageNamePath);
                                 oAttachments.Lines.FileExtension = System.IO.Path.GetExtension(imageNamePath).TrimStart('.');
                                 oAttachments.Lines.SourcePath = System.IO.Path.GetDirectoryName(imageNamePath);
                                 oAttachments.Lines.Override = BoYesNoEnum.tYES;
                                 int oABSEntry = -1;
-                                if (oAttachments.Add() == 0)
+                                if (hasEntry ? oAttachments.Update() == 0 : oAttachments.Add() == 0)
                                 {
-                                    oABSEntry = int.Parse(oCompany.GetNewObjectKey());
+                                    oABSEntry = hasEntry ? signEntry : int.Parse(oCompany.GetNewObjectKey());
                                     oDocument.AttachmentEntry = oABSEntry;
                                 }
                                 else
@@ -215,7 +217,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     else
                                     {
                                         oDocument.Lines.BatchNumbers.BatchNumber = Batch;
-                                        oDocument.Lines.BatchNumbers.Quantity = Avlqty;
+                                        oDocument.Lines.BatchNumbers.Quantity = ss.uomCode.ToString() != "CTN" ? Avlqty : CtnqtyCal * Avlqty;
                                         oDocument.Lines.BatchNumbers.Add();
                                         qty = qty - Avlqty;
                                     }
@@ -353,6 +355,13 @@ namespace DorvoTor.Models.BusinessLayer
                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                 return _responseModel;
             }
+            if (oCompany.Connected)
+            {
+                oCompany.Disconnect();
+            }
+            _responseModel.ResponseData = Invoice;
+            _responseModel.StatusCode = 2;
+            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
 
@@ -371,7 +380,7 @@ namespace DorvoTor.Models.BusinessLayer
                     model.CategoryCode = "%";
                 }
 
-                string query = "SELECT '{0}' as LocationCode,* from OITB Where \"ItmsGrpCod\" = '{1}'";
+                string query = "SELECT '{0}' as LocationCode,* from OITB Where \"ItmsGrpCod\" LIKE '{1}'";
                 query = string.Format(query, EscapeSqlLiteral(model.LocationCode), EscapeSqlLiteral(model.CategoryCode));
                 _stringBuilder.Append(query);
                 sqlDataAccessLayer = new SqlConnectionData();
