@@ -31,8 +31,8 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             Directory.CreateDirectory(logFile);
                         }
-                        string fileName = string.Format("Doc_Add_PostingReceipt_{0}_{1:yyyyMMdd_HHmmss}.json", model.CustomerCode, DateTime.Now);
-                        string path = "C:\\Log\\ErrorLog\\" + fileName;
+                        string fileName = Path.GetFileName(string.Format("Doc_Add_PostingReceipt_{0}_{1:yyyyMMdd_HHmmss}.json", model.CustomerCode, DateTime.Now));
+                        string path = logFile + fileName;
                         ErrorLog.WriteLog("Doc_Add_PostingReceipt_FilePath\u00A0" + path);
                         using (StreamWriter sw = new StreamWriter(path))
                         {
@@ -211,12 +211,13 @@ namespace DorvoTor.Models.BusinessLayer
                                         InvoiceOkBal = SingleQuery("Select DocTotal - PaidToDate from OINV where DocEntry = '" + a + "'");//InvoiceOkBal
 
                                     double Paidamount = Convert.ToDouble(objResult.Paidamount);
+                                    double discountAmount = objResult.DiscountAmount != "" ? Convert.ToDouble(objResult.DiscountAmount) : 0;
                                     decimal rInvoiceOkBal = decimal.Round(Convert.ToDecimal(InvoiceOkBal), 2);
-                                    double total = Convert.ToDouble(rInvoiceOkBal) - Convert.ToDouble(objResult.DiscountAmount);
+                                    double total = Convert.ToDouble(rInvoiceOkBal) - discountAmount;
                                     if (total == Paidamount)
                                     {
-                                        docAddPayment.Invoices.SumApplied = Convert.ToDouble(InvoiceOkBal) - Convert.ToDouble(objResult.DiscountAmount);//InvoiceOkBal
-                                        amount = amount + Convert.ToDouble(InvoiceOkBal) - Convert.ToDouble(objResult.DiscountAmount);
+                                        docAddPayment.Invoices.SumApplied = Convert.ToDouble(InvoiceOkBal) - discountAmount;//InvoiceOkBal
+                                        amount = amount + Convert.ToDouble(InvoiceOkBal) - discountAmount;
                                     }
                                     else
                                     {
@@ -257,12 +258,13 @@ namespace DorvoTor.Models.BusinessLayer
                                         ReturnOkBal = SingleQuery("Select -1 *(DocTotal - PaidToDate) from ORIN where DocEntry = '" + a + "'");//ReturnOkBal
 
                                     double Paidamount = Convert.ToDouble(objResult.Paidamount);
+                                    double discountAmount = objResult.DiscountAmount != "" ? Convert.ToDouble(objResult.DiscountAmount) : 0;
                                     decimal RReturnOkBal = decimal.Round(Convert.ToDecimal(ReturnOkBal), 2);
-                                    double total1 = Convert.ToDouble(RReturnOkBal) - Convert.ToDouble(objResult.DiscountAmount);
+                                    double total1 = Convert.ToDouble(RReturnOkBal) - discountAmount;
                                     if (total1 == Paidamount)
                                     {
-                                        docAddPayment.Invoices.SumApplied = Convert.ToDouble(ReturnOkBal) - Convert.ToDouble(objResult.DiscountAmount);//ReturnOkBal
-                                        amount = amount + Convert.ToDouble(ReturnOkBal) - Convert.ToDouble(objResult.DiscountAmount);
+                                        docAddPayment.Invoices.SumApplied = Convert.ToDouble(ReturnOkBal) - discountAmount;//ReturnOkBal
+                                        amount = amount + Convert.ToDouble(ReturnOkBal) - discountAmount;
                                     }
                                     else
                                     {
