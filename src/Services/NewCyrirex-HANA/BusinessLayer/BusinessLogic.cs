@@ -152,7 +152,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         else
                                         {
                                             oStockTransfer.Lines.BatchNumbers.BatchNumber = tmpBtNo;
-                                            oStockTransfer.Lines.BatchNumbers.Quantity = tmpAvlQty;
+                                            oStockTransfer.Lines.BatchNumbers.Quantity = items.UomCode.ToString() != "CTN" ? tmpAvlQty : tmpPcsPerCarton * tmpAvlQty;
                                             oStockTransfer.Lines.BatchNumbers.Add();
                                             tmpPend = tmpPend - tmpAvlQty;
                                         }
@@ -272,6 +272,14 @@ namespace DorvoTor.Models.BusinessLayer
                 return _responseModel;
             }
 
+            if (oCompany.Connected)
+            {
+                oCompany.Disconnect();
+            }
+            invoice.Error = "From and To warehouse codes are required";
+            _responseModel.ResponseData = invoice;
+            _responseModel.StatusCode = (int)StatusCodes.Failed;
+            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
             return _responseModel;
         }
         public ResponseModel WarehouseList()
@@ -372,7 +380,7 @@ namespace DorvoTor.Models.BusinessLayer
             DBPassword = split[5].ToString();
              SLDServer = split[7];
 
-            DBServertype = Convert.ToString(SAPbobsCOM.BoDataServerTypes.dst_MSSQL2019);
+            DBServertype = Convert.ToString(SAPbobsCOM.BoDataServerTypes.dst_HANADB);
 
             _stringBuilder.Append("Select '" + url + "' as Server, '" + DBUsername + "' as DBUsername, '" + DBPassword + "' as DBPassword, '" + DBServertype + "' as DBServerType, '" + Username + "' as Username, '" + Password + "' as Password, '" + DBName + "' as CompanyDB, '" + SLDServer + "' as SLDServer");
 
