@@ -138,11 +138,13 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     int intnetRetcode = -1;
 
+                                    oCompany.StartTransaction();
                                     intnetRetcode = oJournalEntries.Add();
 
                                     if (intnetRetcode != 0)
                                     {
                                         string strErrorMsg = oCompany.GetLastErrorDescription().ToString();
+                                        if (oCompany.InTransaction) { oCompany.EndTransaction(BoWfTransOpt.wf_RollBack); }
                                         if (oCompany.Connected) { oCompany.Disconnect(); }
                                         strErrorMsg = "Settlement, Journal Entry posting failed :" + strErrorMsg.ToString().Replace('"', ' ').Trim();
                                         _responseModel.ResponseData = strErrorMsg;
@@ -201,6 +203,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 InvoiceReturn objReturn = new InvoiceReturn();
                                 var strErrorMsg = ex.Message;
+                                if (oCompany.InTransaction) { oCompany.EndTransaction(BoWfTransOpt.wf_RollBack); }
                                 if (oCompany.Connected) { oCompany.Disconnect(); }
                                 objReturn.Error = "Settlement :" + strErrorMsg.ToString().Replace('"', ' ').Trim();
                                 _responseModel.ResponseData = objReturn;
@@ -225,6 +228,15 @@ namespace DorvoTor.Models.BusinessLayer
                                 return _responseModel;
                             }
                             #endregion
+                        }
+                        else
+                        {
+                            if (oCompany.Connected) { oCompany.Disconnect(); }
+                            _objectReturn.Error = "Settlement : Settlement Date and User are required";
+                            _responseModel.ResponseData = _objectReturn;
+                            _responseModel.StatusCode = (int)StatusCode.BadRequest;
+                            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                            return _responseModel;
                         }
                     }
                     else
