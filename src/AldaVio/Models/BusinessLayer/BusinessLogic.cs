@@ -181,7 +181,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     string checkPath = SingleQuery("Select IFNULL(AttachPath,'') as AttachPath from OADP");
 
-                                    string AttachPathSalesOrder = checkPath.Replace(@"\\", @"\");
+                                    string AttachPathSalesOrder = (checkPath.StartsWith(@"\\") ? @"\" : "") + checkPath.Replace(@"\\", @"\");
 
                                     uploadpath_creditNote_Sq = AttachPathSalesOrder + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 
