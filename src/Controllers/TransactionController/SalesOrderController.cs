@@ -56,7 +56,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         var fileCustomerCode = string.Join("_", (model.customerCode ?? "").Split(Path.GetInvalidFileNameChars()));
                         var fileName = string.Format("Doc_Add_PostSaleOrder_{0}_{1:yyyyMMdd_HHmmss}.json", fileCustomerCode, DateTime.Now);
-                        var filePath = @"C:\Log\ErrorLog\" + fileName;
+                        var filePath = tempPath + fileName;
                         ErrorLog.WriteLog("Doc_Add_PostingSalesOrder_FilePath\u00A0" + filePath);
                         using (var streamWriter = new StreamWriter(filePath))
                         {

@@ -58,7 +58,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
 
                         string strFileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", Path.GetFileName(model.customerCode), DateTime.Now);
-                        string strFilePath = @"C:\Log\ErrorLog\" + strFileName;
+                        string strFilePath = path + strFileName;
                         ErrorLog.WriteLog("Doc_Add_PostingInvoice_FilePath " + strFilePath);
                         using (StreamWriter streamWriter = new StreamWriter(strFilePath))
                         {

@@ -57,7 +57,7 @@ namespace DorvoTor.Models.BusinessLayer
                             Directory.CreateDirectory(JSonDirPath);
                         }
                         string fileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", model.customerCode, DateTime.Now);
-                        string FilePath2 = "C:\\Log\\ErrorLog\\" + fileName;
+                        string FilePath2 = JSonDirPath + fileName;
 
                         ErrorLog.WriteLog("Doc_Add_PostingInvoice_FilePath\u00A0" + FilePath2);
                         using (System.IO.StreamWriter sw = new StreamWriter(FilePath2))

@@ -55,7 +55,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                         string customerFilePart = string.Join("_", (model.customerCode ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
                         var resultPath = string.Format("Doc_Add_PostSaleOrder_{0}_{1:yyyyMMdd_HHmmss}.json", customerFilePart, DateTime.Now);
-                        var resultPath1 = @"C:\Log\ErrorLog\" + resultPath;
+                        var resultPath1 = fileName + resultPath;
                         ErrorLog.WriteLog("Doc_Add_PostingSalesOrder_FilePath" + "\u00A0" + resultPath1);
                         using (var outputFile = new StreamWriter(resultPath1))
                         {
