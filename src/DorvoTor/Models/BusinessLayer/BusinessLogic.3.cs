@@ -56,7 +56,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             Directory.CreateDirectory(JSonDirPath);
                         }
-                        string fileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", model.customerCode, DateTime.Now);
+                        string fileName = string.Format("Doc_Add_PostingInvoice_{0}_{1:yyyyMMdd_HHmmss}.json", Path.GetFileName(model.customerCode), DateTime.Now);
                         string FilePath2 = JSonDirPath + fileName;
 
                         ErrorLog.WriteLog("Doc_Add_PostingInvoice_FilePath\u00A0" + FilePath2);

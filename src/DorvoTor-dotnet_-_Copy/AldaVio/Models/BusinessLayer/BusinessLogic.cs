@@ -64,7 +64,7 @@ namespace DorvoTor.Models.BusinessLayer
                             Directory.CreateDirectory(baseDirectory);
                         }
                         // Create a unique file name based on the current date and time
-                        string fileName = string.Format("Doc_Add_PostSaleOrder_{0}_{1:yyyyMMdd_HHmmss}.json", model.customerCode, DateTime.Now);
+                        string fileName = string.Format("Doc_Add_PostSaleOrder_{0}_{1:yyyyMMdd_HHmmss}.json", Path.GetFileName(model.customerCode), DateTime.Now);
                         string filePath = baseDirectory + fileName;
 
                         using (System.IO.StreamWriter sw = new System.IO.StreamWriter(filePath))
