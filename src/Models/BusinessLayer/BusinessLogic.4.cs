@@ -481,8 +481,9 @@ namespace DorvoTor.Models.BusinessLayer
                                                     batchnum = Convert.ToString(rsbatch.Fields.Item("BatchNum").Value);
                                                     qtyfromdb = Convert.ToDouble(rsbatch.Fields.Item("AvlQty").Value);
                                                     pcsperqty = Convert.ToDouble(rsbatch.Fields.Item("PcsPerCarton").Value);
+                                                    double pcsqty = pc.uomCode.ToString() != "CTN" ? batch : batch * pcsperqty;
 
-                                                    if (batch <= qtyfromdb)
+                                                    if (pcsqty <= qtyfromdb)
                                                     {
                                                         oinvoice.Lines.BatchNumbers.BatchNumber = batchnum;
                                                         if (pc.uomCode.ToString() != "CTN")
@@ -501,7 +502,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                         oinvoice.Lines.BatchNumbers.BatchNumber = batchnum;
                                                         oinvoice.Lines.BatchNumbers.Quantity = qtyfromdb;
                                                         oinvoice.Lines.BatchNumbers.Add();
-                                                        batch = batch - qtyfromdb;
+                                                        batch = pc.uomCode.ToString() != "CTN" ? batch - qtyfromdb : batch - qtyfromdb / pcsperqty;
                                                     }
                                                     if (batch <= 0)
                                                         break;
@@ -678,8 +679,9 @@ namespace DorvoTor.Models.BusinessLayer
                                                 batchnum = Convert.ToString(rsbatch.Fields.Item("BatchNum").Value);
                                                 qtyfromdb = Convert.ToDouble(rsbatch.Fields.Item("AvlQty").Value);
                                                 pcsperqty = Convert.ToDouble(rsbatch.Fields.Item("PcsPerCarton").Value);
+                                                double pcsqty = pc.uomCode.ToString() != "CTN" ? batch : batch * pcsperqty;
 
-                                                if (batch <= qtyfromdb)
+                                                if (pcsqty <= qtyfromdb)
                                                 {
                                                     oinvoice.Lines.BatchNumbers.BatchNumber = batchnum;
                                                     if (pc.uomCode.ToString() != "CTN")
@@ -699,7 +701,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                     oinvoice.Lines.BatchNumbers.BatchNumber = batchnum;
                                                     oinvoice.Lines.BatchNumbers.Quantity = qtyfromdb;
                                                     oinvoice.Lines.BatchNumbers.Add();
-                                                    batch = batch - qtyfromdb;
+                                                    batch = pc.uomCode.ToString() != "CTN" ? batch - qtyfromdb : batch - qtyfromdb / pcsperqty;
                                                 }
                                                 if (batch <= 0)
                                                 {

@@ -376,7 +376,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         else
                                         {
                                             oInvoices.Lines.BatchNumbers.BatchNumber = TempBatchno;
-                                            oInvoices.Lines.BatchNumbers.Quantity = TempAvalQty;
+                                            oInvoices.Lines.BatchNumbers.Quantity = _PostingInvoiceDetails.uomCode.ToString() != "CTN" ? TempAvalQty : PackQty * TempAvalQty;
                                             oInvoices.Lines.BatchNumbers.Add();
                                             qtyleft = qtyleft - TempAvalQty;
                                         }
