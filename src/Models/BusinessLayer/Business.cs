@@ -535,6 +535,8 @@ ORDER BY
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, exportpath + "SQNo_" + invoiceNum + ".pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     DownloadPDF downloadPDF = new DownloadPDF();
 

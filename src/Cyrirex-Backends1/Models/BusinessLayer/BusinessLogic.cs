@@ -247,6 +247,8 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "InvoiceSummary.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     ObjdownloadPDF.PdfURL = pdfURL + "InvoiceSummary.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
@@ -376,6 +378,8 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "ReceiptDetails.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     ObjdownloadPDF.PdfURL = pdfURL + "ReceiptDetails.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
@@ -505,6 +509,8 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "ReceiptSummary.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     ObjdownloadPDF.PdfURL = pdfURL + "ReceiptSummary.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
@@ -637,6 +643,8 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "CustomerStatement.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     ObjdownloadPDF.PdfURL = pdfURL + "CustomerStatement.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
@@ -763,6 +771,8 @@ namespace DorvoTor.Models.BusinessLayer
                     }
 
                     cryRpt.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, PathFinal + "SettlementReport.pdf");
+                    cryRpt.Close();
+                    cryRpt.Dispose();
 
                     ObjdownloadPDF.PdfURL = pdfURL + "SettlementReport.pdf";
                     _responseModel.ResponseData = ObjdownloadPDF;
