@@ -342,7 +342,8 @@ namespace DorvoTor.Models.BusinessLayer
                                     string senderMail = Convert.ToString(rs.Fields.Item("MailID").Value);
                                     string senderPWD = Convert.ToString(rs.Fields.Item("MailPwd").Value);
                                     string senderHost = Convert.ToString(rs.Fields.Item("Server").Value);
-                                    int senderPort = Convert.ToInt32(rs.Fields.Item("Port").Value);
+                                    int senderPort;
+                                    int.TryParse(Convert.ToString(rs.Fields.Item("Port").Value), out senderPort);
                                     string subject = Convert.ToString(rs.Fields.Item("Subject").Value);
                                     string body = Convert.ToString(rs.Fields.Item("MsgBody").Value);
 
