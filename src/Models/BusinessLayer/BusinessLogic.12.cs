@@ -99,7 +99,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 using (var ms = new MemoryStream(bytes))
                                 {
                                     // Convert Byte[] to Image
-                                    image = Image.FromStream(ms);
+                                    image = new Bitmap(Image.FromStream(ms));
                                 }
                                 string RDIRPathRS = "";
                                 if (oCompany.DbServerType == SAPbobsCOM.BoDataServerTypes.dst_HANADB)//for HANA

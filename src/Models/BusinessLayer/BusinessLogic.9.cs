@@ -193,7 +193,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 System.Drawing.Image image;
                                 using (MemoryStream ms = new MemoryStream(bytes))
                                 {
-                                    image = System.Drawing.Image.FromStream(ms);
+                                    image = new System.Drawing.Bitmap(System.Drawing.Image.FromStream(ms));
                                 }
 
                                 string filepath = "";
