@@ -283,6 +283,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     double Paid = Convert.ToDouble(ride.Paidamount);
                                     decimal Balance2 = Decimal.Round(Convert.ToDecimal(Balance), 2);
+                                    if (ride.DiscountAmount == "") { ride.DiscountAmount = "0"; }
                                     double Balance3 = Convert.ToDouble(Balance2) - Convert.ToDouble(ride.DiscountAmount);
 
                                     if (Balance3 == Paid)
@@ -336,6 +337,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     double Paid = Convert.ToDouble(ride.Paidamount);
                                     decimal Balance3 = Decimal.Round(Convert.ToDecimal(Balance2), 2);
+                                    if (ride.DiscountAmount == "") { ride.DiscountAmount = "0"; }
                                     double Balance4 = Convert.ToDouble(Balance3) - Convert.ToDouble(ride.DiscountAmount);
 
                                     if (Balance4 == Paid)
