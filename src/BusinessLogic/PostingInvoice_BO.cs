@@ -227,7 +227,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             else
                             {
-                                S1 = SingleQuery("Select ifnull(U_CashAcct,'') from OPRC Where PrcCode = '" + EscapeSqlValue(costDimCode) + "' ");
+                                S1 = SingleQuery("Select isnull(U_CashAcct,'') from OPRC Where PrcCode = '" + EscapeSqlValue(costDimCode) + "' ");
                             }
                             oPayment.CashAccount = S1;
                         }
