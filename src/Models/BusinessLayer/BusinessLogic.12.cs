@@ -307,7 +307,7 @@ namespace DorvoTor.Models.BusinessLayer
                         query = "Select @DocEntry@ from OPCH where @DocNum@='" + (MobilePONo ?? "").Replace("'", "''") + "'";
                         query = query.Replace("@", "\"");
                         string lifeid = SingleQuery(query);
-                        query = "Select Count(*) as @NoOfLine@ from OPCH T0 where T0.@DocEntry@ = '" + lifeid + "' ";
+                        query = "Select Count(*) as @NoOfLine@ from PCH1 T0 where T0.@DocEntry@ = '" + lifeid + "' ";
                         query = query.Replace("@", "\"");
                         string noline = SingleQuery(query);
                         int DocEntry = Convert.ToInt32(lifeid);
