@@ -397,6 +397,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         }
                                         oDoc.Lines.WarehouseCode = docItem.locationCode.ToString();
                                         oDoc.Lines.DiscountPercent = Convert.ToDouble(docItem.itemDiscount);
+                                        oDoc.Lines.TaxCode = docItem.taxCode.ToString();
 
                                         Query = @" Select ""UomEntry"" from OUOM where ""UomCode"" = '" + docItem.uomCode.ToString().Replace("'", "''") + "' ";
                                         oRecordSet.DoQuery(Query);
