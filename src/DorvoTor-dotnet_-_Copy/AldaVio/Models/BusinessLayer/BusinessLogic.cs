@@ -442,6 +442,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         }
                                         oDoc.Lines.WarehouseCode = item.locationCode.ToString();
                                         oDoc.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
+                                        oDoc.Lines.TaxCode = item.taxCode.ToString();
                                         Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + item.uomCode.ToString().Replace("'", "''") + @"' ";
                                         oRs.DoQuery(Query);
                                         if (oRs.RecordCount > 0)
@@ -451,11 +452,11 @@ namespace DorvoTor.Models.BusinessLayer
                                             oDoc.Lines.UoMEntry = UomEntry;
                                         }
                                         oDoc.Lines.Add();
+                                        k++;
                                     }
 
                                     if (Convert.ToDouble(item.focQty) > 0)
                                     {
-                                        k++;
                                         qty = Convert.ToDouble(item.focQty);
                                         oDoc.Lines.ItemCode = docNo;
                                         oDoc.Lines.Quantity = qty;
@@ -474,8 +475,8 @@ namespace DorvoTor.Models.BusinessLayer
 
                                         oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty); ;
                                         oDoc.Lines.Add();
+                                        k++;
                                     }
-                                    k++;
                                 }
                                 int lErrCode = -1;
                                 lErrCode = (int)oDoc.Update();
