@@ -267,6 +267,15 @@ namespace DorvoTor.Models.BusinessLayer
                             return _responseModel;
                         }
                     }
+                    if ((oCompany.Connected == true))
+                    {
+                        oCompany.Disconnect();
+                    }
+                    ioj.Error = "Invoice : Customer code and invoice date are required and invoice number must be empty";
+                    _responseModel.ResponseData = ioj;
+                    _responseModel.StatusCode = (int)StatusCodes.Failed;
+                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                    return _responseModel;
                 }
                 catch (Exception ex)
                 {

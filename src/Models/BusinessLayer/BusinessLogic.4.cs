@@ -1242,6 +1242,15 @@ namespace DorvoTor.Models.BusinessLayer
                             return _responseModel;
                         }
                         #endregion
+                        if (oCompany.Connected)
+                        {
+                            oCompany.Disconnect();
+                        }
+                        newInvoice.Error = "Invoice : Customer code and invoice date are required and invoice number must be empty";
+                        _responseModel.ResponseData = newInvoice;
+                        _responseModel.StatusCode = Convert.ToInt32(StatusCodes.Failed);
+                        _responseModel.StatusMessage = StatusCodes.Failed.ToString();
+                        return _responseModel;
                     }
                     else
                     {
