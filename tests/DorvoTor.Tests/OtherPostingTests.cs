@@ -61,6 +61,24 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void AppInvoicePaidPartlyByBankIsTakenWhenTheAmountsAddUp()
+        {
+            // 10.10 + 11.70 is 21.799999999999997 in floating point
+            var answer = Posted("PostingInvoice_App", new
+            {
+                DBName = "DORVOTOR", Username = "manager", Password = "manager", CostCenterCodeAndName = "CC01|Beta Foods",
+                invoiceNumber = "", invoiceDate = "20200115", netTotal = "21.80", CashAmnt = 10.10, BankTransferAmnt = 11.70, BankTransferDate = "20200115",
+                createUser = "sales1", remark = "app invoice paid in two ways",
+                PostingInvoiceDetails = new[] { new { productCode = "I001", price = "21.80", taxCode = "EX", locationCode = "HO", itemDiscount = "0", uomCode = "PCS" } }
+            });
+
+            var pay = Api.Query("SELECT R.\"CashSum\", R.\"TrsfrSum\" FROM \"ORCT\" R JOIN \"RCT2\" T ON T.\"DocNum\" = R.\"DocNum\" JOIN \"OINV\" I ON I.\"DocEntry\" = T.\"DocEntry\" "
+                + "WHERE T.\"InvType\" = 13 AND I.\"DocNum\" = " + Num(answer)).Rows[0];
+            Assert.AreEqual(10.10m, Convert.ToDecimal(pay["CashSum"]));
+            Assert.AreEqual(11.70m, Convert.ToDecimal(pay["TrsfrSum"]));
+        }
+
+        [Test]
         public void ServiceAPInvoiceIsPostedAndPaidInCash()
         {
             var answer = Posted("PostingAPInvoiceWithPayment", new
@@ -214,7 +232,10 @@ namespace DorvoTor.Tests
 
         [TestCase("PostingInvoice_App", "{DBName:'DORVOTOR',Username:'manager',Password:'manager',CostCenterCodeAndName:'CC01|Beta Foods',invoiceNumber:'',invoiceDate:'20200115',netTotal:'30',CashAmnt:21.8,"
             + "BankTransferAmnt:0,createUser:'sales1',PostingInvoiceDetails:[]}", "Total Sales amount is not matching")]
+        [TestCase("PostingInvoice_App", "{DBName:'DORVOTOR',Username:'manager',Password:'manager',CostCenterCodeAndName:'CC01|Nowhere',invoiceNumber:'',invoiceDate:'20200115',netTotal:'21.8',CashAmnt:21.8,"
+            + "BankTransferAmnt:0,createUser:'sales1',PostingInvoiceDetails:[]}", "Customer not found for the outlet")]
         [TestCase("PostingPickList", "{PickListNo:'',SalesOrderNo:'5001',SODocStatus:'C',PostingPickListDetails:[]}", "Sales Order Status must be open")]
+        [TestCase("PostingPickList", "{PickListNo:'999',SalesOrderNo:'',SODocStatus:'',PostingPickListDetails:[]}", "PickList '999' not found")]
         [TestCase("PostingInventoryTransferBinToBin", "{DocDate:'20250110',FromWhsCode:'HO',ToWhsCode:'VAN1',User:'driver1',Remarks:'',InvTransReqNo:'',"
             + "ITItem:[{ItemCode:'I999',UomCode:'PCS',Qty:1,FromWhsCode:'HO',ToWhsCode:'VAN1'}]}", "Invalid item code 'I999'")]
         [TestCase("PostingGRPO", "{VendorCode:'V9999',PONo:'',PODate:'20250110',CustomerRefNo:'',createUser:'sales1',Remark:'',"

@@ -72,6 +72,17 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void SalesOrderUpdateTakesTheDeliveryDateAndTheLinesTaxCode()
+        {
+            var no = No(Api.Post("PostingSalesOrder", Order(Stamp())));
+            var answer = Api.Post("PostingSalesOrder", Order(Stamp(), o => { o["SONumber"] = no; o["soDeliveryDate"] = "20250117"; }));
+
+            Assert.AreEqual(200, (int)answer["StatusCode"], answer.ToString());
+            Assert.AreEqual(new DateTime(2025, 1, 17), Api.Scalar($"SELECT \"DocDueDate\" FROM \"ORDR\" WHERE \"DocNum\" = {no}"));
+            Assert.AreEqual("EX", Str($"SELECT l.\"TaxCode\" FROM \"RDR1\" l JOIN \"ORDR\" o ON o.\"DocEntry\" = l.\"DocEntry\" WHERE o.\"DocNum\" = {no}"));
+        }
+
+        [Test]
         public void SalesOrderByMobileNumberIsForTheCustomerWithThatMobile()
         {
             var answer = Api.Post("PostingSalesOrderByMobileNumber", Order(Stamp(), o => { o["customerCode"] = ""; o["delPhoneNo"] = "+65 9100 0002"; }));
@@ -471,11 +482,14 @@ namespace DorvoTor.Tests
             yield return new TestCaseData("PostingSalesOrder", Order(Stamp(), o => o["PostingSalesOrderDetails"][0]["productCode"] = "NOPE"), 422, "Invalid item code").SetName("RefusedSalesOrderForAnUnknownItem");
             yield return new TestCaseData("PostingSalesOrder", Order(Stamp(), o => o["PostingSalesOrderDetails"] = new JArray()), 422, "without lines").SetName("RefusedSalesOrderWithoutLines");
             yield return new TestCaseData("PostingInvoice", InvoiceBody(Stamp(), i => i["customerCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedInvoiceForAnUnknownCustomer");
+            yield return new TestCaseData("PostingInvoice", InvoiceBody(Stamp(), i => i["invoiceNumber"] = "1001"), 2, "invoice number must be empty").SetName("RefusedInvoiceThatHasANumber");
+            yield return new TestCaseData("PostingInvoiceForParticularCustomer", InvoiceBody(Stamp(), i => i["invoiceNumber"] = "1001"), 2, "invoice number must be empty").SetName("RefusedInvoiceForAParticularCustomerThatHasANumber");
             yield return new TestCaseData("PostingReceipt", JObject.FromObject(new { CustomerCode = "C0001", RefNo = "", ReceiptsDetail = new object[0] }), 2, "Reference No should not be empty").SetName("RefusedReceiptWithoutReference");
             yield return new TestCaseData("UpdateDeliveryStatusSO", JObject.FromObject(new { SalesOrderNo = "99999", DeliveryStatus = "Delivered" }), 2, "cannot be found").SetName("RefusedDeliveryStatusOfAnUnknownOrder");
             yield return new TestCaseData("TrackingScanUpdate", JObject.FromObject(new { InvoiceNumber = "99999" }), 2, "cannot be found").SetName("RefusedTrackingScanOfAnUnknownInvoice");
             yield return new TestCaseData("PostingInvoiceForParticularCustomer", InvoiceBody(Stamp(), i => i["customerCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedInvoiceForAParticularCustomerUnknown");
             yield return new TestCaseData("PostingDraftInvoice", InvoiceBody(Stamp(), i => i["customerCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedDraftInvoiceForAnUnknownCustomer");
+            yield return new TestCaseData("PostingDraftInvoice", InvoiceBody(Stamp(), i => i["customerCode"] = ""), 2, "Invalid document Number").SetName("RefusedDraftInvoiceWithoutACustomer");
             yield return new TestCaseData("ConvertInvoiceFromDraft", JObject.FromObject(new { InvoiceNo = "99999" }), 2, "Invoice :Document without lines").SetName("RefusedConversionOfAnUnknownDraft");
             yield return new TestCaseData("PostingAPInvoice", InvoiceBody(Stamp(), i => i["VendorCode"] = "NOPE"), 2, "Invalid BP code").SetName("RefusedAPInvoiceForAnUnknownVendor");
             yield return new TestCaseData("PostingDeliveryOrder", JObject.FromObject(Delivery(Stamp(), "6001", "C")), 2, "Status must be Open").SetName("RefusedUpdateOfAClosedDeliveryOrder");

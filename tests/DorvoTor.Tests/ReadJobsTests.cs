@@ -28,6 +28,7 @@ namespace DorvoTor.Tests
         [TestCase("BPLogin", "{Username:'C0001',Password:'alpha123'}", "BPPaymentTerm", "Net 30")]
         [TestCase("Customer", "{CustomerCode:'C0002'}", "CustomerName", "Beta Foods")]
         [TestCase("CategoryDetails", "{CategoryCode:'101',LocationCode:'HO'}", "ItmsGrpNam", "Snacks")]
+        [TestCase("CategoryDetails", "{CategoryCode:'',LocationCode:'HO'}", "ItmsGrpNam", "Beverages")]
         [TestCase("InvoiceDetails", "{InvoiceNo:'1003'}", "NetTotal", "54.5")]
         [TestCase("DeliveryOrderDetails", "{DeliveryOrderNo:'6001'}", "CustomerCode", "C0002")]
         [TestCase("InventoryTransferDetails", "{InvTransNo:'9001'}", "DocStatus", "C")]

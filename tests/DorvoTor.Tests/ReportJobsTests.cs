@@ -73,6 +73,8 @@ namespace DorvoTor.Tests
             CollectionAssert.AreEqual(new[] { "1001", "1002" }, rows.Select(r => (string)F(r, "DocNum")));
             Assert.AreEqual("Head Office", (string)F(rows[1], "WarehouseName"));
             Assert.AreEqual(146.20m, (decimal)F(rows[1], "Balance"));
+            // without a user the summary is of every user's invoices
+            Assert.IsNotNull(Row(Api.Post("ReportInvoiceSummary", Range("", "C0001")), "DocNum", "1002"));
         }
 
         [Test]
@@ -81,6 +83,7 @@ namespace DorvoTor.Tests
             var row = Row(Api.Post("ReportReceipt", Range("manager", "C0001")), "ReceiptNo", "7001");
             Assert.AreEqual("Cash", (string)F(row, "PayMode"));
             Assert.AreEqual(109m, (decimal)F(row, "PaymodeTotal"));
+            Assert.IsNotNull(Row(Api.Post("ReportReceipt", Range("", "C0001")), "ReceiptNo", "7001"));
         }
 
         [Test]
@@ -97,6 +100,7 @@ namespace DorvoTor.Tests
             var row = Rows(Api.Post("ReportSavedReceiptSummary", new { User = "manager", ReceiptNo = "7003" })).Single();
             Assert.AreEqual(20m, (decimal)F(row, "PaidAmount"));
             Assert.AreEqual(100123, (int)F(row, "CheckNumber"));
+            Assert.AreEqual(1, Rows(Api.Post("ReportSavedReceiptSummary", new { User = "", ReceiptNo = "7003" })).Count);
         }
 
         [Test]
