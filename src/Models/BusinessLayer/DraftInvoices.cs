@@ -260,7 +260,7 @@ namespace DorvoTor.Models.BusinessLayer
                 invoiceRes.Error = IsConnected.ToString();
                 _responseModel.ResponseData = invoiceRes;
                 _responseModel.StatusCode = (int)StatusCodes.Failed;
-                _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                 return _responseModel;
             }
             if (oCompany.Connected)
@@ -358,7 +358,7 @@ namespace DorvoTor.Models.BusinessLayer
                         invoice.Error = "Invoice :" + err.Replace('"', ' ').Trim();
                         _responseModel.ResponseData = invoice;
                         _responseModel.StatusCode = (int)StatusCodes.Failed;
-                        _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                        _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                         return _responseModel;
                     }
                     catch (Exception ex)
@@ -384,7 +384,7 @@ namespace DorvoTor.Models.BusinessLayer
                     invoice.Error = ex.ToString();
                     _responseModel.ResponseData = invoice;
                     _responseModel.StatusCode = (int)StatusCodes.Failed;
-                    _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                    _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                     return _responseModel;
                 }
             }
@@ -397,7 +397,7 @@ namespace DorvoTor.Models.BusinessLayer
                 invoice.Error = isConnected.ToString();
                 _responseModel.ResponseData = invoice;
                 _responseModel.StatusCode = (int)StatusCodes.Failed;
-                _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                 return _responseModel;
             }
         }

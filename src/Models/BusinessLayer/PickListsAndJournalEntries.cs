@@ -202,7 +202,7 @@ GROUP BY
                                 {
                                     oCompany.Disconnect();
                                 }
-                                invReturn.Error = "PickList for Sales order :" + error.ToString().Replace('"', ' ').Trim(); ;
+                                invReturn.Error = "PickList for Sales order :" + error.ToString().Replace('"', ' ').Trim();
                                 _responseModel.ResponseData = invReturn;
                                 _responseModel.StatusCode = (int)StatusCodes.Failed;
                                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();
@@ -245,7 +245,7 @@ GROUP BY
                                             {
                                                 oCompany.Disconnect();
                                             }
-                                            invReturn.Error = "Picked List Update Failed :" + error.ToString().Replace('"', ' ').Trim(); ;
+                                            invReturn.Error = "Picked List Update Failed :" + error.ToString().Replace('"', ' ').Trim();
                                             _responseModel.ResponseData = invReturn;
                                             _responseModel.StatusCode = (int)StatusCodes.Failed;
                                             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
@@ -500,7 +500,7 @@ GROUP BY
                                 {
                                     oCompany.Disconnect();
                                 }
-                                invReturn.Error = "Settlement :" + Error.ToString().Replace('"', ' ').Trim(); ;
+                                invReturn.Error = "Settlement :" + Error.ToString().Replace('"', ' ').Trim();
                                 _responseModel.ResponseData = invReturn;
                                 _responseModel.StatusCode = (int)StatusCodes.Failed;
                                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();

@@ -189,8 +189,8 @@ namespace DorvoTor.Models.BusinessLayer
                                         oCompany.Disconnect();
                                     }
 
-                                    _responseModel.ResponseData = msgModel; ;
-                                    _responseModel.StatusCode = (int)StatusCodes.Success; ;
+                                    _responseModel.ResponseData = msgModel;
+                                    _responseModel.StatusCode = (int)StatusCodes.Success;
                                     _responseModel.StatusMessage = "Inventory Transfer Created Successfully";
                                     return _responseModel;
                                 }                                
@@ -202,7 +202,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 oStockGI.Comments = model.Remarks;
                                 foreach (var x in model.ITItem)
                                 {
-                                    string strItemCode = x.ItemCode.ToString(); ;
+                                    string strItemCode = x.ItemCode.ToString();
                                     string strUoMCode = x.UomCode.ToString();
                                     double Qty = Convert.ToDouble(x.Qty);
                                     oStockGI.Lines.ItemCode = strItemCode;

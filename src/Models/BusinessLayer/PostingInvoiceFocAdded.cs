@@ -235,7 +235,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             else
                             {
-                                var error = oCompany.GetLastErrorDescription().ToString(); ;
+                                var error = oCompany.GetLastErrorDescription().ToString();
                             }
 
                             string DocEntry = string.Empty;

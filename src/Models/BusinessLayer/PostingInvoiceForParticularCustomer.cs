@@ -202,7 +202,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             ior.Error = "Invoice :" + Err1.ToString().Replace('"', ' ').Trim();
                             _responseModel.ResponseData = ior;
-                            _responseModel.StatusCode = (int)2;
+                            _responseModel.StatusCode = (int)StatusCodes.Failed;
                             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                             return _responseModel;
                         }
@@ -221,7 +221,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 oCompany.Disconnect();
                             }
                             _responseModel.ResponseData = ioj;
-                            _responseModel.StatusCode = (int)1;
+                            _responseModel.StatusCode = (int)StatusCodes.Success;
                             _responseModel.StatusMessage = "Invoice Created Successfully";
                             return _responseModel;
                         }
@@ -252,7 +252,7 @@ namespace DorvoTor.Models.BusinessLayer
                             InvoiceReturn gir = new InvoiceReturn();
                             gir.DocNum = giNum;
                             _responseModel.ResponseData = gir;
-                            _responseModel.StatusCode = (int)1;
+                            _responseModel.StatusCode = (int)StatusCodes.Success;
                             _responseModel.StatusMessage = "Non Invoice Customer : Goods Issue Created Successfully";
                             return _responseModel;
                         }
@@ -262,7 +262,7 @@ namespace DorvoTor.Models.BusinessLayer
                             string Err2 = oCompany.GetLastErrorDescription().ToString();
                             gie.Error = "Problem in Goods Issue :" + Err2.ToString().Replace('"', ' ').Trim();
                             _responseModel.ResponseData = gie;
-                            _responseModel.StatusCode = (int)2;
+                            _responseModel.StatusCode = (int)StatusCodes.Failed;
                             _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                             return _responseModel;
                         }
@@ -285,7 +285,7 @@ namespace DorvoTor.Models.BusinessLayer
                     }
                     ioj.Error = ex.ToString();
                     _responseModel.ResponseData = ioj;
-                    _responseModel.StatusCode = (int)2;
+                    _responseModel.StatusCode = (int)StatusCodes.Failed;
                     _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                     return _responseModel;
                 }
@@ -298,7 +298,7 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 ioj.Error = oCompResp.ToString();
                 _responseModel.ResponseData = ioj;
-                _responseModel.StatusCode = (int)2;
+                _responseModel.StatusCode = (int)StatusCodes.Failed;
                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                 return _responseModel;
             }

@@ -102,7 +102,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     oDrafts.UserFields.Fields.Item("U_DateTime").Value = model.CurrentDateTime;
                                     if (model.CreatedBy == null)
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile"; ;
+                                        oDrafts.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
                                     }
                                     else
                                     {
@@ -138,8 +138,8 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             
                                             rs.MoveFirst();
-                                            _series = Convert.ToString(Convert.ToString(rs.Fields.Item(0).Value));
-                                            _slpCode = Convert.ToString(Convert.ToString(rs.Fields.Item(1).Value));
+                                            _series = Convert.ToString(rs.Fields.Item(0).Value);
+                                            _slpCode = Convert.ToString(rs.Fields.Item(1).Value);
                                             
                                             if (_series != string.Empty)
                                             {                                                

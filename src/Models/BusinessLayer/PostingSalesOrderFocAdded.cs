@@ -92,8 +92,8 @@ namespace DorvoTor.Models.BusinessLayer
                                 oInvoice = ((SAPbobsCOM.Documents)(oCompany.GetBusinessObject(BoObjectTypes.oOrders)));
                                 DateTime strDatePOT = DateTime.ParseExact(orderDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                 DateTime strDatePOTdel = DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT); ;
-                                oInvoice.DocDueDate = System.Convert.ToDateTime(strDatePOTdel); ;
+                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT);
+                                oInvoice.DocDueDate = System.Convert.ToDateTime(strDatePOTdel);
                                 oInvoice.CardCode = model.customerCode;
                                 oInvoice.Comments = model.remark;
                                 oInvoice.DiscountPercent = System.Convert.ToDouble(model.DiscountPercentage);
@@ -353,7 +353,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 DateTime strDatePOT = DateTime.ParseExact(orderDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
-                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT); ;
+                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT);
                                 oInvoice.DocDueDate = string.IsNullOrEmpty(delDate) ? System.Convert.ToDateTime(strDatePOT) : DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
                                 oInvoice.Comments = model.remark;

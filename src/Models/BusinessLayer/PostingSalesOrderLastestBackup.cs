@@ -153,7 +153,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     if (oRs.RecordCount > 0)
                                     {
                                         oRs.MoveFirst();
-                                        seriesKey = Convert.ToString(Convert.ToString(oRs.Fields.Item(0).Value)); slpCode = Convert.ToString(Convert.ToString(oRs.Fields.Item(1).Value));
+                                        seriesKey = Convert.ToString(oRs.Fields.Item(0).Value); slpCode = Convert.ToString(oRs.Fields.Item(1).Value);
                                         if (seriesKey != string.Empty)
                                         {
                                             oDoc.Series = Convert.ToInt32(seriesKey);
@@ -259,7 +259,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     if (oRs.RecordCount > 0)
                                     {
                                         oRs.MoveFirst();
-                                        UomEntry = Convert.ToInt32(Convert.ToInt32(oRs.Fields.Item(0).Value));
+                                        UomEntry = Convert.ToInt32(oRs.Fields.Item(0).Value);
                                         oDoc.Lines.UoMEntry = UomEntry;
                                     }
                                     if (qty > 0)
@@ -296,7 +296,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             UomEntry = Convert.ToInt32(strUOMEntry);
                                             oDoc.Lines.UoMEntry = UomEntry;
                                         }
-                                        oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty); ;
+                                        oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
                                         oDoc.Lines.Add();
                                     }
                                 }
@@ -448,7 +448,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         if (oRs.RecordCount > 0)
                                         {
                                             oRs.MoveFirst();
-                                            int UomEntry = Convert.ToInt32(Convert.ToInt32(oRs.Fields.Item(0).Value));
+                                            int UomEntry = Convert.ToInt32(oRs.Fields.Item(0).Value);
                                             oDoc.Lines.UoMEntry = UomEntry;
                                         }
                                         oDoc.Lines.Add();
@@ -469,11 +469,11 @@ namespace DorvoTor.Models.BusinessLayer
                                         if (oRs.RecordCount > 0)
                                         {
                                             oRs.MoveFirst();
-                                            int UomEntry = Convert.ToInt32(Convert.ToInt32(oRs.Fields.Item(0).Value));
+                                            int UomEntry = Convert.ToInt32(oRs.Fields.Item(0).Value);
                                             oDoc.Lines.UoMEntry = UomEntry;
                                         }
 
-                                        oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty); ;
+                                        oDoc.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
                                         oDoc.Lines.Add();
                                         k++;
                                     }

@@ -96,7 +96,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     oCompany.Disconnect();
                                 }
-                                InvoiceReturn.Error = "ScheduleCustomer :" + Error.ToString().Replace('"', ' ').Trim(); ;
+                                InvoiceReturn.Error = "ScheduleCustomer :" + Error.ToString().Replace('"', ' ').Trim();
                                 _responseModel.ResponseData = InvoiceReturn;
                                 _responseModel.StatusCode = (int)StatusCodes.Failed;
                                 _responseModel.StatusMessage = StatusCodes.Failed.ToString();

@@ -57,7 +57,7 @@ namespace DorvoTor.Models.BusinessLayer
                     }
                     else
                     {
-                        DocEntry = Convert.ToInt32(Convert.ToInt32(oRecordset.Fields.Item("DocEntry").Value));
+                        DocEntry = Convert.ToInt32(oRecordset.Fields.Item("DocEntry").Value);
                     }
                     SAPbobsCOM.Documents SalesOrderTransaction = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
                     if (SalesOrderTransaction.GetByKey(DocEntry))

@@ -78,7 +78,7 @@ namespace DorvoTor.Models.BusinessLayer
                             resource1.Error = "Invoice :" + Error.ToString().Replace('"', ' ').Trim();
                             _responseModel.ResponseData = resource1;
                             _responseModel.StatusCode = (int)StatusCodes.Failed;
-                            _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                            _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                             return _responseModel;
                         }
                         else
@@ -111,7 +111,7 @@ namespace DorvoTor.Models.BusinessLayer
                 resource.Error = Result.ToString();
                 _responseModel.ResponseData = resource;
                 _responseModel.StatusCode = (int)StatusCodes.Failed;
-                _responseModel.StatusMessage = StatusCodes.Failed.ToString(); ;
+                _responseModel.StatusMessage = StatusCodes.Failed.ToString();
                 return _responseModel;
             }
             return _responseModel;

@@ -221,7 +221,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         oCompany.Disconnect();
                                     }
                                     _responseModel.ResponseData = invoice;
-                                    _responseModel.StatusCode = (int)1;
+                                    _responseModel.StatusCode = (int)StatusCodes.Success;
                                     _responseModel.StatusMessage = "Inventory Transfer Created Successfully";
                                     return _responseModel;
                                 }
