@@ -119,11 +119,11 @@ namespace DorvoTor.Models.BusinessLayer
                             ++i;
                         }
 
-                        string binID;
+                        string draftInvoiceNo;
                         lock (DraftInvoiceNumberLock)
                         {
-                            binID = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
-                            objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(binID);
+                            draftInvoiceNo = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
+                            objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(draftInvoiceNo);
                             resultForDoc = objInvoiceDraft.Add();
                         }
                         if (resultForDoc != 0)
@@ -142,7 +142,7 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         else
                         {
-                            invoiceRes.DocNum = binID;
+                            invoiceRes.DocNum = draftInvoiceNo;
                             if (oCompany.InTransaction)
                             {
                                 oCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);

@@ -181,8 +181,8 @@ GROUP BY
                                 oSOLine.SetCurrentLine(line);
                                 oPickList_Lines.BaseObjectType = "17";
                                 oPickList_Lines.OrderEntry = oSalesOrder.DocEntry;
-                                string ItemCode = SingleQuery("Select \"LineNum\" from RDR1 where \"ItemCode\" = '" + EscapeSqlValue(item.ItemCode) + "' and \"DocEntry\" = '" + DocEntry + "' ");
-                                oPickList_Lines.OrderRowID = Convert.ToInt32(ItemCode);
+                                string LineNum = SingleQuery("Select \"LineNum\" from RDR1 where \"ItemCode\" = '" + EscapeSqlValue(item.ItemCode) + "' and \"DocEntry\" = '" + DocEntry + "' ");
+                                oPickList_Lines.OrderRowID = Convert.ToInt32(LineNum);
                                 oPickList_Lines.ReleasedQuantity = Convert.ToDouble(item.ReleaseQty);
                                 oPickList_Lines.Add();
                                 line++;

@@ -38,20 +38,20 @@ namespace DorvoTor.Models.BusinessLayer
                 string return_Entry = string.Empty;
                 double return_Amnt = 0;
 
-                string err_desc = model.CostCenterCodeAndName;
+                string costCenter = model.CostCenterCodeAndName;
                 string prcCode = "";
                 string WhsCode = "";
-                if (err_desc != string.Empty)
+                if (costCenter != string.Empty)
                 {
-                    prcCode = err_desc.Split('|')[0].Trim().ToString();
-                    WhsCode = err_desc.Split('|')[1].Trim().ToString();
+                    prcCode = costCenter.Split('|')[0].Trim().ToString();
+                    WhsCode = costCenter.Split('|')[1].Trim().ToString();
                 }
 
-                string ss2 = WhsCode.ToLower();
-                string custCode = SingleQuery("Select top 1 \"CardCode\" from OCRD Where \"CardType\" = 'C' and LOWER(\"U_Outlet\") = '" + EscapeSqlValue(ss2) + "' ");
+                string outlet = WhsCode.ToLower();
+                string custCode = SingleQuery("Select top 1 \"CardCode\" from OCRD Where \"CardType\" = 'C' and LOWER(\"U_Outlet\") = '" + EscapeSqlValue(outlet) + "' ");
 
                 string invoicedate = model.invoiceDate;
-                string invoqueno = model.invoiceNumber;
+                string invoiceNo = model.invoiceNumber;
                 string salesEmp = "0";
                 string DocNo1 = string.Empty;
                 string createUserCode = "0";
@@ -75,7 +75,7 @@ namespace DorvoTor.Models.BusinessLayer
                     createUserCode = Convert.ToString(oRSQuery.Fields.Item(4).Value);
                 }
 
-                    if (custCode != "" & invoicedate != "" & invoqueno == "")
+                    if (custCode != "" & invoicedate != "" & invoiceNo == "")
                 {
                     SAPbobsCOM.Documents oInvoice = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oInvoices);
                     DateTime result = DateTime.ParseExact(invoicedate, "yyyyMMdd", CultureInfo.InvariantCulture);

@@ -51,7 +51,7 @@ namespace DorvoTor.Models.BusinessLayer
                     }
                     #endregion
 
-                    string sLineNum = "";
+                    string itemCode = "";
                     Double sQty = 0;
 
                     string customerCode = "";
@@ -89,42 +89,42 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     #region Posting SalesOrder
 
-                                    SAPbobsCOM.Documents oDrafts = null;
-                                    oDrafts = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
+                                    SAPbobsCOM.Documents oOrder = null;
+                                    oOrder = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
 
                                     DateTime dt = System.DateTime.ParseExact(invoiceDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                     DateTime dt1 = System.DateTime.ParseExact(deliveryDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-                                    oDrafts.DocDate = Convert.ToDateTime(dt);
-                                    oDrafts.DocDueDate = Convert.ToDateTime(dt1);
-                                    oDrafts.CardCode = model.customerCode;
-                                    oDrafts.Comments = model.remark;
-                                    oDrafts.DiscountPercent = Convert.ToDouble(model.DiscountPercentage);
-                                    oDrafts.UserFields.Fields.Item("U_DateTime").Value = model.CurrentDateTime;
+                                    oOrder.DocDate = Convert.ToDateTime(dt);
+                                    oOrder.DocDueDate = Convert.ToDateTime(dt1);
+                                    oOrder.CardCode = model.customerCode;
+                                    oOrder.Comments = model.remark;
+                                    oOrder.DiscountPercent = Convert.ToDouble(model.DiscountPercentage);
+                                    oOrder.UserFields.Fields.Item("U_DateTime").Value = model.CurrentDateTime;
                                     if (model.CreatedBy == null)
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
+                                        oOrder.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
                                     }
                                     else
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_CreatedBy").Value = model.CreatedBy;
+                                        oOrder.UserFields.Fields.Item("U_CreatedBy").Value = model.CreatedBy;
                                     }
                                     if (model.latitude == null)
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_Latitude").Value = "";
+                                        oOrder.UserFields.Fields.Item("U_Latitude").Value = "";
                                     }
                                     else
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_Latitude").Value = model.latitude;
+                                        oOrder.UserFields.Fields.Item("U_Latitude").Value = model.latitude;
                                     }
                                     if (model.longitude == null)
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_Longitude").Value = "";
+                                        oOrder.UserFields.Fields.Item("U_Longitude").Value = "";
                                     }
                                     else
                                     {
-                                        oDrafts.UserFields.Fields.Item("U_Longitude").Value = model.longitude;
+                                        oOrder.UserFields.Fields.Item("U_Longitude").Value = model.longitude;
                                     }
-                                    oDrafts.UserFields.Fields.Item("U_CurrentAddress").Value = model.CurrentAddress;
+                                    oOrder.UserFields.Fields.Item("U_CurrentAddress").Value = model.CurrentAddress;
 
                                     if (model.createUser != string.Empty)
                                     {
@@ -143,12 +143,12 @@ namespace DorvoTor.Models.BusinessLayer
                                             
                                             if (_series != string.Empty)
                                             {                                                
-                                                oDrafts.Series = Convert.ToInt32(_series);
+                                                oOrder.Series = Convert.ToInt32(_series);
                                                 
                                             }
                                             if (Convert.ToInt32(_slpCode) != 0)
                                             {
-                                                oDrafts.SalesPersonCode = Convert.ToInt32(_slpCode);
+                                                oOrder.SalesPersonCode = Convert.ToInt32(_slpCode);
                                             }
                                         }
                                     }
@@ -230,7 +230,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     if (oAtt.Add() == 0) // Success
                                     {
                                         result = int.Parse(oCompany.GetNewObjectKey());
-                                        oDrafts.AttachmentEntry = result;
+                                        oOrder.AttachmentEntry = result;
                                     }
                                     else
                                     {
@@ -240,7 +240,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     foreach (PostingSalesOrderDetails item in model.PostingSalesOrderDetails)
                                     {
-                                        sLineNum = item.productCode.ToString();
+                                        itemCode = item.productCode.ToString();
                                         sQty = Convert.ToDouble(item.qty);
                                         Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + item.uomCode.ToString().Replace("'", "''") + "' ";
                                         int basisPriceListEntry1 = -1;
@@ -249,27 +249,27 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             rs.MoveFirst();
                                             basisPriceListEntry1 = Convert.ToInt32(rs.Fields.Item(0).Value);
-                                            oDrafts.Lines.UoMEntry = basisPriceListEntry1;
+                                            oOrder.Lines.UoMEntry = basisPriceListEntry1;
                                         }
 
                                         if (sQty > 0)
                                         {
-                                            oDrafts.Lines.ItemCode = sLineNum;
-                                            oDrafts.Lines.Quantity = sQty;
+                                            oOrder.Lines.ItemCode = itemCode;
+                                            oOrder.Lines.Quantity = sQty;
 
                                             if (model.taxType == "I")
                                             {
-                                                oDrafts.Lines.UnitPrice = 0;
-                                                oDrafts.Lines.PriceAfterVAT = Convert.ToDouble(item.price);
+                                                oOrder.Lines.UnitPrice = 0;
+                                                oOrder.Lines.PriceAfterVAT = Convert.ToDouble(item.price);
                                             }
                                             else
                                             {
-                                                oDrafts.Lines.UnitPrice = Convert.ToDouble(item.price);
+                                                oOrder.Lines.UnitPrice = Convert.ToDouble(item.price);
                                             }
-                                            oDrafts.Lines.WarehouseCode = item.locationCode.ToString();
-                                            oDrafts.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
-                                            oDrafts.Lines.TaxCode = item.taxCode.ToString();
-                                            oDrafts.Lines.Add();
+                                            oOrder.Lines.WarehouseCode = item.locationCode.ToString();
+                                            oOrder.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
+                                            oOrder.Lines.TaxCode = item.taxCode.ToString();
+                                            oOrder.Lines.Add();
                                         }
                                        
 
@@ -277,22 +277,22 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             sQty = Convert.ToDouble(item.focQty);
 
-                                            oDrafts.Lines.ItemCode = sLineNum;
-                                            oDrafts.Lines.Quantity = sQty;
-                                            oDrafts.Lines.UnitPrice = 0;
-                                            oDrafts.Lines.WarehouseCode = item.locationCode.ToString();
-                                            oDrafts.Lines.DiscountPercent = 100;
-                                            oDrafts.Lines.TaxCode = item.taxCode.ToString();
-                                            oDrafts.Lines.UoMEntry = basisPriceListEntry1;
+                                            oOrder.Lines.ItemCode = itemCode;
+                                            oOrder.Lines.Quantity = sQty;
+                                            oOrder.Lines.UnitPrice = 0;
+                                            oOrder.Lines.WarehouseCode = item.locationCode.ToString();
+                                            oOrder.Lines.DiscountPercent = 100;
+                                            oOrder.Lines.TaxCode = item.taxCode.ToString();
+                                            oOrder.Lines.UoMEntry = basisPriceListEntry1;
 
-                                            oDrafts.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
-                                            oDrafts.Lines.Add();
+                                            oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
+                                            oOrder.Lines.Add();
                                         }
 
                                        
                                     }
 
-                                    sCode = oDrafts.Add();
+                                    sCode = oOrder.Add();
 
                                     if (sCode != 0)
                                     {
@@ -346,8 +346,8 @@ namespace DorvoTor.Models.BusinessLayer
                             #region SalesOrder Update
                             {
 
-                                SAPbobsCOM.Documents vDrafts = null;
-                                vDrafts = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
+                                SAPbobsCOM.Documents oOrder = null;
+                                oOrder = (SAPbobsCOM.Documents)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oOrders);
 
                                 if (!oCompany.Connected)
                                 {
@@ -359,13 +359,13 @@ namespace DorvoTor.Models.BusinessLayer
                                 string NoOfLine = SingleQuery(@"Select Count(*) as ""NoOfLine"" from RDR1 T0 where T0.""DocEntry"" = '" + Entry + "' ");
                                 int docKey = Convert.ToInt32(Entry);
 
-                                if (vDrafts.GetByKey(Convert.ToInt32(Entry)))
+                                if (oOrder.GetByKey(Convert.ToInt32(Entry)))
                                 {
 
                                     DateTime dt = System.DateTime.ParseExact(invoiceDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-                                    vDrafts.DocDate = Convert.ToDateTime(dt);
-                                    vDrafts.DocDueDate = string.IsNullOrEmpty(deliveryDate) ? Convert.ToDateTime(dt) : Convert.ToDateTime(System.DateTime.ParseExact(deliveryDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
-                                    vDrafts.Comments = model.remark;
+                                    oOrder.DocDate = Convert.ToDateTime(dt);
+                                    oOrder.DocDueDate = string.IsNullOrEmpty(deliveryDate) ? Convert.ToDateTime(dt) : Convert.ToDateTime(System.DateTime.ParseExact(deliveryDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
+                                    oOrder.Comments = model.remark;
 
                                     string Base64 = model.Signature;
                                     string filePath1 = string.Empty;
@@ -406,7 +406,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         if (oAtt.Add() == 0) // Success
                                         {
                                             result = int.Parse(oCompany.GetNewObjectKey());
-                                            vDrafts.AttachmentEntry = result;
+                                            oOrder.AttachmentEntry = result;
 
                                         }
                                         else
@@ -417,34 +417,34 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     for (int i = 0; i < Convert.ToInt32(NoOfLine); i++)
                                     {
-                                        vDrafts.Lines.Delete();
+                                        oOrder.Lines.Delete();
                                     }
 
 
                                     int Linenum = 0;
                                     foreach (PostingSalesOrderDetails item in model.PostingSalesOrderDetails)
                                     {
-                                        sLineNum = item.productCode.ToString();
+                                        itemCode = item.productCode.ToString();
                                         sQty = Convert.ToDouble(item.qty);
 
                                         if (sQty > 0)
                                         {
-                                            vDrafts.Lines.SetCurrentLine(Linenum);
-                                            vDrafts.Lines.ItemCode = sLineNum;
-                                            vDrafts.Lines.Quantity = sQty;
+                                            oOrder.Lines.SetCurrentLine(Linenum);
+                                            oOrder.Lines.ItemCode = itemCode;
+                                            oOrder.Lines.Quantity = sQty;
 
                                             if (model.taxType == "I")
                                             {
-                                                vDrafts.Lines.UnitPrice = 0;
-                                                vDrafts.Lines.PriceAfterVAT = Convert.ToDouble(item.price);
+                                                oOrder.Lines.UnitPrice = 0;
+                                                oOrder.Lines.PriceAfterVAT = Convert.ToDouble(item.price);
                                             }
                                             else
                                             {
-                                                vDrafts.Lines.UnitPrice = Convert.ToDouble(item.price);
+                                                oOrder.Lines.UnitPrice = Convert.ToDouble(item.price);
                                             }
-                                            vDrafts.Lines.WarehouseCode = item.locationCode.ToString();
-                                            vDrafts.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
-                                            vDrafts.Lines.TaxCode = item.taxCode.ToString();
+                                            oOrder.Lines.WarehouseCode = item.locationCode.ToString();
+                                            oOrder.Lines.DiscountPercent = Convert.ToDouble(item.itemDiscount);
+                                            oOrder.Lines.TaxCode = item.taxCode.ToString();
 
 
                                             Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + item.uomCode.ToString().Replace("'", "''") + "' ";
@@ -454,9 +454,9 @@ namespace DorvoTor.Models.BusinessLayer
                                             {
                                                 rs.MoveFirst();
                                                 basisPriceListEntry1 = Convert.ToInt32(rs.Fields.Item(0).Value);
-                                                vDrafts.Lines.UoMEntry = basisPriceListEntry1;
+                                                oOrder.Lines.UoMEntry = basisPriceListEntry1;
                                             }
-                                            vDrafts.Lines.Add();
+                                            oOrder.Lines.Add();
                                             Linenum++;
                                         }
                                        
@@ -465,13 +465,13 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             sQty = Convert.ToDouble(item.focQty);
 
-                                            vDrafts.Lines.ItemCode = sLineNum;
-                                            vDrafts.Lines.Quantity = sQty;
-                                            vDrafts.Lines.UnitPrice = 0;
+                                            oOrder.Lines.ItemCode = itemCode;
+                                            oOrder.Lines.Quantity = sQty;
+                                            oOrder.Lines.UnitPrice = 0;
 
-                                            vDrafts.Lines.WarehouseCode = item.locationCode.ToString();
-                                            vDrafts.Lines.DiscountPercent = 100;
-                                            vDrafts.Lines.TaxCode = item.taxCode.ToString();
+                                            oOrder.Lines.WarehouseCode = item.locationCode.ToString();
+                                            oOrder.Lines.DiscountPercent = 100;
+                                            oOrder.Lines.TaxCode = item.taxCode.ToString();
 
                                             Query = " Select \"UomEntry\" from OUOM where \"UomCode\" = '" + item.uomCode.ToString().Replace("'", "''") + "' ";
                                             int basisPriceListEntry1 = -1;
@@ -480,19 +480,19 @@ namespace DorvoTor.Models.BusinessLayer
                                             {
                                                 rs.MoveFirst();
                                                 basisPriceListEntry1 = Convert.ToInt32(rs.Fields.Item(0).Value);
-                                                vDrafts.Lines.UoMEntry = basisPriceListEntry1;
+                                                oOrder.Lines.UoMEntry = basisPriceListEntry1;
                                             }
 
-                                            vDrafts.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
+                                            oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(item.focQty);
 
-                                            vDrafts.Lines.Add();
+                                            oOrder.Lines.Add();
                                             Linenum++;
                                         }
                                     }
 
                                     int finalKey = -1;
 
-                                    finalKey = vDrafts.Update();
+                                    finalKey = oOrder.Update();
 
                                     if (finalKey != 0)
                                     {

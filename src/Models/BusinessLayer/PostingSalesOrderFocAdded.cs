@@ -88,42 +88,42 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             if (customercode != "" & orderDate != "")
                             {
-                                SAPbobsCOM.Documents oInvoice = null;
-                                oInvoice = ((SAPbobsCOM.Documents)(oCompany.GetBusinessObject(BoObjectTypes.oOrders)));
+                                SAPbobsCOM.Documents oOrder = null;
+                                oOrder = ((SAPbobsCOM.Documents)(oCompany.GetBusinessObject(BoObjectTypes.oOrders)));
                                 DateTime strDatePOT = DateTime.ParseExact(orderDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                 DateTime strDatePOTdel = DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
-                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT);
-                                oInvoice.DocDueDate = System.Convert.ToDateTime(strDatePOTdel);
-                                oInvoice.CardCode = model.customerCode;
-                                oInvoice.Comments = model.remark;
-                                oInvoice.DiscountPercent = System.Convert.ToDouble(model.DiscountPercentage);
-                                oInvoice.UserFields.Fields.Item("U_DateTime").Value = model.CurrentDateTime;
+                                oOrder.DocDate = System.Convert.ToDateTime(strDatePOT);
+                                oOrder.DocDueDate = System.Convert.ToDateTime(strDatePOTdel);
+                                oOrder.CardCode = model.customerCode;
+                                oOrder.Comments = model.remark;
+                                oOrder.DiscountPercent = System.Convert.ToDouble(model.DiscountPercentage);
+                                oOrder.UserFields.Fields.Item("U_DateTime").Value = model.CurrentDateTime;
                                 if (model.CreatedBy == null)
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
+                                    oOrder.UserFields.Fields.Item("U_CreatedBy").Value = "Mobile";
                                 }
                                 else
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_CreatedBy").Value = model.CreatedBy;
+                                    oOrder.UserFields.Fields.Item("U_CreatedBy").Value = model.CreatedBy;
                                 }
                                 if (model.latitude == null)
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_Latitude").Value = "";
+                                    oOrder.UserFields.Fields.Item("U_Latitude").Value = "";
                                 }
                                 else
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_Latitude").Value = model.latitude;
+                                    oOrder.UserFields.Fields.Item("U_Latitude").Value = model.latitude;
                                 }
 
                                 if (model.longitude == null)
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_Longitude").Value = "";
+                                    oOrder.UserFields.Fields.Item("U_Longitude").Value = "";
                                 }
                                 else
                                 {
-                                    oInvoice.UserFields.Fields.Item("U_Longitude").Value = model.longitude;
+                                    oOrder.UserFields.Fields.Item("U_Longitude").Value = model.longitude;
                                 }
-                                oInvoice.UserFields.Fields.Item("U_CurrentAddress").Value = model.CurrentAddress;
+                                oOrder.UserFields.Fields.Item("U_CurrentAddress").Value = model.CurrentAddress;
 
                                 if (model.createUser != string.Empty)
                                 {
@@ -140,10 +140,10 @@ namespace DorvoTor.Models.BusinessLayer
                                         Series = Convert.ToString(oRS.Fields.Item(0).Value);
                                         SalesPerson = Convert.ToString(oRS.Fields.Item(1).Value);
                                         if (Series != string.Empty)
-                                            oInvoice.Series = System.Convert.ToInt32(Series);
+                                            oOrder.Series = System.Convert.ToInt32(Series);
 
                                         if (Convert.ToInt32(SalesPerson) != 0)
-                                            oInvoice.SalesPersonCode = Convert.ToInt32(SalesPerson);
+                                            oOrder.SalesPersonCode = Convert.ToInt32(SalesPerson);
                                     }
                                 }
 
@@ -223,7 +223,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 if (objAttachmentSig.Add() == 0)
                                 {
                                     int AbsEntry = int.Parse(oCompany.GetNewObjectKey());
-                                    oInvoice.AttachmentEntry = AbsEntry;
+                                    oOrder.AttachmentEntry = AbsEntry;
                                 }
                                 else
                                 {
@@ -243,7 +243,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     {
                                         oRS.MoveFirst();
                                         Uomentry = Convert.ToInt32(oRS.Fields.Item(0).Value);
-                                        oInvoice.Lines.UoMEntry = Uomentry;
+                                        oOrder.Lines.UoMEntry = Uomentry;
                                     }
 
 
@@ -252,58 +252,58 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     if (docQty > 0)
                                     {
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
                                         if (model.taxType == "I")
                                         {
-                                            oInvoice.Lines.UnitPrice = 0;
-                                            oInvoice.Lines.PriceAfterVAT = Convert.ToDouble(lines.price);
+                                            oOrder.Lines.UnitPrice = 0;
+                                            oOrder.Lines.PriceAfterVAT = Convert.ToDouble(lines.price);
                                         }
                                         else
-                                            oInvoice.Lines.UnitPrice = Convert.ToDouble(lines.price);
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = Convert.ToDouble(lines.itemDiscount);
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
+                                            oOrder.Lines.UnitPrice = Convert.ToDouble(lines.price);
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = Convert.ToDouble(lines.itemDiscount);
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
                                         if (Convert.ToDouble(lines.focQty) > 0)
                                         {
-                                            oInvoice.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
+                                            oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
                                         }
 
-                                        oInvoice.Lines.Add();
+                                        oOrder.Lines.Add();
                                     }
                                     if (Convert.ToDouble(lines.focQty) > 0 & Convert.ToDouble(lines.price) > 0)
                                     {
                                         docQty = Convert.ToDouble(lines.focQty);
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
-                                        oInvoice.Lines.UnitPrice = 0;
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = 100;
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
+                                        oOrder.Lines.UnitPrice = 0;
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = 100;
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
                                         string UomEntry1 = SingleQuery("SELECT T0.\"UomEntry\" FROM OUOM T0 INNER JOIN OITM T1 ON T0.\"UomCode\" = T1.\"InvntryUom\" WHERE T1.\"ItemCode\" = '" + strItemCode.Replace("'", "''") + "' ");
                                         if (UomEntry1 != string.Empty)
-                                            oInvoice.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
-                                        oInvoice.Lines.Add();
+                                            oOrder.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
+                                        oOrder.Lines.Add();
                                     }
                                     if (Convert.ToDouble(lines.focQty) > 0 & Convert.ToDouble(lines.qty) == 0 & Convert.ToDouble(lines.price) == 0)
                                     {
                                         docQty = Convert.ToDouble(lines.focQty);
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
-                                        oInvoice.Lines.UnitPrice = 0;
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = 100;
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
-                                        oInvoice.Lines.UserFields.Fields.Item("U_FocItem").Value = "Yes";
-                                        oInvoice.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
+                                        oOrder.Lines.UnitPrice = 0;
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = 100;
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
+                                        oOrder.Lines.UserFields.Fields.Item("U_FocItem").Value = "Yes";
+                                        oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
                                         string UomEntry1 = SingleQuery("SELECT T0.\"UomEntry\" FROM OUOM T0 INNER JOIN OITM T1 ON T0.\"UomCode\" = T1.\"InvntryUom\" WHERE T1.\"ItemCode\" = '" + strItemCode.Replace("'", "''") + "' ");
                                         if (UomEntry1 != string.Empty)
-                                            oInvoice.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
-                                        oInvoice.Lines.Add();
+                                            oOrder.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
+                                        oOrder.Lines.Add();
                                     }
                                 }
                                 int la;
-                                la = oInvoice.Add();
+                                la = oOrder.Add();
                                 if (la != 0)
                                 {
                                     dataexp = new InvoiceReturn();
@@ -338,8 +338,8 @@ namespace DorvoTor.Models.BusinessLayer
                         }
                         else if (SONumber != string.Empty && status == "O")
                         {
-                            SAPbobsCOM.Documents oInvoice = null;
-                            oInvoice = ((SAPbobsCOM.Documents)(oCompany.GetBusinessObject(BoObjectTypes.oOrders)));
+                            SAPbobsCOM.Documents oOrder = null;
+                            oOrder = ((SAPbobsCOM.Documents)(oCompany.GetBusinessObject(BoObjectTypes.oOrders)));
                             if (!oCompany.Connected)
                             {
                                 oCompany.Connect();
@@ -349,14 +349,14 @@ namespace DorvoTor.Models.BusinessLayer
                             string NoOfLines = SingleQuery("Select Count(*) as \"NoOfLine\" from RDR1 T0 where T0.\"DocEntry\" = '" + DocEntry + "' ");
                             int docEntry = System.Convert.ToInt32(DocEntry);
 
-                            if (oInvoice.GetByKey(System.Convert.ToInt32(DocEntry)))
+                            if (oOrder.GetByKey(System.Convert.ToInt32(DocEntry)))
                             {
                                 DateTime strDatePOT = DateTime.ParseExact(orderDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
-                                oInvoice.DocDate = System.Convert.ToDateTime(strDatePOT);
-                                oInvoice.DocDueDate = string.IsNullOrEmpty(delDate) ? System.Convert.ToDateTime(strDatePOT) : DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+                                oOrder.DocDate = System.Convert.ToDateTime(strDatePOT);
+                                oOrder.DocDueDate = string.IsNullOrEmpty(delDate) ? System.Convert.ToDateTime(strDatePOT) : DateTime.ParseExact(delDate, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
-                                oInvoice.Comments = model.remark;
+                                oOrder.Comments = model.remark;
 
                                 string Signature = model.Signature;
                                 string SignatureImagepath = string.Empty;
@@ -400,7 +400,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     if (objAttachmentSig.Add() == 0)
                                     {
                                         int AbsEntry = int.Parse(oCompany.GetNewObjectKey());
-                                        oInvoice.AttachmentEntry = AbsEntry;
+                                        oOrder.AttachmentEntry = AbsEntry;
                                     }
                                     else
                                     {
@@ -410,7 +410,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                 for (int i = 0; i < System.Convert.ToInt32(NoOfLines); i++)
                                 {
-                                    oInvoice.Lines.Delete();
+                                    oOrder.Lines.Delete();
                                 }
 
                                 int lineno = 0;
@@ -428,67 +428,67 @@ namespace DorvoTor.Models.BusinessLayer
                                     {
                                         oRS.MoveFirst();
                                         Uomentry = Convert.ToInt32(oRS.Fields.Item(0).Value);
-                                        oInvoice.Lines.UoMEntry = Uomentry;
+                                        oOrder.Lines.UoMEntry = Uomentry;
                                     }
                                     #endregion
 
                                     if (docQty > 0)
                                     {
 
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
 
                                         if (model.taxType == "I")
                                         {
-                                            oInvoice.Lines.UnitPrice = 0;
-                                            oInvoice.Lines.PriceAfterVAT = Convert.ToDouble(lines.price);
+                                            oOrder.Lines.UnitPrice = 0;
+                                            oOrder.Lines.PriceAfterVAT = Convert.ToDouble(lines.price);
                                         }
                                         else
-                                            oInvoice.Lines.UnitPrice = Convert.ToDouble(lines.price);
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = Convert.ToDouble(lines.itemDiscount);
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
+                                            oOrder.Lines.UnitPrice = Convert.ToDouble(lines.price);
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = Convert.ToDouble(lines.itemDiscount);
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
                                         if (Convert.ToDouble(lines.focQty) > 0)
                                         {
-                                            oInvoice.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
+                                            oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
                                         }
-                                        oInvoice.Lines.Add();
+                                        oOrder.Lines.Add();
                                     }
                                     if (Convert.ToDouble(lines.focQty) > 0 & Convert.ToDouble(lines.price) > 0)
                                     {
                                         docQty = Convert.ToDouble(lines.focQty);
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
-                                        oInvoice.Lines.UnitPrice = 0;
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = 100;
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
+                                        oOrder.Lines.UnitPrice = 0;
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = 100;
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
                                         string UomEntry1 = SingleQuery("SELECT T0.\"UomEntry\" FROM OUOM T0 INNER JOIN OITM T1 ON T0.\"UomCode\" = T1.\"InvntryUom\" WHERE T1.\"ItemCode\" = '" + strItemCode.Replace("'", "''") + "' ");
                                         if (UomEntry1 != string.Empty)
-                                            oInvoice.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
-                                        oInvoice.Lines.Add();
+                                            oOrder.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
+                                        oOrder.Lines.Add();
                                     }
                                     if (Convert.ToDouble(lines.focQty) > 0 & Convert.ToDouble(lines.qty) == 0 & Convert.ToDouble(lines.price) == 0)
                                     {
                                         docQty = Convert.ToDouble(lines.focQty);
-                                        oInvoice.Lines.ItemCode = strItemCode;
-                                        oInvoice.Lines.Quantity = docQty;
-                                        oInvoice.Lines.UnitPrice = 0;
-                                        oInvoice.Lines.WarehouseCode = lines.locationCode.ToString();
-                                        oInvoice.Lines.DiscountPercent = 100;
-                                        oInvoice.Lines.TaxCode = lines.taxCode.ToString();
-                                        oInvoice.Lines.UserFields.Fields.Item("U_FocItem").Value = "Yes";
-                                        oInvoice.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
+                                        oOrder.Lines.ItemCode = strItemCode;
+                                        oOrder.Lines.Quantity = docQty;
+                                        oOrder.Lines.UnitPrice = 0;
+                                        oOrder.Lines.WarehouseCode = lines.locationCode.ToString();
+                                        oOrder.Lines.DiscountPercent = 100;
+                                        oOrder.Lines.TaxCode = lines.taxCode.ToString();
+                                        oOrder.Lines.UserFields.Fields.Item("U_FocItem").Value = "Yes";
+                                        oOrder.Lines.UserFields.Fields.Item("U_FocQty").Value = Convert.ToDouble(lines.focQty);
                                         string UomEntry1 = SingleQuery("SELECT T0.\"UomEntry\" FROM OUOM T0 INNER JOIN OITM T1 ON T0.\"UomCode\" = T1.\"InvntryUom\" WHERE T1.\"ItemCode\" = '" + strItemCode.Replace("'", "''") + "' ");
                                         if (UomEntry1 != string.Empty)
-                                            oInvoice.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
-                                        oInvoice.Lines.Add();
+                                            oOrder.Lines.UoMEntry = System.Convert.ToInt32(UomEntry1);
+                                        oOrder.Lines.Add();
                                     }
                                     lineno++;
                                 }
                                 int r = -1;
 
-                                r = oInvoice.Update();
+                                r = oOrder.Update();
                                 if (r != 0)
                                 {
                                     dataexp = new InvoiceReturn();

@@ -32,16 +32,16 @@ namespace DorvoTor.Models.BusinessLayer
                     {
                     // JSON Request log
                     string filepath = "";
-                    string pdfurl = "";
+                    string logPath = "";
                     filepath = "FilePath";
-                    pdfurl = ConfigurationSettings.AppSettings.Get(filepath);
+                    logPath = ConfigurationSettings.AppSettings.Get(filepath);
                     StreamWriter log = null;
                     try
                     {
                         string jsonRequest = JsonConvert.SerializeObject(model);
                         string fileName = "Invoice";
-                        pdfurl = pdfurl + fileName + DateTime.Now.ToString("MMddyyyyHHmmss") + ".txt";
-                        log = File.AppendText(pdfurl);
+                        logPath = logPath + fileName + DateTime.Now.ToString("MMddyyyyHHmmss") + ".txt";
+                        log = File.AppendText(logPath);
                         log.WriteLine(jsonRequest.ToString());
                         log.Close();
                     }
