@@ -403,11 +403,11 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 var queryAbsValue = "Select @DocNum@ from ORCT where @DocEntry@ = '" + transId + "'";
                                 queryAbsValue = queryAbsValue.Replace("@", "\"");
-                                AbsEntryValue = BinAbsEntry(queryAbsValue);
+                                AbsEntryValue = SingleQueryOrZero(queryAbsValue);
                             }
                             else
                             {
-                                AbsEntryValue = BinAbsEntry("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + transId + "'");
+                                AbsEntryValue = SingleQueryOrZero("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + transId + "'");
                             }
                             jSonList.DocNum = AbsEntryValue;
                             if (oCompany.Connected) { oCompany.Disconnect(); }

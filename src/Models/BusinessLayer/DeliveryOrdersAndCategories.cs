@@ -247,7 +247,7 @@ namespace DorvoTor.Models.BusinessLayer
                             else
                             {
                                 string getDocKey = oCompany.GetNewObjectKey().ToString();
-                                string OutputDocNo = BinAbsEntry("Select \"DocNum\" from ODLN where \"DocEntry\" = '" + getDocKey + "'");
+                                string OutputDocNo = SingleQueryOrZero("Select \"DocNum\" from ODLN where \"DocEntry\" = '" + getDocKey + "'");
                                 Invoice.DocNum = OutputDocNo;
                                 if (oCompany.InTransaction)
                                 {

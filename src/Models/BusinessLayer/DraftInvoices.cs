@@ -122,7 +122,7 @@ namespace DorvoTor.Models.BusinessLayer
                         string draftInvoiceNo;
                         lock (DraftInvoiceNumberLock)
                         {
-                            draftInvoiceNo = BinAbsEntry("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
+                            draftInvoiceNo = SingleQueryOrZero("Select IFNULL(max(\"U_InvNo\"),1000) + 1 from ODRF ");
                             objInvoiceDraft.UserFields.Fields.Item("U_InvNo").Value = Convert.ToInt32(draftInvoiceNo);
                             resultForDoc = objInvoiceDraft.Add();
                         }
@@ -314,7 +314,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                         objInvoice = oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oDrafts);
                         objInvoicenew = oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oInvoices);
-                        string _DocIDataEntry = BinAbsEntry("Select top 1 \"DocEntry\" from ODRF where \"U_InvNo\"='" + EscapeSqlLiteral(Convert.ToString(model.InvoiceNo)) + "' Order by \"DocEntry\" DESC");
+                        string _DocIDataEntry = SingleQueryOrZero("Select top 1 \"DocEntry\" from ODRF where \"U_InvNo\"='" + EscapeSqlLiteral(Convert.ToString(model.InvoiceNo)) + "' Order by \"DocEntry\" DESC");
 
                         if (_DocIDataEntry == "")
                         {
@@ -333,7 +333,7 @@ namespace DorvoTor.Models.BusinessLayer
                         {
 
                             string NewObjeKey = oCompany.GetNewObjectKey();
-                            string DocID = BinAbsEntry("Select \"DocNum\" from OINV where \"DocEntry\"='" + EscapeSqlLiteral(NewObjeKey) + "'");
+                            string DocID = SingleQueryOrZero("Select \"DocNum\" from OINV where \"DocEntry\"='" + EscapeSqlLiteral(NewObjeKey) + "'");
 
 
                             invoice.DocNum = DocID;

@@ -473,11 +473,11 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 string QryNewIncomingPaymentDocNum = "Select \"DocNum\" from ORCT where \"DocEntry\" = '" + NewIncomingPaymentDocEntry + "'";
                                 QryNewIncomingPaymentDocNum = QryNewIncomingPaymentDocNum.Replace("@", "\"");
-                                NewIncomingPaymentDocNum = BinAbsEntry(QryNewIncomingPaymentDocNum);
+                                NewIncomingPaymentDocNum = SingleQueryOrZero(QryNewIncomingPaymentDocNum);
                             }
                             else
                             {
-                                NewIncomingPaymentDocNum = BinAbsEntry("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + NewIncomingPaymentDocEntry + "'");
+                                NewIncomingPaymentDocNum = SingleQueryOrZero("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + NewIncomingPaymentDocEntry + "'");
                             }
 
                             incomingPaymentReturn.DocNum = NewIncomingPaymentDocNum;

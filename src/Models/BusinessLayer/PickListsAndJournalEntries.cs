@@ -553,7 +553,7 @@ GROUP BY
         /// <summary>
         /// Function for getting scalar queries
         /// </summary>
-        private string BinAbsEntry(string query)
+        private string SingleQueryOrZero(string query)
         {
             SAPbobsCOM.Recordset Recordset = (SAPbobsCOM.Recordset)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             Recordset.DoQuery(query);

@@ -192,7 +192,7 @@ namespace DorvoTor.Models.BusinessLayer
                         else
                         {
                             string invEntry = oCompany.GetNewObjectKey().ToString();
-                            string docNumber = BinAbsEntry("Select \"DocNum\" from OPCH where \"DocEntry\"='" + invEntry + "'");
+                            string docNumber = SingleQueryOrZero("Select \"DocNum\" from OPCH where \"DocEntry\"='" + invEntry + "'");
                             objInvoiceReturn.DocNum = docNumber;
                             if (oCompany.InTransaction)
                             {

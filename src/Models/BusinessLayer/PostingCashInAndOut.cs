@@ -185,7 +185,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 strSQLSeriesName = "Select DocNum from ORCT where DocEntry='" + newEntry + "'";
                             }
-                            string orderNumber = BinAbsEntry(strSQLSeriesName);
+                            string orderNumber = SingleQueryOrZero(strSQLSeriesName);
                             objIncomingPaymentReturn.DocNum = orderNumber;
 
                             if (oCompany.Connected)
@@ -427,7 +427,7 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 strSQLSeriesName = "Select DocNum from OVPM where DocEntry='" + newEntry + "'";
                             }
-                            string orderNumber = BinAbsEntry(strSQLSeriesName);
+                            string orderNumber = SingleQueryOrZero(strSQLSeriesName);
                             objIncomingPaymentReturn.DocNum = orderNumber;
 
                             if (oCompany.Connected)

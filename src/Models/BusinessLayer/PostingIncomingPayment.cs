@@ -369,10 +369,10 @@ namespace DorvoTor.Models.BusinessLayer
                             {
                                 string sql = @"Select @DocNum@ from ORCT where @DocEntry@ = '" + directpost + "'";
                                 sql = sql.Replace("@", "\"");
-                                hanadocno = BinAbsEntry(sql);
+                                hanadocno = SingleQueryOrZero(sql);
                             }
                             else
-                                hanadocno = BinAbsEntry("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + directpost + "'");
+                                hanadocno = SingleQueryOrZero("Select \"DocNum\" from ORCT where \"DocEntry\" = '" + directpost + "'");
 
                             incomingPaymentReturn.DocNum = hanadocno;
                             if (oCompany.Connected)

@@ -177,7 +177,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 else
                                 {
                                     string oT0 = oCompany.GetNewObjectKey().ToString();
-                                    string DocNum = BinAbsEntry("Select \"DocNum\" from OWTR where \"DocEntry\" = '" + oT0 + "'");
+                                    string DocNum = SingleQueryOrZero("Select \"DocNum\" from OWTR where \"DocEntry\" = '" + oT0 + "'");
                                     msgModel.DocNum = DocNum;
 
                                     if (oCompany.InTransaction)
@@ -293,7 +293,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 if (lRetCode == 0)
                                 {
                                     string oT0 = oCompany.GetNewObjectKey().ToString();
-                                    string DocNum = BinAbsEntry("Select \"DocNum\" from OIGE where \"DocEntry\" = '" + oT0 + "'");
+                                    string DocNum = SingleQueryOrZero("Select \"DocNum\" from OIGE where \"DocEntry\" = '" + oT0 + "'");
                                     msgModel.DocNum = DocNum;
 
                                     if (oCompany.InTransaction)

@@ -209,7 +209,7 @@ namespace DorvoTor.Models.BusinessLayer
                         else
                         {
                             string invnum = oCompany.GetNewObjectKey().ToString();
-                            string binreq = BinAbsEntry("Select \"DocNum\" from OINV where \"DocEntry\"='" + invnum + "'");
+                            string binreq = SingleQueryOrZero("Select \"DocNum\" from OINV where \"DocEntry\"='" + invnum + "'");
                             ioj.DocNum = binreq;
                             if ((oCompany.InTransaction == true))
                             {
@@ -248,7 +248,7 @@ namespace DorvoTor.Models.BusinessLayer
                         if (giResult == 0)
                         {
                             string giEntry = oCompany.GetNewObjectKey().ToString();
-                            string giNum = BinAbsEntry("Select \"DocNum\" from OIGE where \"DocEntry\"='" + giEntry + "'");
+                            string giNum = SingleQueryOrZero("Select \"DocNum\" from OIGE where \"DocEntry\"='" + giEntry + "'");
                             InvoiceReturn gir = new InvoiceReturn();
                             gir.DocNum = giNum;
                             _responseModel.ResponseData = gir;

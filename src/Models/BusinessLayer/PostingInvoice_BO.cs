@@ -152,9 +152,9 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             inv_Entry = oCompany.GetNewObjectKey().ToString();
                             string query = "Select \"DocNum\" from OINV where \"DocEntry\" = '" + inv_Entry + "'";
-                            invdocnum = BinAbsEntry(query);
+                            invdocnum = SingleQueryOrZero(query);
 
-                            inv_Amnt = Convert.ToDouble(BinAbsEntry("Select \"DocTotal\" from OINV where \"DocEntry\" = '" + inv_Entry + "'"));
+                            inv_Amnt = Convert.ToDouble(SingleQueryOrZero("Select \"DocTotal\" from OINV where \"DocEntry\" = '" + inv_Entry + "'"));
                             invoiceReturn.DocNum = invdocnum;
 
                             DocNo1 = DocNo1 + " Invoice ";

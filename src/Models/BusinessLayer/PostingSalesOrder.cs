@@ -293,7 +293,7 @@ namespace DorvoTor.Models.BusinessLayer
                             else
                             {
                                 string docummnetno = oCompany.GetNewObjectKey().ToString();
-                                string maxcode = BinAbsEntry("Select \"DocNum\" from ORDR where \"DocEntry\" = '" + docummnetno + "'");
+                                string maxcode = SingleQueryOrZero("Select \"DocNum\" from ORDR where \"DocEntry\" = '" + docummnetno + "'");
                                 objresponse.DocNum = maxcode;
                                 if (oCompany.InTransaction)
                                 {

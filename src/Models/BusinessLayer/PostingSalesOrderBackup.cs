@@ -319,7 +319,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     {
                                         string key = oCompany.GetNewObjectKey().ToString();
 
-                                        string DocNum = BinAbsEntry(@"Select ""DocNum"" from ORDR where ""DocEntry"" = '" + key + "'");
+                                        string DocNum = SingleQueryOrZero(@"Select ""DocNum"" from ORDR where ""DocEntry"" = '" + key + "'");
                                         objResult.DocNum = DocNum;
 
                                         if (oCompany.InTransaction)

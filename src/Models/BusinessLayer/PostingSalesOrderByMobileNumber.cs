@@ -249,7 +249,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     string NewObject_Key = oCompany.GetNewObjectKey().ToString();
                                     var queryString1 = "Select \"DocNum\" from ORDR where \"DocEntry\" = '" + NewObject_Key + "'";
-                                    string str_Sql2 = BinAbsEntry(queryString1);
+                                    string str_Sql2 = SingleQueryOrZero(queryString1);
                                     salesOrderResponse.DocNum = str_Sql2;
                                     if (oCompany.InTransaction)
                                     {

@@ -321,7 +321,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 else
                                 {
                                     var SONo = oCompany.GetNewObjectKey().ToString();
-                                    var seriesNumber = BinAbsEntry("Select \"DocNum\" from ORDR where \"DocEntry\" = '" + SONo + "'");
+                                    var seriesNumber = SingleQueryOrZero("Select \"DocNum\" from ORDR where \"DocEntry\" = '" + SONo + "'");
                                     dataexp.DocNum = seriesNumber;
                                     if (oCompany.InTransaction)
                                     {

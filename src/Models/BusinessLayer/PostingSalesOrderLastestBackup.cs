@@ -330,7 +330,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
 
                                     string newObjectKey = oCompany.GetNewObjectKey().ToString();
-                                    string DocNum = BinAbsEntry(@"Select ""DocNum"" from ORDR where ""DocEntry"" = '" + newObjectKey + @"'");
+                                    string DocNum = SingleQueryOrZero(@"Select ""DocNum"" from ORDR where ""DocEntry"" = '" + newObjectKey + @"'");
                                     entity.DocNum = DocNum;
                                     if (oCompany.InTransaction == true)
                                     {

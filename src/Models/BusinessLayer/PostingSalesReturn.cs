@@ -414,7 +414,7 @@ namespace DorvoTor.Models.BusinessLayer
                             else {
                                 string absEntry = oCompany.GetNewObjectKey().ToString();
                                 var docnumquery = "Select \"DocNum\" from ORIN where \"DocEntry\"='"+ absEntry + "'";
-                                string docnum = BinAbsEntry(docnumquery);
+                                string docnum = SingleQueryOrZero(docnumquery);
                                 response.DocNum = docnum;
 
                                 _responseModel.ResponseData = response;
@@ -457,7 +457,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         string absentryAdj = oCompany.GetNewObjectKey().ToString();
                                         var updatequery = "UPDATE ORIN SET \"U_GIssueNo\" = '{0}' WHERE \"DocEntry\" = '{1}' ";
                                         updatequery = string.Format(updatequery, absentryAdj, absEntry);
-                                        string updateAbsEntry = BinAbsEntry(updatequery);
+                                        string updateAbsEntry = SingleQueryOrZero(updatequery);
                                         response.DocNum = docnum;
 
                                         if (oCompany.InTransaction)

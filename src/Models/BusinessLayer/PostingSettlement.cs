@@ -214,7 +214,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                             if (intRetcode != 0)
                             {
-                                string strDocNum = BinAbsEntry("Select Max(\"DocNum\") from \"@OSET\" ");
+                                string strDocNum = SingleQueryOrZero("Select Max(\"DocNum\") from \"@OSET\" ");
                                 _objectReturn.DocNum = strDocNum;
                                 if (oCompany.InTransaction)
                                 {

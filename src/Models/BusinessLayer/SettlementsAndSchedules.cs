@@ -104,7 +104,7 @@ namespace DorvoTor.Models.BusinessLayer
                             }
                             if (Transaction != 0)
                             {
-                                var DocNo = BinAbsEntry($@"Select Max({"|DocNum|".Replace('|', '"')}) from {"|@OSCU|".Replace('|', '"')} ");
+                                var DocNo = SingleQueryOrZero($@"Select Max({"|DocNum|".Replace('|', '"')}) from {"|@OSCU|".Replace('|', '"')} ");
                                 InvoiceReturn.DocNum = DocNo;
                                 if (oCompany.Connected)
                                 {

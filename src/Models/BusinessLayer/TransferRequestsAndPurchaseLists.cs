@@ -368,7 +368,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 }
 
 
-                                string Result = BinAbsEntry(DropShipCheck);
+                                string Result = SingleQueryOrZero(DropShipCheck);
                                 Objret.DocNum = Result;
                                 if (oCompany.InTransaction)
                                 {

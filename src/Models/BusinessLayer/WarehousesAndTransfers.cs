@@ -208,7 +208,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 else
                                 {
                                     string DocNum = oCompany.GetNewObjectKey().ToString();
-                                    string SAPInvNo = BinAbsEntry("Select \"DocNum\" from OWTR where \"DocEntry\"='" + DocNum + "'");
+                                    string SAPInvNo = SingleQueryOrZero("Select \"DocNum\" from OWTR where \"DocEntry\"='" + DocNum + "'");
                                     invoice.DocNum = SAPInvNo;
 
                                     if (oCompany.InTransaction)
