@@ -150,7 +150,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     imagePath = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                var pathToSave = (imagePath.StartsWith(@"\\") ? @"\" : "") + imagePath.Replace(@"\\", @"\");
+                                var pathToSave = SingleBackslashes(imagePath);
                                 string filenamewPath = pathToSave + @"Signature_Receipt" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                 image.Save(filenamewPath, System.Drawing.Imaging.ImageFormat.Bmp);
                                 savePath = filenamewPath;

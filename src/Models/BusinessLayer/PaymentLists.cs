@@ -207,7 +207,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     filepath = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                string SigPath = (filepath.StartsWith("\\\\") ? "\\" : "") + filepath.Replace("\\\\", "\\");
+                                string SigPath = SingleBackslashes(filepath);
                                 SignaturePath = SigPath + "Signature_Receipt" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                 image.Save(SignaturePath, System.Drawing.Imaging.ImageFormat.Bmp);
                             }

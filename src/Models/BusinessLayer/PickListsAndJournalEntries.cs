@@ -565,6 +565,12 @@ GROUP BY
             return "0";
         }
 
+        // An attachment folder read from OADP with its backslashes doubled; a share path keeps its leading \\.
+        private static string SingleBackslashes(string path)
+        {
+            return (path.StartsWith(@"\\") ? @"\" : "") + path.Replace(@"\\", @"\");
+        }
+
         private string SingleQuery(string query)
         {
             SAPbobsCOM.Recordset Recordset = (SAPbobsCOM.Recordset)oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);

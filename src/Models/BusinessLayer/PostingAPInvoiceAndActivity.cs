@@ -91,7 +91,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 {
                                     Image img = Image.FromStream(ms);
                                     string pathSign = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                    var replaceSign = (pathSign.StartsWith("\\\\") ? "\\" : "") + pathSign.Replace("\\\\", "\\");
+                                    var replaceSign = SingleBackslashes(pathSign);
                                     filePathSign = replaceSign + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                     img.Save(filePathSign, ImageFormat.Bmp);
                                 }

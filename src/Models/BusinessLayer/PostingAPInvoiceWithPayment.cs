@@ -89,7 +89,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     AttachPath = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                string dir = (AttachPath.StartsWith(@"\\") ? @"\" : "") + AttachPath.Replace(@"\\", @"\");
+                                string dir = SingleBackslashes(AttachPath);
                                 filePath = dir + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 
                                 // Save the image

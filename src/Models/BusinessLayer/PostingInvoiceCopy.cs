@@ -181,7 +181,7 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     string checkPath = SingleQuery("Select IFNULL(AttachPath,'') as AttachPath from OADP");
 
-                                    string AttachPathSalesOrder = (checkPath.StartsWith(@"\\") ? @"\" : "") + checkPath.Replace(@"\\", @"\");
+                                    string AttachPathSalesOrder = SingleBackslashes(checkPath);
 
                                     uploadpath_creditNote_Sq = AttachPathSalesOrder + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 

@@ -105,7 +105,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     images = new Bitmap(Image.FromStream(memoryStream));
                                 }
                                 string filePath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                string att = (filePath.StartsWith(@"\\") ? @"\" : "") + filePath.Replace(@"\\", @"\");
+                                string att = SingleBackslashes(filePath);
                                 signaturepath = att + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp"; //der einfachheit: bmp hard-coded
                                 images.Save(signaturepath, System.Drawing.Imaging.ImageFormat.Bmp);
                             }

@@ -111,7 +111,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     RDIRPathRS = SingleQuery("Select ISNULL(AttachPath,'') as AttachPath from OADP");
                                 }
 
-                                string AttachmentPath = (RDIRPathRS.StartsWith(@"\\") ? @"\" : "") + RDIRPathRS.Replace(@"\\", @"\");
+                                string AttachmentPath = SingleBackslashes(RDIRPathRS);
 
                                 fileName = AttachmentPath + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
 

@@ -342,7 +342,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             var img = System.Drawing.Image.FromStream(ms);
                                             string sPath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                            sPath = (sPath.StartsWith(@"\\") ? @"\" : "") + sPath.Replace(@"\\", "\\");
+                                            sPath = SingleBackslashes(sPath);
                                             fileName = sPath + "Signature_SalesOrder" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                             img.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
                                         }

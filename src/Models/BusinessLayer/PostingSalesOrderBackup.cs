@@ -381,7 +381,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             {
                                                 Image image = Image.FromStream(memoryStream);
                                                 string strFilePath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                                string strFilePath1 = (strFilePath.StartsWith(@"\\") ? @"\" : "") + strFilePath.Replace(@"\\", @"\");
+                                                string strFilePath1 = SingleBackslashes(strFilePath);
                                                 filePath1 = strFilePath1 + "Signature_SalesOrder" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                                 image.Save(filePath1, ImageFormat.Bmp);
                                             }

@@ -295,7 +295,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             {
                                                 Image i = Image.FromStream(ms);
                                                 var attachpathqry = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                                var replaceattachpath = (attachpathqry.StartsWith("\\\\") ? "\\" : "") + attachpathqry.Replace("\\\\", "\\");
+                                                var replaceattachpath = SingleBackslashes(attachpathqry);
                                                 filePathSignature = replaceattachpath + "Signature_SalesOrder" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                                 i.Save(filePathSignature, ImageFormat.Bmp);
                                             }

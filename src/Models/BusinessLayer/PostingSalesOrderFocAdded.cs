@@ -373,7 +373,7 @@ namespace DorvoTor.Models.BusinessLayer
                                             using (Image returnImage = Image.FromStream(ms))
                                             {
                                                 string pathAvalable1 = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                                string pathAvalable = (pathAvalable1.StartsWith(@"\\") ? @"\" : "") + pathAvalable1.Replace(@"\\", @"\");
+                                                string pathAvalable = SingleBackslashes(pathAvalable1);
                                                 SignatureImagepath = pathAvalable + "Signature_SalesOrder" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                                 returnImage.Save(SignatureImagepath, System.Drawing.Imaging.ImageFormat.Bmp);
                                             }

@@ -383,7 +383,7 @@ namespace DorvoTor.Models.BusinessLayer
                                         {
                                             Image signatureImage = Image.FromStream(ms);
                                             string AttachPath = SingleQuery(@"Select IFNULL(""AttachPath"",'') as ""AttachPath"" from OADP");
-                                            string correctedPath = (AttachPath.StartsWith("\\\\") ? "\\" : "") + AttachPath.Replace("\\\\", "\\"); // Ensure single backslashes
+                                            string correctedPath = SingleBackslashes(AttachPath); // Ensure single backslashes
                                             signatureFilePath = correctedPath + "Signature_SalesOrder" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                             signatureImage.Save(signatureFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
                                         }

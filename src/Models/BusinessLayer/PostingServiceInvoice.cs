@@ -129,7 +129,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     using (image = Image.FromStream(ms))
                                     {
                                         string AttchPath = SingleQuery("Select IFNULL(\"AttachPath\",'') as \"AttachPath\" from OADP");
-                                        string NewAttchPath = (AttchPath.StartsWith(@"\\") ? @"\" : "") + AttchPath.Replace(@"\\", @"\");
+                                        string NewAttchPath = SingleBackslashes(AttchPath);
                                         PostingAttachmentFilePath = NewAttchPath + "Signature_Invoice" + DateTime.Now.ToString("MMddyyyyHHmmss") + ".Bmp";
                                         image.Save(PostingAttachmentFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
                                     }
