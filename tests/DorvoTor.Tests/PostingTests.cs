@@ -121,11 +121,18 @@ namespace DorvoTor.Tests
         public void InvoiceFromASalesOrderTakesItsNumberAndClosesIt()
         {
             var so = No(Api.Post("PostingSalesOrder", Order(Stamp())));
-            var answer = Invoice(i => { i["soNo"] = so; i["PostingInvoiceDetails"][0]["qty"] = "5"; });
+            var answer = Invoice(i =>
+            {
+                i["soNo"] = so; i["PostingInvoiceDetails"][0]["qty"] = "5";
+                // a product that the order does not hold gets a line of its own
+                var extra = i["PostingInvoiceDetails"][0].DeepClone(); extra["productCode"] = "I002";
+                ((JArray)i["PostingInvoiceDetails"]).Add(extra);
+            });
 
             Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
             Assert.AreEqual(so, No(answer));
             Assert.AreEqual("C", Str($"SELECT \"DocStatus\" FROM \"ORDR\" WHERE \"DocNum\" = {so}"));
+            Assert.AreEqual("I001,I002", Str($"SELECT STRING_AGG(l.\"ItemCode\", ',' ORDER BY l.\"LineNum\") FROM \"INV1\" l JOIN \"OINV\" o ON o.\"DocEntry\" = l.\"DocEntry\" WHERE o.\"DocNum\" = {so}"));
         }
 
         static object Delivery(string stamp, string number = "", string status = null) => new

@@ -286,12 +286,12 @@ namespace DorvoTor.Models.BusinessLayer
 
                                     if (sBaseEntry != "")
                                     {
-                                        if (i < Convert.ToInt32(SlpCode))
+                                        // a product beyond the base document's lines gets a line of its own
                                         {
                                             oinvoice.Series = -1;
                                             if (model.soNo != "")
                                                 oinvoice.DocNum = Convert.ToInt32(model.soNo);
-                                            if (model.soNo != "")
+                                            if (model.soNo != "" && i < Convert.ToInt32(SlpCode))
                                             {
                                                 string BINE = Convert.ToString(iBaseEntry);
                                                 oinvoice.Lines.BaseType = Convert.ToInt32(BoObjectTypes.oOrders);
@@ -305,7 +305,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                     iBaseEntry = Convert.ToInt32(rsBaseDoc.Fields.Item("LineNum").Value);
                                                 }
                                             }
-                                            else if (model.doNo != "")
+                                            else if (model.doNo != "" && i < Convert.ToInt32(SlpCode))
                                             {
                                                 string BINE = Convert.ToString(iBaseEntry);
                                                 oinvoice.Lines.BaseType = Convert.ToInt32(BoObjectTypes.oDeliveryNotes);

@@ -310,7 +310,7 @@ namespace DorvoTor.Models.BusinessLayer
                                     if (DocEntry != "")
                                     {
 
-                                        if (Loopcounting < Convert.ToInt32(count))
+                                        // a product beyond the base document's lines gets a line of its own
                                         {
                                             if (model.soNo != "")
                                             {
@@ -318,7 +318,7 @@ namespace DorvoTor.Models.BusinessLayer
                                                 oinvoice.DocNum = Convert.ToInt32(model.soNo);
                                             }
 
-                                    if (model.soNo != "")
+                                    if (model.soNo != "" && Loopcounting < Convert.ToInt32(count))
                                     {
 
                                         string FilterStatus = Convert.ToString(Baselineno);
@@ -338,7 +338,7 @@ namespace DorvoTor.Models.BusinessLayer
 
 
                                     }
-                                    else if (model.doNo != "")
+                                    else if (model.doNo != "" && Loopcounting < Convert.ToInt32(count))
                                     {
                                         string FilterStatus = Convert.ToString(Baselineno);
                                         oinvoice.Lines.BaseType = 15;// Marketing Documents - Delivery notes =15
