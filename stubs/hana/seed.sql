@@ -60,6 +60,9 @@ INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNum
   ('67', 24, 'TRF', 9001, 9002, NULL, 'U01'),  ('1250000001', 25, 'TRQ', 9101, 9102, NULL, 'U01'),
   ('112', 26, 'DRF', 1, 1, NULL, 'U01'),       ('30', 27, 'JE', 1, 6, NULL, 'U01'),
   ('19', 28, 'APCN', 8301, 8301, NULL, 'U01');
+-- the users' cancellation series for invoices, which a cancelled invoice's cancellation document takes
+INSERT INTO "NNM1" ("ObjectCode", "Series", "SeriesName", "InitialNum", "NextNumber", "LastNum", "U_UserCode", "IsForCncl") VALUES
+  ('13', 29, 'CINV', 1901, 1901, NULL, 'U01', 'Y');
 INSERT INTO "NNM2" ("ObjectCode", "UserSign", "Series") VALUES ('13', 1, 11), ('17', 1, 15), ('24', 1, 20),
   ('13', 2, 11), ('17', 2, 15), ('24', 2, 20), ('13', 3, 11), ('17', 3, 15), ('24', 3, 20);
 

@@ -339,6 +339,17 @@ namespace DorvoTor.Tests
         }
 
         [Test]
+        public void CancellingAnInvoiceWithoutAReturnTakesTheUsersCancellationSeries()
+        {
+            var no = No(Invoice());
+            var answer = Api.Post("CancellationDocument", new { InvoiceNo = no, InvoiceStatus = "O", InvoiceDate = "20240306", User = "manager" });
+
+            Assert.AreEqual(1, (int)answer["StatusCode"], answer.ToString());
+            var remark = Str($"SELECT \"Comments\" FROM \"OINV\" WHERE \"DocNum\" = {no}");
+            Assert.AreEqual("29", Str($"SELECT \"Series\" FROM \"OINV\" WHERE \"CANCELED\" = 'C' AND \"Comments\" = '{remark}'"));
+        }
+
+        [Test]
         public void DriverIsAssignedToAnInvoiceThatHasNone()
         {
             var no = No(Invoice());

@@ -69,15 +69,15 @@ namespace DorvoTor.Models.BusinessLayer
                         {
                             SAPbobsCOM.Documents OINVObj11;
                             OINVObj11 = this.oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oInvoices);
-                            if (Series1 != "")
-                            {
-                                OINVObj11.Series = Convert.ToInt32(Series1);
-                            }
 
                             if (OINVObj.GetByKey(Convert.ToInt32(Docentry)))
                             {
 
                                 OINVObj11 = OINVObj.CreateCancellationDocument();
+                                if (Series1 != "")
+                                {
+                                    OINVObj11.Series = Convert.ToInt32(Series1);
+                                }
                                 int Ret = OINVObj11.Add();
                                 if (Ret != 0)
                                 {
@@ -100,7 +100,7 @@ namespace DorvoTor.Models.BusinessLayer
                                 SalesReturnNo = string.Empty;
                                 SalesReturnStatus = string.Empty;
 
-                                Docentry1 = SingleQuery("Select \"DocEntry\" from ORIN where \"U_InvDocE\" ='" + Docentry + "'");
+                                Docentry1 = SingleQueryOrZero("Select \"DocEntry\" from ORIN where \"U_InvDocE\" ='" + Docentry + "'");
 
                                 SAPbobsCOM.Documents OINVObj3;
                                 OINVObj3 = this.oCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oCreditNotes);
