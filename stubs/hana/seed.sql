@@ -176,7 +176,8 @@ INSERT INTO "ITM1" ("ItemCode", "PriceList", "Price", "Currency", "BasePLNum", "
   ('I003', 1, 1.20, 'SGD', 1, 1), ('I003', 2, 2.00, 'SGD', 1, 1), ('I003', 3, 1.20, 'SGD', 1, 1),
   ('I004', 1, 0.90, 'SGD', 1, 1), ('I004', 2, 1.50, 'SGD', 1, 1), ('I004', 3, 0.90, 'SGD', 1, 1);
 INSERT INTO "ITM9" ("ItemCode", "PriceList", "UomEntry", "Price", "Currency") VALUES
-  ('I001', 2, 2, 11.50, 'SGD'), ('I002', 2, 2, 40.00, 'SGD'), ('I003', 2, 2, 22.00, 'SGD'), ('I004', 2, 2, 17.00, 'SGD');
+  ('I001', 2, 2, 11.50, 'SGD'), ('I002', 2, 2, 40.00, 'SGD'), ('I003', 2, 2, 22.00, 'SGD'), ('I004', 2, 2, 17.00, 'SGD'),
+  ('I001', 2, 1, 1.00, 'SGD'), ('I002', 2, 1, 3.50, 'SGD');
 INSERT INTO "OWHS" ("WhsCode", "WhsName", "Street", "City", "Country", "DropShip", "Inactive", "BinActivat", "DftBinAbs", "U_ShowList",
   "U_DmgAcct") VALUES
   ('HO', 'Head Office', '1 Harbour Road', 'Singapore', 'SG', 'N', 'N', 'N', NULL, 'Yes', '600201'),

@@ -232,11 +232,12 @@ namespace DorvoTor.Tests
         }
 
         [Test]
-        public void ProductGivesTheItemWithItsOwnCartonPrice()
+        public void ProductGivesTheItemWithItsOwnCartonAndPiecePrice()
         {
             var row = Rows(Api.Post("Product", new { ProductCode = "I002" })).Single();
 
             Assert.AreEqual(40m, decimal.Parse(Col(row, "CartonPrice")));
+            Assert.AreEqual(3.5m, decimal.Parse(Col(row, "PiecePrice")));
             Assert.AreEqual(3.5m, decimal.Parse(Col(row, "Price")));
             Assert.AreEqual(90m, decimal.Parse(Col(row, "StockInHand")));
         }
