@@ -64,6 +64,8 @@ namespace DorvoTor.Tests
 
             CollectionAssert.AreEquivalent(new[] { "I003", "I004" }, Codes(rows, "ProductCode"));
             Assert.AreEqual(2.0m, (decimal)rows.First(r => Col(r, "ProductCode") == "I003")["Price"]);
+            // without a group the warehouse's items of every group
+            CollectionAssert.IsSupersetOf(Codes(Rows("ProductList", "{WarehouseCode:'VAN1'}"), "ProductCode"), new[] { "I003", "I004" });
         }
 
         [Test]
