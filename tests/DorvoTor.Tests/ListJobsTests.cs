@@ -101,6 +101,8 @@ namespace DorvoTor.Tests
 
             CollectionAssert.AreEqual(new[] { "I003" }, rows.Select(r => Col(r, "ProductCode")).Distinct());
             Assert.AreEqual(250m, decimal.Parse(Col(rows.Single(r => Col(r, "Warehouse") == "HO"), "StockInHand")));
+            // an empty category is every category
+            CollectionAssert.Contains(Rows(Api.Post("FilterCategory", new { CategoryCode = "", AlphaValue = "P" })).Select(r => Col(r, "ProductCode")), "I003");
         }
 
         [TestCase("EditSODetails")]
