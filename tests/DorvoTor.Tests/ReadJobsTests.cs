@@ -119,6 +119,8 @@ namespace DorvoTor.Tests
 
             Assert.AreEqual("CASH", Col(row, "PayMode"));
             Assert.AreEqual(30m, (decimal)row["PaidAmount"]);
+            // without a cost centre the user's payments of every one
+            CollectionAssert.Contains(Codes(Rows("CashOutList", "{User:'manager',CustomerCode:'',FromDate:'',ToDate:'',CostCenterCodeAndName:''}"), "Code"), "7501");
         }
 
         [Test]
