@@ -150,6 +150,8 @@ namespace DorvoTor.Tests
             var row = Row(Api.Post("ReportStockSummary", new { WarehouseCode = "HO", FromDate = Day(-5), ToDate = Yesterday }), "ItemCode", "I001");
             Assert.AreEqual(20m, (decimal)row["SalesQty"]);
             Assert.AreEqual(20m, (decimal)row["ReturnQty"]);
+            // with no free goods: sales and returns less what went out
+            Assert.AreEqual(-30m, (decimal)row["OtherInOrOut"]);
             Assert.AreEqual(400m, (decimal)row["OpeningQty"]);
             Assert.AreEqual(590m, (decimal)row["Balance"]);
 
