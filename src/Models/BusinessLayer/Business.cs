@@ -456,6 +456,7 @@ ORDER BY
         public ResponseModel DownloadPDFSalesQuotation(DownloadPDFRequest model)
         {
             string Response = DIAPIConnectCompay();         
+            ReportDocument cryRpt = null;
 
             if (Response == "Company Connected Successfully")
             {
@@ -502,7 +503,7 @@ ORDER BY
                     databaseName = DbName[4].ToString();
                     serverName = DbName[5].ToString();
 
-                    ReportDocument cryRpt = new ReportDocument();
+                    cryRpt = new ReportDocument();
                     cryRpt.Load(ReportPath);
 
                     cryRpt.SetDatabaseLogon(databaseName, serverName);
@@ -549,6 +550,11 @@ ORDER BY
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
                     if (oCompany.Connected)
                     {
                         oCompany.Disconnect();

@@ -157,6 +157,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -223,7 +224,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -258,6 +259,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
@@ -289,6 +295,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -353,7 +360,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -389,6 +396,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
@@ -421,6 +433,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -485,7 +498,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -520,6 +533,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
@@ -551,6 +569,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -621,7 +640,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -654,6 +673,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
@@ -686,6 +710,7 @@ namespace DorvoTor.Models.BusinessLayer
         {
 
             string ConnectStatus = DIAPIConnectCompay();
+            CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = null;
 
             InvoiceReturn resultET = new InvoiceReturn();
             DownloadPDF ObjdownloadPDF = new DownloadPDF();
@@ -749,7 +774,7 @@ namespace DorvoTor.Models.BusinessLayer
                     string server = stringArr[4].ToString();
                     string password = stringArr[5].ToString();
 
-                    CrystalDecisions.CrystalReports.Engine.ReportDocument cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                    cryRpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                     cryRpt.Load(CrystalReportPath);
                     cryRpt.SetDatabaseLogon(server, password);
 
@@ -782,6 +807,11 @@ namespace DorvoTor.Models.BusinessLayer
                 }
                 catch (Exception ex)
                 {
+                    if (cryRpt != null)
+                    {
+                        cryRpt.Close();
+                        cryRpt.Dispose();
+                    }
 
                     if ((oCompany.Connected == true))
                     {
