@@ -577,46 +577,46 @@ namespace DorvoTor.Models.BusinessLayer
                 {
                     model.DeliveryOrderNo = "%";
                 }
-                _stringBuilder.Append("SELECT T0.DocEntry, " +
-                    "T0.[CardCode] as CustomerCode, " +
-                    "T0.[CardName] as CustomerName, " +
-                    "T0.[DocNum] as Code, " +
-                    "CONCAT(T8.SeriesName,CONCAT('-',T0.[DocNum])) as DONumber, " +
-                    "T0.[DocStatus] as DOStatus, " +
-                    "REPLACE(CONVERT(CHAR(10), T0.DocDate, 103), '-', '') as DODate, " +
-                    "T0.DocTotal as NetTotal, " +
-                    "(DocTotal - PaidToDate) as BalanceAmount, " +
-                    "T0.[DiscSum] as TotalDiscount, " +
-                    "T0.[PaidToDate] as PaidAmount, " +
-                    "T0.[CntctCode] as ContactPersonCode, " +
-                    "T0.[CreateDate], T0.[UpdateDate], " +
-                    "T0.[Comments] as Remark, " +
-                    "T0.[DocTotalFC] as FDocTotal, " +
-                    "T0.[VatSumFC] as FTaxAmount, " +
-                    "T0.PaidToDate as ReceivedAmount, " +
-                    "T0.DocTotal as Total, " +
-                    "T0.[DocTotalFC] as FTotal, " +
-                    "T0.[DiscSum] as ITotalDiscount, " +
-                    "T0.[VatSum] as TaxTotal, " +
-                    "T0.PaidToDate as IPaidAmount, " +
-                    "T0.[CreateDate], T0.[UpdateDate], " +
-                    "T0.DocCur as CurrencyCode, " +
-                    "T5.[CurrName] as CurrencyName, " +
-                    "(Select top 1 CompnyName from OADM) as CompanyCode," +
-                    "T0.[VatPercent] as TaxPercentage, " +
-                    "T0.[DiscPrcnt]  as DiscountPercentage, " +
-                    "T0.[DocTotal], " +
-                    "T0.[DocRate],((T0.DocTotal - T0.VatSum) + T0.DiscSum) as SubTotal, " +
-                    "IFNULL((Case When T7.[Rate] = 0.0 then 'Z' when(select PLN.IsGrossPrc from OPLN PLN where PLN.ListNum = T6.ListNum ) = 'Y' then 'I' when(select PLN.IsGrossPrc from OPLN PLN where PLN.ListNum = T6.ListNum ) = 'N' then 'E' end),'') as TaxType, " +
-                     "IFNULL(T6.[ECVatGroup], '') as TaxCode, " +
-                     "IFNULL(T7.[Rate], 0.00) as TaxPerc, " +
-                    "T0.DiscSum as BillDiscount, " +
+                _stringBuilder.Append("SELECT T0.\"DocEntry\", " +
+                    "T0.\"CardCode\" as CustomerCode, " +
+                    "T0.\"CardName\" as CustomerName, " +
+                    "T0.\"DocNum\" as Code, " +
+                    "CONCAT(T8.\"SeriesName\",CONCAT('-',T0.\"DocNum\")) as DONumber, " +
+                    "T0.\"DocStatus\" as DOStatus, " +
+                    "TO_VARCHAR(T0.\"DocDate\", 'DD/MM/YYYY') as DODate, " +
+                    "T0.\"DocTotal\" as NetTotal, " +
+                    "(\"DocTotal\" - \"PaidToDate\") as BalanceAmount, " +
+                    "T0.\"DiscSum\" as TotalDiscount, " +
+                    "T0.\"PaidToDate\" as PaidAmount, " +
+                    "T0.\"CntctCode\" as ContactPersonCode, " +
+                    "T0.\"CreateDate\", T0.\"UpdateDate\", " +
+                    "T0.\"Comments\" as Remark, " +
+                    "T0.\"DocTotalFC\" as FDocTotal, " +
+                    "T0.\"VatSumFC\" as FTaxAmount, " +
+                    "T0.\"PaidToDate\" as ReceivedAmount, " +
+                    "T0.\"DocTotal\" as Total, " +
+                    "T0.\"DocTotalFC\" as FTotal, " +
+                    "T0.\"DiscSum\" as ITotalDiscount, " +
+                    "T0.\"VatSum\" as TaxTotal, " +
+                    "T0.\"PaidToDate\" as IPaidAmount, " +
+                    "T0.\"CreateDate\", T0.\"UpdateDate\", " +
+                    "T0.\"DocCur\" as CurrencyCode, " +
+                    "T5.\"CurrName\" as CurrencyName, " +
+                    "(Select top 1 \"CompnyName\" from OADM) as CompanyCode," +
+                    "T0.\"VatPercent\" as TaxPercentage, " +
+                    "T0.\"DiscPrcnt\"  as DiscountPercentage, " +
+                    "T0.\"DocTotal\", " +
+                    "T0.\"DocRate\",((T0.\"DocTotal\" - T0.\"VatSum\") + T0.\"DiscSum\") as SubTotal, " +
+                    "IFNULL((Case When T7.\"Rate\" = 0.0 then 'Z' when(select PLN.\"IsGrossPrc\" from OPLN PLN where PLN.\"ListNum\" = T6.\"ListNum\" ) = 'Y' then 'I' when(select PLN.\"IsGrossPrc\" from OPLN PLN where PLN.\"ListNum\" = T6.\"ListNum\" ) = 'N' then 'E' end),'') as TaxType, " +
+                     "IFNULL(T6.\"ECVatGroup\", '') as TaxCode, " +
+                     "IFNULL(T7.\"Rate\", 0.00) as TaxPerc, " +
+                    "T0.\"DiscSum\" as BillDiscount, " +
                     "(Case when CAST('' AS VARCHAR) NOT IN('') then 'Y' else 'N' end) as SignFlag, " +
                     "'' as Signature, " +
-                    "IFNULL(CAST(T0.[AtcEntry] as nvarchar), '') as AttachmentEntry, " +
-                    "T6.Balance as OutstandingAmount " +
-                    "FROM[dbo].ODLN  T0 LEFT JOIN[dbo].[OCRN]  T5 ON T0.[DocCur] = T5.[CurrCode] " +
-                    "LEFT JOIN OCRD T6 ON T0.[CardCode] = T6.[CardCode] LEFT JOIN OVTG T7 ON T6.[ECVatGroup] = T7.[Code] LEFT JOIN NNM1 T8 ON T8.Series = T0.Series Where T0.CANCELED = 'N' and T0.DocNum = '" + EscapeSqlValue(model.DeliveryOrderNo) + "' and T8.ObjectCode = '15' ORDER BY T0.DocNum DESC");
+                    "IFNULL(CAST(T0.\"AtcEntry\" as nvarchar), '') as AttachmentEntry, " +
+                    "T6.\"Balance\" as OutstandingAmount " +
+                    "FROM ODLN  T0 LEFT JOIN OCRN  T5 ON T0.\"DocCur\" = T5.\"CurrCode\" " +
+                    "LEFT JOIN OCRD T6 ON T0.\"CardCode\" = T6.\"CardCode\" LEFT JOIN OVTG T7 ON T6.\"ECVatGroup\" = T7.\"Code\" LEFT JOIN NNM1 T8 ON T8.\"Series\" = T0.\"Series\" Where T0.CANCELED = 'N' and T0.\"DocNum\" = '" + EscapeSqlValue(model.DeliveryOrderNo) + "' and T8.\"ObjectCode\" = '15' ORDER BY T0.\"DocNum\" DESC");
 
                 sqlDataAccessLayer = new SqlConnectionData();
                 sqlDataAccessLayer.Query = _stringBuilder.ToString();
